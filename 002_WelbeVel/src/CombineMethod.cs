@@ -1,0 +1,9 @@
+/// <summary>
+/// How stats are merged when items are combined.
+/// </summary>
+public enum CombineMethod
+{
+    AddStats,
+    AddStatsPercentage,
+    AddStatsFixed
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+
+public class MarketManager
+{
+    /// <summary>
+    /// Left null by the constructor; callers must assign it before use.
+    /// </summary>
+    protected List<MarketInventoryItem> _marketInventoryItems;
+
+    public MarketManager()
+    {
+    }
+}

@@ -1,0 +1,52 @@
+namespace MissionMap
+{
+    /// <summary>
+    /// Answers MissionMapEvents requests with this port's ship and warehouse inventories and wires
+    /// up the transfer-all button.
+    /// </summary>
+    public class PortUI : UnityEngine.MonoBehaviour
+    {
+
+        public WelbeVel.UI.UIButton ButtonEnterPort;
+
+        public WelbeVel.UI.UIButton ButtonTransferAll;
+
+        public Inventory ShipInventory;
+
+        public Inventory WarehouseInventory;
+
+        private void Awake()
+        {
+            // Clearing first leaves TransferAll as the button's only listener.
+            ButtonTransferAll.onClick.RemoveAllListeners();
+            ButtonTransferAll.onClick.AddListener(TransferAll);
+    
+            MissionMapEvents.OnRequestShipInventory += OnRequestShipInventory;
+            MissionMapEvents.OnRequestWarehouseInventory += OnRequestWarehouseInventory;
+        }
+
+        private void OnDestroy()
+        {
+            ButtonTransferAll.onClick.RemoveAllListeners();
+            
+            // Unsubscribed here so the requests never return inventories from a destroyed object.
+            MissionMapEvents.OnRequestShipInventory -= OnRequestShipInventory;
+            MissionMapEvents.OnRequestWarehouseInventory -= OnRequestWarehouseInventory;
+        }
+
+        private Inventory OnRequestShipInventory()
+        {
+            return ShipInventory;
+        }
+
+        private Inventory OnRequestWarehouseInventory()
+        {
+            return WarehouseInventory;
+        }
+
+        void TransferAll()
+        {
+            WarehouseEvents.TransferAllToWarehouse();
+        }
+    }
+}

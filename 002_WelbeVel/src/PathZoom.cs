@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class PathZoom : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

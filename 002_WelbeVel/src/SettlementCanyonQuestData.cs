@@ -1,0 +1,48 @@
+using UnityEngine;
+using MissionMap;
+using WelbeVel.Pirates.Enums;
+using System;
+using WelbeVel.AnalyticsTracking.Quest;
+
+[Serializable]
+[System.Runtime.Serialization.DataContract]
+public class SettlementCanyonQuestData : SettlementCustomScenesQuestData
+{
+	/// <summary>
+	/// Not serialized, so a record loaded from a save holds the default faction rather than the one
+	/// set at creation.
+	/// </summary>
+	[NonSerialized]
+	[System.Xml.Serialization.XmlIgnore]
+	public Factions EnemyFaction;
+
+	/// <summary>
+	/// Once the quest is complete for its owner, the canyon battle scene is no longer set up.
+	/// </summary>
+	public override void EnterBattleMap()
+	{
+		if (this.IsQuestIsComplete(this.QuestOwner) == false)
+		{
+			base.EnterBattleMap();
+		}
+	}
+
+	public override void EnterMissionMap()
+	{
+		if (this.IsQuestIsComplete(this.QuestOwner) == false)
+		{
+			base.EnterMissionMap();
+		}
+	}
+
+	/// <summary>
+	/// Completion counts only when asked for the owner location.
+	/// </summary>
+	public override bool IsQuestIsComplete(LocationID location = LocationID.None)
+	{
+		if (QuestOwner == location && this.CurrentAmount >= this.Amount)
+			return true;
+
+		return false;
+	}
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Ship statistics; None means no statistic is selected.
+/// </summary>
+public enum StatisticsType
+{
+    None,
+    Hull,
+    Damage,
+    Speed,
+    Crew,
+    Cargo
+}

@@ -1,0 +1,11 @@
+namespace WelbeVel.Audio
+{
+	/// <summary>
+	/// Pop is 0, so a field left unset means Pop, not Push.
+	/// </summary>
+	public enum StackOperation
+	{
+		Pop,
+		Push
+	}
+}

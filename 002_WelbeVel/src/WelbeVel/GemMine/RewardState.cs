@@ -1,0 +1,12 @@
+namespace WelbeVel.GemMine
+{
+	/// <summary>
+	/// There is no None member, so a field left unset reads as Locked.
+	/// </summary>
+	public enum RewardState
+	{
+		Locked,
+		UnLocked,
+		Collected
+	}
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+using WelbeVel.Audio;
+
+namespace WelbeVel.Hub
+{
+    public class MusicAddonComponent : MonoBehaviour, IMenuAddon
+    {
+        protected bool _hasMusic;
+
+        /// <summary>
+        /// The first disable only sets the flag. Later disables cross-fade back to the manager's
+        /// current music over half a second.
+        /// </summary>
+        protected void OnDisable()
+        {
+            if (_hasMusic)
+            {
+                Singleton<AudioManager>.Instance.CrossFadeMusic(Singleton<AudioManager>.Instance.CurrentMusic, 0.5f);
+            }
+            _hasMusic = true;
+        }
+
+        /// <summary>
+        /// Addons of any other type are ignored and leave the flag unchanged.
+        /// </summary>
+        public void UpdateAddon(MenuAddon addon)
+        {
+            MusicAddon addonComponent = addon as MusicAddon;
+            if (addonComponent != null)
+            {
+                Singleton<AudioManager>.Instance.CrossFadeMusic(addonComponent.Music, 0.5f);
+                _hasMusic = true;
+            }
+        }
+    }
+}

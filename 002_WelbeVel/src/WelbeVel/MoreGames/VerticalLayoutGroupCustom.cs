@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace WelbeVel.MoreGames
+{
+	public class VerticalLayoutGroupCustom : MonoBehaviour
+	{
+		private void Start()
+		{
+			
+		}
+	}
+}

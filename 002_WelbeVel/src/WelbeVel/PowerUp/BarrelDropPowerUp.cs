@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace WelbeVel.PowerUp
+{
+    /// <summary>
+    /// Boost with an empty activation; it exists as a distinct asset type to configure.
+    /// </summary>
+    public class BarrelDropPowerUp : PowerUpItem
+    {
+        public override void ActiveBoost()
+        {
+
+        }
+    }
+}

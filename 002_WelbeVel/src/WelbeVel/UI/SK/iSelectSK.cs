@@ -1,0 +1,14 @@
+namespace WelbeVel.UI.SK
+{
+    /// <summary>
+    /// Click-driven selection entry points for the slot-and-key system.
+    /// </summary>
+    public interface iSelectSK
+    {
+        void CheckForClickInputs();
+
+        void SolveSelectInteraction();
+
+        void SolveKeySelectInteraction();
+    }
+}

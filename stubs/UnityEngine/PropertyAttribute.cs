@@ -1,0 +1,11 @@
+// Stand-in for Unity's UnityEngine.PropertyAttribute: the base of inspector attributes; it does nothing at run time.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+    public abstract class PropertyAttribute : Attribute
+    {
+        public int order { get; set; }
+    }
+}

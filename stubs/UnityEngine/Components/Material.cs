@@ -1,0 +1,87 @@
+// Stand-in for Unity's UnityEngine.Material and Shader: a material holds its shader and its named properties in dictionaries; nothing is drawn.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial class Shader : Object
+    {
+    }
+
+    public partial class Material : Object
+    {
+        private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+        private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
+        private readonly Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
+        private readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+        }
+
+        /// <summary>A copy of another material: same shader, name and property values.</summary>
+        public Material(Material source)
+        {
+            shader = source.shader;
+            name = source.name;
+            m_Floats = new Dictionary<string, float>(source.m_Floats);
+            m_Colors = new Dictionary<string, Color>(source.m_Colors);
+            m_Vectors = new Dictionary<string, Vector4>(source.m_Vectors);
+            m_Textures = new Dictionary<string, Texture>(source.m_Textures);
+        }
+
+        public Shader shader { get; set; }
+
+        /// <summary>The "_Color" property.</summary>
+        public Color color
+        {
+            get { return GetColor("_Color"); }
+            set { SetColor("_Color", value); }
+        }
+
+        /// <summary>The "_MainTex" property.</summary>
+        public Texture mainTexture
+        {
+            get { return GetTexture("_MainTex"); }
+            set { SetTexture("_MainTex", value); }
+        }
+
+        public void SetFloat(string name, float value)
+        {
+            m_Floats[name] = value;
+        }
+
+        public float GetFloat(string name)
+        {
+            float value;
+            return m_Floats.TryGetValue(name, out value) ? value : 0f;
+        }
+
+        public void SetColor(string name, Color value)
+        {
+            m_Colors[name] = value;
+        }
+
+        public Color GetColor(string name)
+        {
+            Color value;
+            return m_Colors.TryGetValue(name, out value) ? value : new Color(0f, 0f, 0f, 0f);
+        }
+
+        public void SetVector(string name, Vector4 value)
+        {
+            m_Vectors[name] = value;
+        }
+
+        public void SetTexture(string name, Texture value)
+        {
+            m_Textures[name] = value;
+        }
+
+        public Texture GetTexture(string name)
+        {
+            Texture value;
+            return m_Textures.TryGetValue(name, out value) ? value : null;
+        }
+    }
+}

@@ -54,7 +54,6 @@ namespace UnityEngine
             GameObject go = new GameObject(src.name, !isRoot && src.m_ActiveSelf);
             go.tag = src.tag;
             go.layer = src.layer;
-            go.hideFlags = src.hideFlags;
             map[src] = go;
             Transform st = src.transform;
             if (st.GetType() != typeof(Transform)) go.AddComponent(st.GetType());
@@ -130,7 +129,7 @@ namespace UnityEngine
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t.IsGenericType) return false;
             if (t.Namespace != null && t.Namespace.StartsWith("System")) return false;
-            return (t.Attributes & TypeAttributes.Serializable) != 0;
+            return t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         private static object CopyValue(object value, Dictionary<object, object> map, int depth)

@@ -282,19 +282,6 @@ namespace UnityEngine
             }
         }
 
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            foreach (Component c in Walk(transform, false))
-            {
-                if (c is MonoBehaviour && Messages.Send(c, methodName, value)) received = true;
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-            }
-        }
-
         // ---- Find ----
 
         /// <summary>Finds an active object by name, or by a path of names separated by '/'.</summary>

@@ -20,8 +20,6 @@ namespace UnityEngine
             set { SetName(value); }
         }
 
-        public HideFlags hideFlags { get; set; }
-
         internal virtual string GetName() { return m_Name; }
         internal virtual void SetName(string value) { m_Name = value; }
 
@@ -167,18 +165,5 @@ namespace UnityEngine
         {
             return new List<Object>(FrameLoop.FindObjects(type, false)).ToArray();
         }
-    }
-
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Matrix4x4: a 4x4 float matrix (TRS, products, point transforms).
+// Stand-in for Unity's UnityEngine.Matrix4x4: a 4x4 float matrix (TRS, inverse, point transform).
 using System;
 
 namespace UnityEngine
@@ -12,16 +12,6 @@ namespace UnityEngine
         public float m20, m21, m22, m23;
         public float m30, m31, m32, m33;
 
-        public static Matrix4x4 identity
-        {
-            get
-            {
-                Matrix4x4 m = new Matrix4x4();
-                m.m00 = m.m11 = m.m22 = m.m33 = 1f;
-                return m;
-            }
-        }
-
         /// <summary>Translation * rotation * scale.</summary>
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
@@ -34,18 +24,46 @@ namespace UnityEngine
             return m;
         }
 
-        public float this[int row, int column]
+        /// <summary>The inverse matrix (Gauss-Jordan); all zeros when the matrix is singular.</summary>
+        public Matrix4x4 inverse
         {
             get
             {
-                switch (row * 4 + column)
+                float[] a = { m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33 };
+                float[] r = { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
+                for (int c = 0; c < 4; c++)
                 {
-                    case 0: return m00; case 1: return m01; case 2: return m02; case 3: return m03;
-                    case 4: return m10; case 5: return m11; case 6: return m12; case 7: return m13;
-                    case 8: return m20; case 9: return m21; case 10: return m22; case 11: return m23;
-                    case 12: return m30; case 13: return m31; case 14: return m32; case 15: return m33;
-                    default: throw new IndexOutOfRangeException();
+                    int pivot = c;
+                    for (int i = c + 1; i < 4; i++) if (Math.Abs(a[i * 4 + c]) > Math.Abs(a[pivot * 4 + c])) pivot = i;
+                    if (Math.Abs(a[pivot * 4 + c]) < 1E-12f) return new Matrix4x4();
+                    for (int k = 0; k < 4; k++)
+                    {
+                        (a[c * 4 + k], a[pivot * 4 + k]) = (a[pivot * 4 + k], a[c * 4 + k]);
+                        (r[c * 4 + k], r[pivot * 4 + k]) = (r[pivot * 4 + k], r[c * 4 + k]);
+                    }
+                    float d = a[c * 4 + c];
+                    for (int k = 0; k < 4; k++)
+                    {
+                        a[c * 4 + k] /= d;
+                        r[c * 4 + k] /= d;
+                    }
+                    for (int i = 0; i < 4; i++)
+                    {
+                        if (i == c) continue;
+                        float f = a[i * 4 + c];
+                        for (int k = 0; k < 4; k++)
+                        {
+                            a[i * 4 + k] -= f * a[c * 4 + k];
+                            r[i * 4 + k] -= f * r[c * 4 + k];
+                        }
+                    }
                 }
+                Matrix4x4 m = new Matrix4x4();
+                m.m00 = r[0]; m.m01 = r[1]; m.m02 = r[2]; m.m03 = r[3];
+                m.m10 = r[4]; m.m11 = r[5]; m.m12 = r[6]; m.m13 = r[7];
+                m.m20 = r[8]; m.m21 = r[9]; m.m22 = r[10]; m.m23 = r[11];
+                m.m30 = r[12]; m.m31 = r[13]; m.m32 = r[14]; m.m33 = r[15];
+                return m;
             }
         }
 
@@ -57,39 +75,5 @@ namespace UnityEngine
                 m20 * p.x + m21 * p.y + m22 * p.z + m23);
         }
 
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            Vector3 v = MultiplyPoint3x4(p);
-            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            return w != 0f && w != 1f ? v / w : v;
-        }
-
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            return new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z,
-                m10 * v.x + m11 * v.y + m12 * v.z,
-                m20 * v.x + m21 * v.y + m22 * v.z);
-        }
-
-        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-        {
-            Matrix4x4 m = new Matrix4x4();
-            float[] r = new float[16];
-            for (int i = 0; i < 4; i++)
-            {
-                for (int j = 0; j < 4; j++)
-                {
-                    float sum = 0f;
-                    for (int k = 0; k < 4; k++) sum += a[i, k] * b[k, j];
-                    r[i * 4 + j] = sum;
-                }
-            }
-            m.m00 = r[0]; m.m01 = r[1]; m.m02 = r[2]; m.m03 = r[3];
-            m.m10 = r[4]; m.m11 = r[5]; m.m12 = r[6]; m.m13 = r[7];
-            m.m20 = r[8]; m.m21 = r[9]; m.m22 = r[10]; m.m23 = r[11];
-            m.m30 = r[12]; m.m31 = r[13]; m.m32 = r[14]; m.m33 = r[15];
-            return m;
-        }
     }
 }

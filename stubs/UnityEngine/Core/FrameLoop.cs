@@ -114,6 +114,7 @@ namespace UnityEngine
             ActiveSceneHandle = 1;
             QuitRequested = false;
             Time.Reset();
+            InputSimulation.Clear();
         }
 
         /// <summary>Tells every script the application was paused or resumed (OnApplicationPause).</summary>

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Gizmos, GUIUtility, TextAnchor, HorizontalWrapMode, VerticalWrapMode, RenderSettings, LightmapSettings and LightmapData: plain holders; nothing is drawn.
+// Stand-in for Unity's Gizmos, GUIUtility, TextAnchor, HorizontalWrapMode, VerticalWrapMode, LightmapSettings and LightmapData: plain holders; nothing is drawn.
 namespace UnityEngine
 {
     public enum TextAnchor
@@ -38,11 +38,6 @@ namespace UnityEngine
     {
         /// <summary>The clipboard, kept in memory.</summary>
         public static string systemCopyBuffer { get; set; } = string.Empty;
-    }
-
-    public static partial class RenderSettings
-    {
-        public static bool fog { get; set; }
     }
 
     public sealed partial class LightmapData

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Android bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy, AndroidJavaException):
-// there is no Java VM here, so every call into Java throws AndroidJavaException.
+// there is no Java VM here, so every call into Java throws AndroidJavaException; a static object field
+// answers with a handle to that object, whose calls throw in turn.
 using System;
 
 namespace UnityEngine
@@ -25,7 +26,12 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) { throw NoVm(methodName); }
         public void CallStatic(string methodName, params object[] args) { throw NoVm(methodName); }
         public T CallStatic<T>(string methodName, params object[] args) { throw NoVm(methodName); }
-        public T GetStatic<T>(string fieldName) { throw NoVm(fieldName); }
+        public T GetStatic<T>(string fieldName)
+        {
+            if (typeof(T) == typeof(AndroidJavaObject))
+                return (T)(object)new AndroidJavaObject(m_ClassName + "." + fieldName);
+            throw NoVm(fieldName);
+        }
 
         public void Dispose() { }
     }

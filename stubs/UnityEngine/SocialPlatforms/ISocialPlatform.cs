@@ -41,8 +41,6 @@ namespace UnityEngine.SocialPlatforms
 
     public partial interface IScore
     {
-        string leaderboardID { get; }
-
         long value { get; }
     }
 

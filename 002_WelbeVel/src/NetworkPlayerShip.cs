@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using DaldeRio.Networking;
 using UnityEngine;
-using UnityEngine.Networking;
 using WelbeVel;
 using WelbeVel.Audio;
 using WelbeVel.UI;

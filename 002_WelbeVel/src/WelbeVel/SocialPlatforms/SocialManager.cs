@@ -6,7 +6,6 @@ namespace WelbeVel.SocialPlatforms
     using GooglePlayGames;
     using GooglePlayGames.BasicApi;
     using System;
-    using UnityEngine.Networking;
 
     /// <summary>
     /// Loads the social link data at startup, owns sign-in state and the prompt preference, and

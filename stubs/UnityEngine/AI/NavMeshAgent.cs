@@ -1,4 +1,5 @@
 // Stand-in for Unity's UnityEngine.AI.NavMeshAgent: plans a straight path to its destination and moves its transform along it at speed on the frame loop.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.AI
@@ -139,15 +140,20 @@ namespace UnityEngine.AI
                 return;
             }
             Vector3 position = transform.position;
-            Vector3 next = Vector3.MoveTowards(position, _destination, speed * Time.deltaTime);
-            transform.position = next;
+            Vector3 toTarget = _destination - position;
+            float step = speed * Time.deltaTime;
+            transform.position = toTarget.magnitude <= step ? _destination : position + toTarget.normalized * step;
             velocity = desired;
             if (angularSpeed > 0f)
             {
                 Vector3 flat = new Vector3(desired.x, 0f, desired.z);
                 if (flat != Vector3.zero)
                 {
-                    transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), angularSpeed * Time.deltaTime);
+                    Quaternion from = transform.rotation;
+                    Quaternion to = Quaternion.LookRotation(flat);
+                    float angle = (float)(Math.Acos(Math.Min(Math.Abs(Quaternion.Dot(from, to)), 1f)) * 2.0 * 180.0 / Math.PI);
+                    float turn = angularSpeed * Time.deltaTime;
+                    transform.rotation = angle <= turn ? to : Quaternion.Slerp(from, to, turn / angle);
                 }
             }
         }

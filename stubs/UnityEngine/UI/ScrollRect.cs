@@ -61,8 +61,14 @@ namespace UnityEngine.UI
         /// </summary>
         private void ContentBounds(out Vector2 min, out Vector2 size)
         {
-            Vector3[] corners = new Vector3[4];
-            content.GetWorldCorners(corners);
+            Rect r = content.rect;
+            Vector3[] corners =
+            {
+                content.TransformPoint(new Vector3(r.x, r.y, 0f)),
+                content.TransformPoint(new Vector3(r.x, r.y + r.height, 0f)),
+                content.TransformPoint(new Vector3(r.x + r.width, r.y + r.height, 0f)),
+                content.TransformPoint(new Vector3(r.x + r.width, r.y, 0f))
+            };
             min = new Vector2(float.MaxValue, float.MaxValue);
             Vector2 max = new Vector2(float.MinValue, float.MinValue);
             foreach (Vector3 c in corners)
@@ -86,13 +92,13 @@ namespace UnityEngine.UI
             }
             ContentBounds(out Vector2 contentMin, out Vector2 contentSize);
             Rect view = ViewRect.rect;
-            float hidden = contentSize[axis] - view.size[axis];
-            float viewMin = view.min[axis];
+            float hidden = Axis(contentSize, axis) - Axis(view.size, axis);
+            float viewMin = Axis(view.position, axis);
             if (hidden <= 0f)
             {
-                return viewMin > contentMin[axis] ? 1f : 0f;
+                return viewMin > Axis(contentMin, axis) ? 1f : 0f;
             }
-            return (viewMin - contentMin[axis]) / hidden;
+            return (viewMin - Axis(contentMin, axis)) / hidden;
         }
 
         private void SetNormalized(float value, int axis)
@@ -103,9 +109,9 @@ namespace UnityEngine.UI
             }
             ContentBounds(out Vector2 contentMin, out Vector2 contentSize);
             Rect view = ViewRect.rect;
-            float hidden = contentSize[axis] - view.size[axis];
-            float wantedMin = view.min[axis] - value * hidden;
-            MoveContent(axis, wantedMin - contentMin[axis]);
+            float hidden = Axis(contentSize, axis) - Axis(view.size, axis);
+            float wantedMin = Axis(view.position, axis) - value * hidden;
+            MoveContent(axis, wantedMin - Axis(contentMin, axis));
         }
 
         private void MoveContent(int axis, float offset)
@@ -115,13 +121,24 @@ namespace UnityEngine.UI
                 return;
             }
             Vector2 before = normalizedPosition;
-            Vector2 position = content.anchoredPosition;
-            position[axis] += offset;
-            content.anchoredPosition = position;
-            Vector2 v = velocity;
-            v[axis] = 0f;
-            velocity = v;
+            content.anchoredPosition = Shift(content.anchoredPosition, axis, offset);
+            velocity = Stop(velocity, axis);
             RaiseIfMoved(before);
+        }
+
+        private static float Axis(Vector2 v, int axis)
+        {
+            return axis == 0 ? v.x : v.y;
+        }
+
+        private static Vector2 Shift(Vector2 v, int axis, float offset)
+        {
+            return axis == 0 ? new Vector2(v.x + offset, v.y) : new Vector2(v.x, v.y + offset);
+        }
+
+        private static Vector2 Stop(Vector2 v, int axis)
+        {
+            return axis == 0 ? new Vector2(0f, v.y) : new Vector2(v.x, 0f);
         }
 
         private void RaiseIfMoved(Vector2 before)
@@ -158,18 +175,14 @@ namespace UnityEngine.UI
             {
                 float n = GetNormalized(axis);
                 ContentBounds(out Vector2 contentMin, out Vector2 contentSize);
-                float hidden = contentSize[axis] - ViewRect.rect.size[axis];
+                float hidden = Axis(contentSize, axis) - Axis(ViewRect.rect.size, axis);
                 float limit = hidden <= 0f ? 0f : Mathf.Clamp01(n);
-                float wantedMin = ViewRect.rect.min[axis] - limit * Math.Max(hidden, 0f);
-                float fix = wantedMin - contentMin[axis];
+                float wantedMin = Axis(ViewRect.rect.position, axis) - limit * Math.Max(hidden, 0f);
+                float fix = wantedMin - Axis(contentMin, axis);
                 if (Mathf.Abs(fix) > 0.001f)
                 {
-                    Vector2 p = content.anchoredPosition;
-                    p[axis] += fix;
-                    content.anchoredPosition = p;
-                    Vector2 v = velocity;
-                    v[axis] = 0f;
-                    velocity = v;
+                    content.anchoredPosition = Shift(content.anchoredPosition, axis, fix);
+                    velocity = Stop(velocity, axis);
                 }
             }
             RaiseIfMoved(before);

@@ -10,7 +10,6 @@ using GameSparks.Api;
 using GameSparks.Api.Messages;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
-using GameSparks.Api.Messages.MultiCast.RTMultiPlay;
 using WelbeVel.RemoteConfig;
 using WelbeVel.Quests;
 using System.Linq;

@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Xml.Serialization;
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace WelbeVel.Serialize
+{
+    /// <summary>
+    /// Turns save data into strings and back, as XML or as JSON. Reading never throws: an empty or
+    /// unreadable string gives default(T), so callers can fall back with ??.
+    /// </summary>
+    public static class SerializeToString
+    {
+        /// <summary>
+        /// XML of the value, written for its declared type T. Gives an empty string when the value
+        /// is null or XML cannot hold it.
+        /// </summary>
+        public static string XmlSerializeToString<T>(this T objectInstance)
+        {
+            if (objectInstance == null)
+            {
+                return string.Empty;
+            }
+
+            try
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(T));
+                using (StringWriter writer = new StringWriter())
+                {
+                    serializer.Serialize(writer, objectInstance);
+                    return writer.ToString();
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.LogError("XmlSerializeToString failed for " + typeof(T) + ": " + e.Message);
+                return string.Empty;
+            }
+        }
+
+        public static T XmlDeserializeFromString<T>(this string objectData)
+        {
+            if (string.IsNullOrEmpty(objectData))
+            {
+                return default(T);
+            }
+
+            try
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(T));
+                using (StringReader reader = new StringReader(objectData))
+                {
+                    return (T)serializer.Deserialize(reader);
+                }
+            }
+            catch (Exception)
+            {
+                return default(T);
+            }
+        }
+
+        /// <summary>
+        /// JSON of the value. typeNameHandling decides where type names are written, so that
+        /// derived classes in lists come back as themselves.
+        /// </summary>
+        public static string JsonSerializeToString(object objectInstance, TypeNameHandling typeNameHandling = TypeNameHandling.None)
+        {
+            try
+            {
+                return JsonConvert.SerializeObject(objectInstance, Settings(typeNameHandling));
+            }
+            catch (Exception e)
+            {
+                Debug.LogError("JsonSerializeToString failed: " + e.Message);
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Reads JSON written by JsonSerializeToString; pass the same typeNameHandling.
+        /// </summary>
+        public static T JsonDeserializeFromString<T>(string objectData, TypeNameHandling typeNameHandling = TypeNameHandling.None)
+        {
+            if (string.IsNullOrEmpty(objectData))
+            {
+                return default(T);
+            }
+
+            try
+            {
+                return JsonConvert.DeserializeObject<T>(objectData, Settings(typeNameHandling));
+            }
+            catch (Exception)
+            {
+                return default(T);
+            }
+        }
+
+        private static JsonSerializerSettings Settings(TypeNameHandling typeNameHandling)
+        {
+            return new JsonSerializerSettings { TypeNameHandling = typeNameHandling };
+        }
+    }
+}

@@ -1,5 +1,5 @@
 using UnityEngine;
-using EventManager;
+using static EventManager;
 
 public class BehaviorEventListener : MonoBehaviour
 {

@@ -4,7 +4,6 @@ using System;
 
 using WelbeVel.Currency;
 using WelbeVel.Garage;
-using WelbeVel.Sound;
 using WelbeVel.UI;
 
 /// <summary>

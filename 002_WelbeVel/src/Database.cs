@@ -3,16 +3,14 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using WelbeVel;
-using WelbeVel.Chronicles.Content;
 using WelbeVel.Hub;
 using WelbeVel.MiniGames.Treasury;
 using WelbeVel.Pirates;
-using WelbeVel.Pirates.AI;
-using WelbeVel.Pirates.SpecialObjects;
 using WelbeVel.PowerUp;
 using WelbeVel.PushNotificationRewards;
 using WelbeVel.Quests;
 using WelbeVel.Utility;
+using Pirates = WelbeVel.Pirates;
 using Flag = Database.Flag;
 
 public class Database : Singleton<Database> {

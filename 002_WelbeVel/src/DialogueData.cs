@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using WelbeVel;
 using WelbeVel.Pirates.Enums;
-using WelbeVel.Rewards;
 using WelbeVel.UI;
 using WelbeVel.Upgrading;
 using static ActionDialogue;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using WelbeVel;
 using WelbeVel.Audio;
-using WelbeVel.ExtensionMethods;
 using System.Collections.Generic;
 using System.Linq;
 using WelbeVel.UI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using WelbeVel.Monetization;
 
 /// <summary>
 /// Shows or hides lists of objects as waves clear or fail and their animations finish. Every array

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using WelbeVel.Audio;
 using WelbeVel.Equipment;
-using WelbeVel.Enemies;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -1,7 +1,6 @@
 using GameSparks.Core;
 using UnityEngine;
 using UnityEngine.UI;
-using WelbeVel.MissionInfo;
 using WelbeVel.UI;
 
 /// <summary>

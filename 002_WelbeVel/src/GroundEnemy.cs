@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using WelbeVel;
-using WelbeVel.Spawning;
 using WelbeVel.Utility;
 
 /// <summary>

@@ -4,7 +4,6 @@ using UnityEngine.Events;
 using WelbeVel.IAP.Products;
 using WelbeVel.IAP.UI;
 using WelbeVel.Serialize;
-using WelbeVel.Utilities;
 using UnityEngine.Purchasing;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using WelbeVel.Util;
 using WelbeVel.Garage;
 using WelbeVel.IAP.SpecialOffers.UI;
 using I2.Loc;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using WelbeVel.Monetization;
 
 /// <summary>
 /// Forwards mission complete, fail and abort to inspector events while enabled.

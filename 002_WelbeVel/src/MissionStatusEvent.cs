@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using WelbeVel.Monetization;
 
 /// <summary>
 /// Raises OnStart when a mission begins, while this component is enabled.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using WelbeVel.Utility;
-using WelbeVel.Types;
 using WelbeVel.SocialPlatforms;
 
 

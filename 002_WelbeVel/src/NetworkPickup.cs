@@ -1,9 +1,7 @@
-using Core.Utils;
 using DG.Tweening;
 using DaldeRio.Networking;
 using UnityEngine;
 using WelbeVel;
-using WelbeVel.Pirates.Pickups;
 
 /// <summary>
 /// A pickup in a networked match. Only the local master ship claims it, and the claim goes to the

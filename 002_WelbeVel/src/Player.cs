@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using WelbeVel;
 using WelbeVel.Audio;
-using WelbeVel.Dialogs;
 using WelbeVel.Utility;
 using BehaviorDesigner.Runtime;
 using ZenmerexAssets;

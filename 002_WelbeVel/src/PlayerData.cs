@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using MissionMap;
 using UnityEngine;
 using WelbeVel;
-using WelbeVel.Plotting.Puzzles;
 using WelbeVel.Serialize;
 using WelbeVel.Tools;
 

@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using WelbeVel.MiniGames.HalloweenHats;
 using WelbeVel;
 using I2.Loc;
 using WelbeVel.Common;
-using WelbeVel.Sound;
 using DG.Tweening;
 using WelbeVel.MiniGames.Treasury;
 /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using WelbeVel.Mission;
+using WelbeVel.Quests;
 
 /// <summary>
 /// Matches Quest field for field, but every field is public and writable.

@@ -1,5 +1,6 @@
 using WelbeVel;
 using WelbeVel.Utility;
+using WelbeVel.Quests;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -2,14 +2,10 @@ using System;
 using UnityEngine;
 using WelbeVel;
 using WelbeVel.Quests;
-using WelbeVel.Hub.Upgrades;
 using WelbeVel.Pirates.Enums;
 using DG.Tweening;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using WelbeVel.Logic;
-using WelbeVel.Managers;
-using FirebaseWrapper;
 using WelbeVel.Hub;
 using MissionMap;
 

@@ -5,6 +5,7 @@ using UnityEngine;
 using WelbeVel;
 using WelbeVel.Analytics;
 using WelbeVel.SocialPlatforms;
+using WelbeVel.Quests;
 
 /// <summary>
 /// Static store of the player's active quests, loaded once from account data and written back

@@ -2,7 +2,6 @@ using UnityEngine;
 using MissionMap;
 using WelbeVel.Pirates.Enums;
 using System;
-using WelbeVel.AnalyticsTracking.Quest;
 
 [Serializable]
 [CreateAssetMenu(fileName = "New Settlement Canyon Quest", menuName = "Pirates/Quests/Settlement/New Settlement Canyon Quest", order = 1)]

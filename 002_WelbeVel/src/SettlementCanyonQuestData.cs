@@ -2,7 +2,6 @@ using UnityEngine;
 using MissionMap;
 using WelbeVel.Pirates.Enums;
 using System;
-using WelbeVel.AnalyticsTracking.Quest;
 
 [Serializable]
 [System.Runtime.Serialization.DataContract]

@@ -1,10 +1,8 @@
-using WelbeVel.AnalyticsTracking.Quest;
 using I2.Loc;
 using System;
 using UnityEngine;
 using WelbeVel.Pirates.Enums;
 using WelbeVel.Utility;
-using WelbeVel.PlayGames;
 
 [Serializable]
 [System.Runtime.Serialization.DataContract]

@@ -23,7 +23,7 @@ public class SettlementFortDefenceQuest : SettlementQuestData
         };
 
         // NONE means no override, so the save data keeps its own enemy faction.
-        if (CustomEnemyFactionType != Factions.NONE)
+        if (CustomEnemyFactionType != Factions.None)
         {
             questData.EnemyFaction = CustomEnemyFactionType;
         }

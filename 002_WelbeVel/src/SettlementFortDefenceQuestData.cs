@@ -5,8 +5,6 @@ using UnityEngine;
 using System;
 using MissionMap;
 using System.Linq;
-using WelbeVel.AnalyticsTracking.Quest;
-using WelbeVel.PlayGames;
 
 [Serializable]
 [System.Runtime.Serialization.DataContract]

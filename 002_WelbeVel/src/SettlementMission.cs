@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using Welbevel.Database;
 using Welbevel.Enums;
 using WelbeVel;
 using WelbeVel.Hub;
-using WelbeVel.Pirates.DamageController;
 using WelbeVel.Pirates.Enums;
 using WelbeVel.Quests;
 

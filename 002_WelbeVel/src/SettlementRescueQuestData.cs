@@ -3,7 +3,6 @@ using MissionMap;
 using UnityStandardAssets.Vehicles.Car;
 using Pathfinding.RVO;
 using UnityEngine.SceneManagement;
-using MissionMap.MissionMapCore;
 using System;
 using WelbeVel.Quests;
 using WelbeVel.UI;

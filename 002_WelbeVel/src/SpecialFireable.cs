@@ -1,6 +1,5 @@
 using WelbeVel.Utility;
 using UnityEngine;
-using WelbeVel.Interactable;
 
 
 /// <summary>

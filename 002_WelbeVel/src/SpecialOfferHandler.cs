@@ -1,6 +1,5 @@
 using UnityEngine;
 using WelbeVel.IAP;
-using WelbeVel.IAP.Drawables;
 using WelbeVel.IAP.Products;
 using WelbeVel.IAP.SpecialOffers;
 using WelbeVel.IAP.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Welbevel.Database;
 using WelbeVel;
 using WelbeVel.Quests;
 

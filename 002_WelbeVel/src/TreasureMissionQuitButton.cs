@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using WelbeVel;
-using WelbeVel.Maps;
 
 public class TreasureMissionQuitButton : MonoBehaviour
 {

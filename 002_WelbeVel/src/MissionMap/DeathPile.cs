@@ -1,4 +1,3 @@
-using Pirates.Sockets.Events;
 using UnityEngine;
 using WelbeVel;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Database;
+using static Database;
 using System.Collections.Generic;
 using System.Collections;
 using WelbeVel.Quests;

@@ -1,7 +1,6 @@
 using System;
-using Database;
+using static Database;
 using UnityEngine;
-using WelbeVel.Combat;
 using WelbeVel.Hub;
 using WelbeVel.Quests;
 

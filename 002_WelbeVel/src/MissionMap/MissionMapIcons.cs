@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Database;
+using static Database;
 using UnityEngine;
 using UnityEngine.UI;
 using WelbeVel.Hub;

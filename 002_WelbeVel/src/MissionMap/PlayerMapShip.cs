@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.AI;
 using DG.Tweening;
 using WelbeVel;
-using WelbeVel.Math;
 using WelbeVel.Audio;
 using WelbeVel.Pirates.Enums;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using WelbeVel;
 using WelbeVel.Garage;
-using WelbeVel.IAP.Drawables;
 using WelbeVel.IAP.Products;
 using WelbeVel.IAP.SpecialOffers;
 using WelbeVel.IAP.SpecialOffers.UI;

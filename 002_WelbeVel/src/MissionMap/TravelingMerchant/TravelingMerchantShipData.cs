@@ -1,10 +1,9 @@
-using Assets.Scripts.UI.Menus.ShipUpgrades;
 using WelbeVel;
 using WelbeVel.Pirates.Enums;
 
 namespace MissionMap.TravelingMerchant
 {
-    public class TravelingMerchantShipData : MissionMap.EnemyShipData
+    public class TravelingMerchantShipData : global::MissionMap.EnemyShipData
     {
         public TravelingMerchantSaveData SaveData;
 

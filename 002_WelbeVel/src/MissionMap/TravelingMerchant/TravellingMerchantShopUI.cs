@@ -11,7 +11,6 @@ using WelbeVel.Audio;
 using WelbeVel.IAP;
 using WelbeVel.IAP.Products;
 using WelbeVel.IAP.UI;
-using WelbeVel.MapWorld;
 using WelbeVel.TimeTools;
 using WelbeVel.Tools;
 using WelbeVel.UI;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using WelbeVel.Quests;
 using WelbeVel.Tools;
-using WelbeVel.Tools.Singleton;
 using WelbeVel.UI;
 using WelbeVel.TimeTools;
 using I2.Loc;

@@ -5,7 +5,6 @@ using WelbeVel.IAP;
 using WelbeVel.IAP.Products;
 using WelbeVel.IAP.UI;
 using WelbeVel.Quests;
-using WelbeVel.Tools.Singleton;
 
 namespace WelbeVel.DailyReward
 {

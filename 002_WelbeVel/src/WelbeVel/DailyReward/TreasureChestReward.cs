@@ -4,7 +4,6 @@ using System;
 using UnityEngine;
 using WelbeVel.MiniGames.Treasury;
 using WelbeVel.Tools;
-using WelbeVel.Tools.Singleton;
 using WelbeVel.UI;
 
 namespace WelbeVel.DailyReward

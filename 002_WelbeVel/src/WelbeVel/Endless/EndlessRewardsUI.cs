@@ -4,8 +4,6 @@ using DG.Tweening.Plugins.Options;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using WelbeVel.Monetization;
-using WelbeVel.Monetization.Tutorial;
 using WelbeVel.Quests;
 using WelbeVel.Serialize;
 

@@ -11,7 +11,6 @@ using WelbeVel.IAP.Products;
 using WelbeVel.IAP.UI;
 using WelbeVel.MiniGames.Treasury;
 using WelbeVel.UI;
-using WelbeVel.UI.Input;
 using WelbeVel.Utility;
 
 namespace WelbeVel.GemMine

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using WelbeVel.Analytics;
-using WelbeVel.HubMap;
 using WelbeVel.UI;
 
 namespace WelbeVel.Hub

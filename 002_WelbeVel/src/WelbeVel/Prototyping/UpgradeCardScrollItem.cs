@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using WelbeVel.Pirates;
-using WelbeVel.Pirates.Localization;
 using WelbeVel.Prototyping;
 
 using UnityEngine.EventSystems;

@@ -7,7 +7,6 @@ using Firebase.Analytics;
 using Firebase.Messaging;
 using GameSparks.Api.Messages;
 using WelbeVel.Serialize;
-using WelbeVel.Logger;
 
 namespace WelbeVel.PushNotificationRewards {
 	[Serializable]

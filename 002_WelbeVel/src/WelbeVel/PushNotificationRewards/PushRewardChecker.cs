@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using WelbeVel.Extensions;
 
 namespace WelbeVel.PushNotificationRewards {
 	public class PushRewardChecker : MonoBehaviour {

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using UnityEngine;
 using WelbeVel;
 using WelbeVel.Hub;
-using WelbeVel.Managers;
 using WelbeVel.Pirates.Enums;
 using WelbeVel.Serialize;
 using static WelbeVel.Quests.StoryQuestData;

@@ -1,7 +1,5 @@
 using System;
 using WelbeVel.Pirates.Enums;
-using WelbeVel.Logic;
-using WelbeVel.Multiplayer;
 using WelbeVel.Hub;
 
 namespace WelbeVel.Quests

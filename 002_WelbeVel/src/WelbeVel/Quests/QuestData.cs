@@ -1,8 +1,6 @@
 using MissionMap;
 using UnityEngine;
-using WelbeVel.PlayGames;
 using System;
-using WelbeVel.AnalyticsTracking.Quest;
 
 namespace WelbeVel.Quests
 {

@@ -1,11 +1,8 @@
 using System;
 using UnityEngine;
-using WelbeVel.PlayGames;
 using I2.Loc;
 using WelbeVel.UI;
-using WelbeVel.AnalyticsTracking;
 using WelbeVel.Utility;
-using WelbeVel.AnalyticsTracking.Quest;
 
 namespace WelbeVel.Quests
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using WelbeVel.AnalyticsTracking.Quest;
-using WelbeVel.PlayGames;
 
 namespace WelbeVel.Quests
 {

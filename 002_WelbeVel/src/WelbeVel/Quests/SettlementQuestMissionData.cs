@@ -3,7 +3,6 @@ using UnityEngine;
 using System;
 using MissionMap;
 using WelbeVel.UI;
-using WelbeVel.AnalyticsTracking.Quest;
 
 namespace WelbeVel.Quests
 {

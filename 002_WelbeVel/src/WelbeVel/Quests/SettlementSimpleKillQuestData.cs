@@ -1,7 +1,5 @@
-using WelbeVel.AnalyticsTracking.Quest;
 using System;
 using UnityEngine;
-using WelbeVel.PlayGames;
 using WelbeVel.Utility;
 
 namespace WelbeVel.Quests

@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 
 namespace WelbeVel.UI
 {
-    using Utils;
     using Analytics;
 
     /// <summary>

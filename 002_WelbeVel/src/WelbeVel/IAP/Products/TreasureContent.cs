@@ -1,5 +1,4 @@
 using UnityEngine;
-using BattleShip.UI;
 using WelbeVel.MiniGames.Treasury;
 using System.Collections.Generic;
 

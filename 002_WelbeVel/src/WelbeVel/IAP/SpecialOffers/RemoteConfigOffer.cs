@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using WelbeVel.Serialize;
-using WelbeVel.Utilities;
 using UnityEngine;
 using WelbeVel.RemoteConfig;
-using WelbeVel.Test;
 using WelbeVel.Analytics;
 using WelbeVel.IAP.Products;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using WelbeVel.UI;
 using WelbeVel.Serialize;
-using WelbeVel.Utilities;
 using UnityEngine.Purchasing;
 
 namespace WelbeVel.IAP.UI

@@ -12,6 +12,7 @@ namespace WelbeVel.Pirates.Enums
 		Portuguese	= 3,
 		Dutch		= 4,
 		British		= 5,
-		French		= 6
+		French		= 6,
+		Player		= 7
 	}
 }

@@ -63,7 +63,7 @@ public class MissionFinishUI : MonoBehaviour
 	public Transform Container;
 	public GameObject LootBar;
 
-	protected EnemyShipData curData;
+	protected MissionMap.EnemyShipData curData;
 	protected List<InventoryItem> rewards;
 	
 	protected List<InventorySlot> slots;

@@ -9,7 +9,6 @@ using WelbeVel.MiniGames.Treasury;
 using WelbeVel.Notification;
 using WelbeVel.Quests;
 using WelbeVel.Serialize;
-using static MissionMap;
 
 /// <summary>
 /// Class for handling NewGame button press
@@ -72,7 +71,7 @@ public class NewGame : MonoBehaviour
             StoryQuestProperties storyQuestLevelProperties = 
                 Singleton<Database>.Instance.StoryQuestline.StoryQuestLineProperties[Singleton<Account>.Instance.CurrentStoryQuestIndex];
 
-            PlayerData.CurrentEnemy = new EnemyShipData(storyQuestLevelProperties);
+            PlayerData.CurrentEnemy = new MissionMap.EnemyShipData(storyQuestLevelProperties);
             PlayerData.CurrentEnemy.StoryQuestEnemy = true;
 
             Singleton<LoadInScenes>.Instance.LoadGameplay();

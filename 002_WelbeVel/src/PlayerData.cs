@@ -20,8 +20,8 @@ public class PlayerData
 
     public static LocationID SettlementID = LocationID.None;
 
-    public static EnemyShipData CurrentEnemy;
-    public static EnemyShipData CurrentAlly;
+    public static MissionMap.EnemyShipData CurrentEnemy;
+    public static MissionMap.EnemyShipData CurrentAlly;
 
     private static Vector3 _mapLocation;
     private static Vector3 _mapRotation;

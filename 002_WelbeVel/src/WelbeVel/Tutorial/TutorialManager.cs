@@ -86,7 +86,7 @@ namespace WelbeVel.Tutorial
 
     public void GenerateEnemyData()
     {
-      PlayerData.CurrentEnemy = new EnemyShipData(1);
+      PlayerData.CurrentEnemy = new MissionMap.EnemyShipData(1);
       PlayerData.CurrentEnemy.SetTutorial();
     }
     public void CompleteGameplay()

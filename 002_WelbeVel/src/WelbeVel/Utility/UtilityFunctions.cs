@@ -67,7 +67,10 @@ namespace WelbeVel.Utility
 
         public static void ResetLocalRectTransform(RectTransform rectTransform)
         {
-            rectTransform.anchoredPosition3D = Vector3.zero;
+            rectTransform.anchoredPosition = Vector2.zero;
+            Vector3 localPosition = rectTransform.localPosition;
+            localPosition.z = 0f;
+            rectTransform.localPosition = localPosition;
             rectTransform.localRotation = Quaternion.identity;
             rectTransform.localScale = Vector3.one;
         }

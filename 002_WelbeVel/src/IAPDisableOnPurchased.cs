@@ -1,3 +1,5 @@
+using WelbeVel;
+using WelbeVel.IAP;
 using WelbeVel.UI;
 using UnityEngine;
 using UnityEngine.Events;

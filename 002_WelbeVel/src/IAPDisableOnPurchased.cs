@@ -1,10 +1,11 @@
+using WelbeVel;
+using WelbeVel.IAP;
 using WelbeVel.UI;
 using UnityEngine;
 using UnityEngine.Events;
 using WelbeVel.IAP.Products;
 using WelbeVel.IAP.UI;
 using WelbeVel.Serialize;
-using WelbeVel.Utilities;
 using UnityEngine.Purchasing;
 
 /// <summary>

@@ -71,7 +71,7 @@ namespace WelbeVel.Quests
         /// </summary>
         public static void SetAffinity(Factions factionType, float value)
         {
-            if (factionType == Factions.Player)
+            if (factionType == Factions.None)
                 return; //don't save Players affinity
 
             NationsSaveData saveData = GetNationsSaveData(factionType);
@@ -102,7 +102,7 @@ namespace WelbeVel.Quests
         }
         public static void AddAffinity(Factions factionType, float value)
         {
-            if (factionType == Factions.Player)
+            if (factionType == Factions.None)
                 return; //don't save Players affinity
 
             NationsSaveData saveData = GetNationsSaveData(factionType);

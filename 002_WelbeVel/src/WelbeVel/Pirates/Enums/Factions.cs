@@ -12,7 +12,6 @@ namespace WelbeVel.Pirates.Enums
 		Portuguese	= 3,
 		Dutch		= 4,
 		British		= 5,
-		French		= 6,
-		Player		= 7
+		French		= 6
 	}
 }

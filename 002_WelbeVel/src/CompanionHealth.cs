@@ -1,5 +1,4 @@
 using UnityEngine;
-using ArchadiaAssets.Navigation;
 using DG.Tweening;
 
 public class CompanionHealth : Health {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DoozyUI;
 
 public class DefaultMapIconUI : MapIconUI
 {

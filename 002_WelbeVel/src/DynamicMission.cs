@@ -6,9 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using WelbeVel.UI;
 using DG.Tweening;
-using Security;
 using UnityEngine.Purchasing;
-using Stores;
 using WelbeVel.RemoteConfig;
 using WelbeVel.Objectives;
 

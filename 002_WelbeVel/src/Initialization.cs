@@ -8,7 +8,6 @@ using Firebase;
 using System.Collections;
 using WelbeVel.Notifications;
 using WelbeVel.RemoteConfig;
-using NaughtyAttributes;
 
 public class Initialization : MonoBehaviour
 {

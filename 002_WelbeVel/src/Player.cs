@@ -6,7 +6,6 @@ using WelbeVel.Audio;
 using WelbeVel.Dialogs;
 using WelbeVel.Utility;
 using BehaviorDesigner.Runtime;
-using ZenmerexAssets;
 using System.Linq;
 
 public class Player : PlayerShip

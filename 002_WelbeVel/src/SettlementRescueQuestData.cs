@@ -1,7 +1,5 @@
 using UnityEngine;
 using MissionMap;
-using UnityStandardAssets.Vehicles.Car;
-using Pathfinding.RVO;
 using UnityEngine.SceneManagement;
 using MissionMap.MissionMapCore;
 using System;

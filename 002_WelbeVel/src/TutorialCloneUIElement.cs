@@ -1,4 +1,3 @@
-using DoozyUI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using WelbeVel.Hub;
 using WelbeVel.Quests;
-using Vectrosity;
 
 /*
 Displays and positions map icons according to item settings and distance from center of Rect Transform.

@@ -6,7 +6,6 @@ using WelbeVel.Pirates.XP;
 using WelbeVel.Prototyping;
 
 using UnityEngine.EventSystems;
-using UnityEngine.UI.Extensions;
 
 namespace WelbeVel.Prototyping
 {

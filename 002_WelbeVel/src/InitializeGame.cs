@@ -5,6 +5,7 @@ using WelbeVel.Cloud;
 using WelbeVel.IAP;
 using WelbeVel.IAP.Products;
 using WelbeVel.LoadingScreen;
+using WelbeVel.Notifications;
 using WelbeVel.Quests;
 using WelbeVel.RemoteConfig;
 

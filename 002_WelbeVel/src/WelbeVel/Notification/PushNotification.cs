@@ -18,7 +18,7 @@ namespace WelbeVel.Notification
 
         public static void ScheduleLocalNotification(string title, string body, TimeSpan waitTime)
         {
-            Notifications.ScheduleLocalNotification(DateTime.UtcNow.Add(waitTime), body, title);
+            Notifications.Notifications.ScheduleLocalNotification(DateTime.UtcNow.Add(waitTime), body, title);
         }
 
         public static int ScheduleLocalNotification(string message, TimeSpan waitTime, IconType iconType = IconType.DefaultIcon, bool forceNotification = false)
@@ -28,7 +28,7 @@ namespace WelbeVel.Notification
 
         public static void RemoveAllLocalNotifications()
         {
-            Notifications.RemoveAllLocalNotifications();
+            Notifications.Notifications.RemoveAllLocalNotifications();
         }
 
         public static void RemoveLocalNotifications(int id)

@@ -1,5 +1,4 @@
 using BehaviorDesigner.Runtime;
-using Search;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -40,7 +40,7 @@ namespace WelbeVel.UI
         public UnityEvent onBeginDrag;
         public UnityEvent onDrag;
         public UnityEvent onEndDrag;
-        public BoolEvent onInteractable;
+        public WelbeVel.Hub.BoolEvent onInteractable;
 
         public GameObject GameObject;
         public Transform Transform;

@@ -5,7 +5,6 @@ using WelbeVel;
 using WelbeVel.Audio;
 using WelbeVel.Utility;
 using BehaviorDesigner.Runtime;
-using ZenmerexAssets;
 using System.Linq;
 
 public class Player : PlayerShip

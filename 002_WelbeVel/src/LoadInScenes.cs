@@ -1,5 +1,4 @@
 using BehaviorDesigner.Runtime;
-using Search;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using GameSparks.Api;
 using GameSparks.Api.Messages;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
-using GameSparks.Api.Messages.MultiCast.RTMultiPlay;
 using WelbeVel.RemoteConfig;
 using WelbeVel.Quests;
 using System.Linq;

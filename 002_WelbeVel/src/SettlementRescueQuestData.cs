@@ -1,7 +1,6 @@
 using UnityEngine;
 using MissionMap;
 using UnityEngine.SceneManagement;
-using MissionMap.MissionMapCore;
 using System;
 using WelbeVel.Quests;
 using WelbeVel.UI;

@@ -1,5 +1,4 @@
 using BehaviorDesigner.Runtime.Tasks;
-using Tooltip = BehaviorDesigner.Runtime.Tasks.TooltipAttribute;
 using UnityEngine;
 
 namespace BehaviorDesigner.Runtime.Tasks

@@ -10,6 +10,9 @@ namespace UnityEngine
         /// <summary>Vertical field of view in degrees.</summary>
         public float fieldOfView { get; set; } = 60f;
 
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+
         /// <summary>Per-layer cull distances (32 entries); 0 means the far plane.</summary>
         public float[] layerCullDistances { get; set; } = new float[32];
 

@@ -26,6 +26,11 @@ namespace DG.Tweening
             return Run(Values.Vector3(() => target.position, v => target.position = snapping ? Round(v) : v, endValue, duration), target);
         }
 
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            return Run(Values.Vector3(() => target.localPosition, v => target.localPosition = snapping ? Round(v) : v, endValue, duration), target);
+        }
+
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
             return Run(Values.Vector3(() => target.localScale, v => target.localScale = v, endValue, duration), target);
@@ -85,6 +90,26 @@ namespace DG.Tweening
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
         {
             return Run(Values.Vector2(() => target.sizeDelta, v => target.sizeDelta = snapping ? new Vector2(Mathf.Round(v.x), Mathf.Round(v.y)) : v, endValue, duration), target);
+        }
+
+        /// <summary>Tweens the anchored position, with the local z as third value.</summary>
+        public static Tweener DOAnchorPos3D(this RectTransform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            return Run(Values.Vector3(() =>
+            {
+                Vector2 anchored = target.anchoredPosition;
+                return new Vector3(anchored.x, anchored.y, target.localPosition.z);
+            }, v =>
+            {
+                if (snapping)
+                {
+                    v = Round(v);
+                }
+                Vector3 local = target.localPosition;
+                local.z = v.z;
+                target.localPosition = local;
+                target.anchoredPosition = new Vector2(v.x, v.y);
+            }, endValue, duration), target);
         }
 
         public static Tweener DOFloat(this Material target, float endValue, string property, float duration)

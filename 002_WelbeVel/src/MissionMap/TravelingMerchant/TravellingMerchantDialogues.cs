@@ -1,3 +1,4 @@
+using DG.Tweening;
 using MissionMap.TravelingMerchant;
 using System;
 using UnityEngine;

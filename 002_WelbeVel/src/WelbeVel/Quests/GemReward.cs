@@ -1,3 +1,4 @@
+using DG.Tweening;
 using Firebase.Analytics;
 using I2.Loc;
 using System;

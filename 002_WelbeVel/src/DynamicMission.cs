@@ -7,7 +7,6 @@ using WelbeVel.UI;
 using DG.Tweening;
 using UnityEngine.Purchasing;
 using WelbeVel.RemoteConfig;
-using WelbeVel.Objectives;
 
 /// <summary>
 /// The mission class which varies depending on PlayerData.CurrentEnemy.
@@ -148,7 +147,7 @@ public class DynamicMission : Mission {
         {
             for (int j = 0; j < Objectives[i].ObjectiveConditionData.Count; j++)
             {
-                if (Objectives[i].ObjectiveConditionData[j].ConditionType == ObjectiveConditionType.Destroy)
+                if (Objectives[i].ObjectiveConditionData[j].ConditionType == ConditionType.DestroyTargets)
                 {
                     objectiveConditionData = Objectives[i].ObjectiveConditionData[j];
                 }

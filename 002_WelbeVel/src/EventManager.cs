@@ -6,7 +6,7 @@ using BehaviorDesigner.Runtime;
 /// Stores all the static events used in the game.
 /// Links all the listeners to event callers without them needing to know about the existence of each other.
 /// </summary>
-public class EventManager
+public partial class EventManager
 {
     /// <summary>
     /// Every raiser below checks for null first because invoking an event with no subscribers

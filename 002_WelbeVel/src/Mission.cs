@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DialogueData = WelbeVel.UI.DialogueText.DialogueData;
 using System;
 
 public class Mission : MonoBehaviour

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using Welbevel.Enums;
 using WelbeVel;
 using WelbeVel.Hub;
 using WelbeVel.Pirates.Enums;

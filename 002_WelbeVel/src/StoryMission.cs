@@ -59,7 +59,7 @@ public class StoryMission : Mission
         {
             for (int j = 0; j < Objectives[i].ObjectiveConditionData.Count; j++)
             {
-                if (Objectives[i].ObjectiveConditionData[j].ConditionType == MissionConditionType.Kills)
+                if (Objectives[i].ObjectiveConditionData[j].ConditionType == ConditionType.DestroyTargets)
                 {
                     killObjective = Objectives[i].ObjectiveConditionData[j];
                 }

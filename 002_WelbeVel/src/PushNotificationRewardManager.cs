@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using WelbeVel.Serialize;
 using Firebase.Analytics;
 using WelbeVel;
+using WelbeVel.PushNotificationRewards;
 
 /// <summary>
 /// Singleton that turns push message data into stored rewards; RewardData is static, so every

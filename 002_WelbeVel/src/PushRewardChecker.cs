@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using WelbeVel.PushNotificationRewards;
 
 /// <summary>
 /// Subscribes while enabled and checks at once, so rewards stored before it was enabled are not

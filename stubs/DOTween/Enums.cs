@@ -37,7 +37,6 @@ namespace DG.Tweening
     /// <summary>The space a path is followed in.</summary>
     public enum PathMode
     {
-        Ignore,
         Full3D
     }
 

@@ -1,7 +1,7 @@
 using GameSparks.RT;
 using System.Collections.Generic;
 
-public class MessageHandler {
+public partial class MessageHandler {
 
     /// <summary>
     /// Static registry shared by the whole game: one entry per opcode, created on first subscribe

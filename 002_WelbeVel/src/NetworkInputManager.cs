@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using WelbeVel.NetworkHub;
 using DaldeRio.Networking;
+using MessageType = MessageHandler.MessageType;
 
 /// <summary>
 /// Battle controls: special ability buttons with cooldowns, directional firing, and the mortar

@@ -7,6 +7,7 @@ using WelbeVel.NetworkHub;
 
 using GameSparks.RT;
 using DaldeRio.Networking;
+using MessageType = MessageHandler.MessageType;
 
 #pragma warning disable 0108 // name hiding warning
 /// <summary>

@@ -148,7 +148,7 @@ namespace DaldeRio.Networking
         /// <param name="player">Player that is spawning the object. If left null, self will be consider the owner.</param>
         public static GameObject NetworkInstantiate(GameObject prefab, Vector3 position, Quaternion rotation, NetworkPlayer player = null)
         {
-            if (NetworkGameHandler.Instance.gameState == NetworkGameHandler.GameState.Ready)
+            if (NetworkGameHandler.Instance.gameState == NetworkGameHandler.GameState.None)
             {
                 var _t = Instantiate<GameObject>(prefab, position, rotation);
                 var _n = _t.GetComponent<NetworkGameObject>();

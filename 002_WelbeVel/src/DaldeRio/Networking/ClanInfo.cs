@@ -1,0 +1,11 @@
+namespace DaldeRio.Networking
+{
+    /// <summary>
+    /// The answer to a clan info request.
+    /// </summary>
+    public class ClanInfo
+    {
+        public string clanId;
+        public string clanName;
+    }
+}

@@ -1,0 +1,252 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace DaldeRio.Networking
+{
+    /// <summary>
+    /// The part the game's transports share when no game server is reachable. The player signs in
+    /// as the device's local user; a match is a session that holds only that player, as peer 1.
+    /// Messages sent go nowhere and nothing arrives from peers, chat or clans; a player search finds
+    /// no one, as no other player is known.
+    /// </summary>
+    public abstract class LocalSessionTransport : ITransport
+    {
+        /// <summary>
+        /// The peer number a real-time session gives its first player.
+        /// </summary>
+        protected const string LocalPeerId = "1";
+
+        protected ITransportListener listener;
+        protected NetworkPlayer self;
+
+        private bool authorized;
+        private bool inRoom;
+        private string displayName;
+
+        public Action<string> onLogEvent { get; set; }
+
+        public virtual void Init(ITransportListener listener)
+        {
+            this.listener = listener;
+        }
+
+        public void Authorize(bool silent, Action<bool> mAuthCallback, string uid = "", AuthType authType = AuthType.Device)
+        {
+            authorized = true;
+            Log("Authorized as the local player (" + authType + ")");
+
+            if (listener != null)
+                listener.OnAuthenticated(authType, true);
+            if (mAuthCallback != null)
+                mAuthCallback(true);
+        }
+
+        public bool IsAuthorized()
+        {
+            return authorized;
+        }
+
+        public bool IsReady()
+        {
+            return authorized;
+        }
+
+        public NetworkPlayer GetSelf()
+        {
+            if (self == null)
+            {
+                string userId = Social.localUser != null ? Social.localUser.id : null;
+                self = CreatePlayer(LocalPeerId, displayName ?? LocalUserName(), string.IsNullOrEmpty(userId) ? LocalPeerId : userId);
+            }
+            return self;
+        }
+
+        protected abstract NetworkPlayer CreatePlayer(string peerId, string name, string globalUserId);
+
+        /// <summary>
+        /// The session holds only the local player, so that is the only participant found.
+        /// </summary>
+        public NetworkPlayer GetParticipant(string participantId)
+        {
+            NetworkPlayer player = GetSelf();
+            if (participantId == player.PeerId || participantId == player.GlobalUserId)
+                return player;
+            return null;
+        }
+
+        public List<NetworkPlayer> GetConnectedParticipants()
+        {
+            var players = new List<NetworkPlayer>();
+            if (inRoom)
+                players.Add(GetSelf());
+            return players;
+        }
+
+        public void CreateQuickGame(uint minOpponents, uint maxOpponents, uint variant, uint skillLevel)
+        {
+            OpenSession();
+        }
+
+        public void CreateQuickGame(string match, uint skillLevel)
+        {
+            OpenSession();
+        }
+
+        public void CreateWithInvitationScreen(uint minOpponents, uint maxOppponents, uint variant)
+        {
+            OpenSession();
+        }
+
+        /// <summary>
+        /// No one can be reached to invite.
+        /// </summary>
+        public void InvitePlayerToPrivateMatch(List<string> players, uint variant = 0u)
+        {
+            Log("No players can be invited: there is no game server");
+        }
+
+        /// <summary>
+        /// No invitation ever arrives, so there is none to accept.
+        /// </summary>
+        public void AcceptFromInbox()
+        {
+            Log("No invitations to accept");
+        }
+
+        public void AcceptInvitation(string invitationId)
+        {
+            Log("No invitation " + invitationId + " to accept");
+        }
+
+        public void HasInvitations(Action<bool> callback)
+        {
+            if (callback != null)
+                callback(false);
+        }
+
+        /// <summary>
+        /// Opens the session: its only member is the local player.
+        /// </summary>
+        protected virtual void OpenSession()
+        {
+            if (listener != null)
+                listener.OnRoomSetupProgress(100f);
+
+            inRoom = true;
+            if (listener != null)
+                listener.OnRoomConnected(true);
+        }
+
+        public void LeaveRoom()
+        {
+            if (!inRoom)
+                return;
+
+            inRoom = false;
+            if (listener != null)
+                listener.OnLeftRoom();
+        }
+
+        /// <summary>
+        /// No other peer is in the session and the sender does not receive its own messages.
+        /// </summary>
+        public void SendMessageToAll(bool isReliable, byte[] data)
+        {
+        }
+
+        public void SendMessageToPeer(int peerId, bool isReliable, byte[] data)
+        {
+        }
+
+        public void ChangeDisplayName(string newName)
+        {
+            displayName = newName;
+            if (self != null)
+                self.DisplayName = newName;
+        }
+
+        public void SendGlobalChatMessage(string message)
+        {
+        }
+
+        public void SendClanChatMessage(string message)
+        {
+        }
+
+        public void RequestLastGlobalChatMessages(int entryCount)
+        {
+        }
+
+        public void RequestLastClanChatMessages(int entryCount)
+        {
+        }
+
+        public void ClanCreate(string name) { LogNoServer("ClanCreate"); }
+
+        public void ClanDrop() { LogNoServer("ClanDrop"); }
+
+        public void ClanJoin(string clanId) { LogNoServer("ClanJoin"); }
+
+        public void ClanLeave() { LogNoServer("ClanLeave"); }
+
+        public void ClanApplicationApprove(string applicationId) { LogNoServer("ClanApplicationApprove"); }
+
+        public void ClanApplicationReject(string applicationId) { LogNoServer("ClanApplicationReject"); }
+
+        public void ClanSearch(string name) { LogNoServer("ClanSearch"); }
+
+        public void ClanInfo(string clanId = null) { LogNoServer("ClanInfo"); }
+
+        public void ClanInvite(string inviteeId) { LogNoServer("ClanInvite"); }
+
+        public void ClanKickMember(string memberId) { LogNoServer("ClanKickMember"); }
+
+        public void ClanInvitationList(string clanId = null, string inviteeId = null) { LogNoServer("ClanInvitationList"); }
+
+        public void ClanInvitationAccept(string invitationId) { LogNoServer("ClanInvitationAccept"); }
+
+        public void ClanInvitationDecline(string invitationId) { LogNoServer("ClanInvitationDecline"); }
+
+        public void ClanBattleInvitationCreate(string inviteeClanId) { LogNoServer("ClanBattleInvitationCreate"); }
+
+        public void ClanBattleInvitationCancel() { LogNoServer("ClanBattleInvitationCancel"); }
+
+        public void ClanBattleInvitationAccept(string invitationId) { LogNoServer("ClanBattleInvitationAccept"); }
+
+        public void ClanBattleInvitationReject(string invitationId) { LogNoServer("ClanBattleInvitationReject"); }
+
+        public void ClanBattleInvitationList() { LogNoServer("ClanBattleInvitationList"); }
+
+        public void ClanBattleJoin(string invitationId) { LogNoServer("ClanBattleJoin"); }
+
+        public void ClanBattleRequestScore() { LogNoServer("ClanBattleRequestScore"); }
+
+        /// <summary>
+        /// Answers at once: no other player is known, so the list is empty.
+        /// </summary>
+        public void SearchPlayers(string displayName)
+        {
+            NetworkEvents.PlayerListReceived(new SearchPlayersResult { searchedName = displayName });
+        }
+
+        private static string LocalUserName()
+        {
+            string name = Social.localUser != null ? Social.localUser.userName : null;
+            return string.IsNullOrEmpty(name) ? "Player" : name;
+        }
+
+        private void LogNoServer(string request)
+        {
+            Log(request + ": no game server to answer");
+        }
+
+        protected void Log(string message)
+        {
+            message = GetType().Name + ": " + message;
+            Debug.Log(message);
+            if (onLogEvent != null)
+                onLogEvent(message);
+        }
+    }
+}

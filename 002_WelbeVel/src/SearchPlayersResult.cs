@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The answer to a player search: the players whose display name matched.
+/// </summary>
+public class SearchPlayersResult
+{
+    public string searchedName;
+    public List<SearchPlayersItem> players = new List<SearchPlayersItem>();
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// An ally ship that a story mission spawns next to the player.
+/// </summary>
+public class StoryAlly : AllyShip
+{
+}

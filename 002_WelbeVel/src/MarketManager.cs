@@ -7,7 +7,7 @@ public class MarketManager
     /// <summary>
     /// Left null by the constructor; callers must assign it before use.
     /// </summary>
-    protected List<MarketInventoryItem> _marketInventoryItems;
+    protected List<InventoryItem> _marketInventoryItems;
 
     public MarketManager()
     {

@@ -23,7 +23,7 @@ namespace MissionMap.TravelingMerchant
             LevelBarAmount = 1f;
             Experience = 0;
 
-            Cargo = new WelbeVel.InventoryItem[0];
+            Cargo = new InventoryItem[0];
         }
     }
 }

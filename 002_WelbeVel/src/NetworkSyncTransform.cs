@@ -143,7 +143,7 @@ public class NetworkSyncTransform : PlayerController
             Vector3 position = _transform.position;
             _transform.position = Vector3.Lerp(position, new Vector3(targetPosition.x, position.y, targetPosition.z), t);
             Vector3 euler = _transform.localEulerAngles;
-            _transform.localEulerAngles = new Vector3(euler.x, Mathf.LerpAngle(euler.y, targetYaw, t), euler.z);
+            _transform.localEulerAngles = new Vector3(euler.x, LerpDegrees(euler.y, targetYaw, t), euler.z);
         }
     }
 
@@ -167,5 +167,14 @@ public class NetworkSyncTransform : PlayerController
         if (!string.IsNullOrEmpty(syncId))
             MessageHandler.UnsubscribeFromPlayerMessages(MessageConstants.SYNCTRANSFORM, syncId, OnSync);
         syncId = null;
+    }
+
+    /// <summary>
+    /// Moves angle a toward angle b by t of the shorter way round, in degrees.
+    /// </summary>
+    private static float LerpDegrees(float a, float b, float t)
+    {
+        float delta = ((b - a) % 360f + 540f) % 360f - 180f;
+        return a + delta * t;
     }
 }

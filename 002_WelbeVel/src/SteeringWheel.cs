@@ -31,7 +31,8 @@ public class SteeringWheel : MonoBehaviour, IPointerDownHandler, IDragHandler, I
         }
 
         // Screen angles grow anticlockwise; turning the wheel clockwise steers right.
-        float delta = -Vector2.SignedAngle(lastDirection, direction);
+        float delta = -(Mathf.Atan2(direction.y, direction.x) - Mathf.Atan2(lastDirection.y, lastDirection.x)) * Mathf.Rad2Deg;
+        delta = (delta % 360f + 540f) % 360f - 180f;
         lastDirection = direction;
         SetAngle(angle + delta);
     }

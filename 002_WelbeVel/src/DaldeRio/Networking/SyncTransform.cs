@@ -129,9 +129,9 @@ namespace DaldeRio.Networking
 
             Vector3 newPosition = Vector3.Lerp(position, targetPosition, t);
             Vector3 newEuler = new Vector3(
-                Mathf.LerpAngle(euler.x, targetEuler.x, t),
-                Mathf.LerpAngle(euler.y, targetEuler.y, t),
-                Mathf.LerpAngle(euler.z, targetEuler.z, t));
+                LerpDegrees(euler.x, targetEuler.x, t),
+                LerpDegrees(euler.y, targetEuler.y, t),
+                LerpDegrees(euler.z, targetEuler.z, t));
 
             if (world)
             {
@@ -167,6 +167,15 @@ namespace DaldeRio.Networking
             float y = SyncsY ? reader.ReadFloat() : current.y;
             float z = SyncsZ ? reader.ReadFloat() : current.z;
             return new Vector3(x, y, z);
+        }
+
+        /// <summary>
+        /// Moves angle a toward angle b by t of the shorter way round, in degrees.
+        /// </summary>
+        private static float LerpDegrees(float a, float b, float t)
+        {
+            float delta = ((b - a) % 360f + 540f) % 360f - 180f;
+            return a + delta * t;
         }
     }
 }

@@ -1,0 +1,58 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace WelbeVel.Equipment
+{
+    /// <summary>
+    /// One equipment slot on the ship screen: shows the item it holds, can be marked as a
+    /// comparison target and dimmed as a preview. Belongs to an ItemSlotGroup.
+    /// </summary>
+    public partial class ItemSlot : MonoBehaviour
+    {
+        public Image Icon;
+
+        /// <summary>
+        /// The item in the slot; null or an empty item when the slot is empty.
+        /// </summary>
+        public ItemData CurItem { get; protected set; }
+
+        /// <summary>
+        /// Whether the slot can take the item being offered.
+        /// </summary>
+        protected bool isCompatible = true;
+
+        /// <summary>
+        /// Whether the slot is shown as a preview.
+        /// </summary>
+        protected bool isPreview;
+
+        protected virtual void Awake()
+        {
+            if (Icon == null)
+                Icon = GetComponent<Image>();
+        }
+
+        public virtual void UpdateItem(ItemData item)
+        {
+            CurItem = item;
+            if (Icon != null)
+            {
+                bool hasItem = item != null && !item.IsEmpty;
+                Icon.sprite = hasItem ? item.Icon : null;
+                Icon.enabled = hasItem && item.Icon != null;
+            }
+        }
+
+        /// <summary>
+        /// Shows (state true) or hides how item compares with the slot's own item.
+        /// </summary>
+        public virtual void SetComparison(bool state, ItemData item)
+        {
+        }
+
+        public virtual void TogglePreview(bool state, bool active)
+        {
+            isPreview = state;
+        }
+    }
+}

@@ -1,3 +1,4 @@
+using WelbeVel.Equipment;
 /// <summary>
 /// Pooled list of item parts shown with PartScrollItem.
 /// </summary>

@@ -32,6 +32,23 @@ namespace WelbeVel.Equipment
                 Icon = GetComponent<Image>();
         }
 
+        /// <summary>
+        /// Redraws the item, which may have changed while the slot was hidden.
+        /// </summary>
+        protected virtual void OnEnable()
+        {
+            UpdateItem(CurItem);
+        }
+
+        // Hooks for slots built on this one.
+        protected virtual void OnDisable()
+        {
+        }
+
+        protected virtual void OnDestroy()
+        {
+        }
+
         public virtual void UpdateItem(ItemData item)
         {
             CurItem = item;

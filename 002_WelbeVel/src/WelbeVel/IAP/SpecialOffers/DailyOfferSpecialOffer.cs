@@ -8,12 +8,6 @@ using WelbeVel.IAP.UI;
 
 namespace WelbeVel.IAP.SpecialOffers
 {
-    public enum ProductOrder
-    {
-        Fixed,
-        Random
-    }
-
     [Serializable]
     public class DailyOfferInfo
     {

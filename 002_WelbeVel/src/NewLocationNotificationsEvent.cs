@@ -1,5 +1,4 @@
 using DG.Tweening;
-using WelbeVel.Era2.UI;
 using MissionMap;
 using UnityEngine;
 

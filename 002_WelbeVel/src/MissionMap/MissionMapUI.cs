@@ -1,6 +1,5 @@
 using UnityEngine;
 using WelbeVel;
-using WelbeVel.Era2;
 using WelbeVel.Pirates;
 using WelbeVel.Quests;
 using WelbeVel.UI;

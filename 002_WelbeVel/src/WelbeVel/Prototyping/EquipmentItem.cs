@@ -1,6 +1,5 @@
 using UnityEngine;
 using WelbeVel.Prototyping;
-using SimpleJSON;
 using System;
 
 namespace WelbeVel.Prototyping

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using WelbeVel.Prototyping;
 using System.Linq;
-using SimpleJSON;
 
 namespace WelbeVel.Prototyping
 {

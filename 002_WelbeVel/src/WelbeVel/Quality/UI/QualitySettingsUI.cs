@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
 using WelbeVel.Audio;
 
 namespace WelbeVel.Quality.UI

@@ -13,6 +13,7 @@ namespace UnityEngine
         private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
         private readonly Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
         private readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+        private readonly Dictionary<string, Matrix4x4> m_Matrices = new Dictionary<string, Matrix4x4>();
 
         public Material(Shader shader)
         {
@@ -28,6 +29,7 @@ namespace UnityEngine
             m_Colors = new Dictionary<string, Color>(source.m_Colors);
             m_Vectors = new Dictionary<string, Vector4>(source.m_Vectors);
             m_Textures = new Dictionary<string, Texture>(source.m_Textures);
+            m_Matrices = new Dictionary<string, Matrix4x4>(source.m_Matrices);
         }
 
         public Shader shader { get; set; }
@@ -76,6 +78,19 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value)
         {
             m_Textures[name] = value;
+        }
+
+        /// <summary>Kept under "name_ST" with the offset, as Unity stores texture scale and offset.</summary>
+        public void SetTextureScale(string name, Vector2 value)
+        {
+            Vector4 st;
+            if (!m_Vectors.TryGetValue(name + "_ST", out st)) st = new Vector4(1f, 1f, 0f, 0f);
+            m_Vectors[name + "_ST"] = new Vector4(value.x, value.y, st.z, st.w);
+        }
+
+        public void SetMatrix(string name, Matrix4x4 value)
+        {
+            m_Matrices[name] = value;
         }
 
         public Texture GetTexture(string name)

@@ -26,6 +26,7 @@ namespace UnityEngine
     public partial class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
+        public Vector3 centerOfMass { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
         public bool isKinematic { get; set; }
@@ -129,6 +130,7 @@ namespace UnityEngine
 
     public partial class ConfigurableJoint : Joint
     {
+        public Vector3 anchor { get; set; }
     }
 
     public partial class Cloth : Component

@@ -10,6 +10,9 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
+        /// <summary>There is no mesh to measure: the bounds are the renderer's position with no size.</summary>
+        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+
         /// <summary>Index into LightmapSettings.lightmaps; -1 when the renderer has no lightmap.</summary>
         public int lightmapIndex { get; set; } = -1;
 

@@ -5,6 +5,9 @@ namespace UnityEngine.UI
     {
         private string m_Text = string.Empty;
 
+        public HorizontalWrapMode horizontalOverflow { get; set; }
+        public VerticalWrapMode verticalOverflow { get; set; }
+
         /// <summary>
         /// Null is kept as the empty string, as in Unity.
         /// </summary>

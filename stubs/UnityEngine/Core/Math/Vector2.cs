@@ -25,6 +25,8 @@ namespace UnityEngine
             }
         }
 
+        public void Normalize() { this = normalized; }
+
         public static float SqrMagnitude(Vector2 v) { return v.sqrMagnitude; }
         public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
 

@@ -25,6 +25,8 @@ namespace UnityEngine
         public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
         public Vector3 normalized { get { return Normalize(this); } }
 
+        public void Normalize() { this = Normalize(this); }
+
         public static Vector3 Normalize(Vector3 value)
         {
             float m = value.magnitude;

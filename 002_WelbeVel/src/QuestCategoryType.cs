@@ -5,6 +5,5 @@
 public enum QuestCategoryType
 {
     StoryQuests,
-    SideQuests,
-    SettlementQuests
+    SideQuests
 }

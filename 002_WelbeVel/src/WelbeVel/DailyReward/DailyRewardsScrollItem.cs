@@ -1,4 +1,3 @@
-using TaltaLor.SimpleUI;
 using DG.Tweening;
 using I2.Loc;
 using UnityEngine;

@@ -2,8 +2,6 @@ using System;
 using WelbeVel.GamerServices.DailyReward.Model;
 using WelbeVel.GamerServices.DailyReward.Service;
 using WelbeVel.GamerServices.DailyReward.View;
-using WelbeVel.GamerServices.LocalSave.Service;
-using WelbeVel.GamerServices.LocalSave;
 using WelbeVel.TimeTools;
 
 namespace WelbeVel.GamerServices.DailyReward.Controller

@@ -46,6 +46,7 @@ namespace MissionMap.TravelingMerchant
             {
                 var projectile = Singleton<Database>.Instance.GetProjectile(Type);
                 Singleton<Account>.Instance.AddAddAmmo(Type, Amount);
+                EventManager.AmmoBought(Type, Amount);
                 complete();
             }, fail);
         }

@@ -64,7 +64,7 @@ namespace WelbeVel.Serialize
         /// JSON of the value. typeNameHandling decides where type names are written, so that
         /// derived classes in lists come back as themselves.
         /// </summary>
-        public static string JsonSerializeToString(object objectInstance, TypeNameHandling typeNameHandling = TypeNameHandling.None)
+        public static string JsonSerializeToString(this object objectInstance, TypeNameHandling typeNameHandling = TypeNameHandling.None)
         {
             try
             {
@@ -80,7 +80,7 @@ namespace WelbeVel.Serialize
         /// <summary>
         /// Reads JSON written by JsonSerializeToString; pass the same typeNameHandling.
         /// </summary>
-        public static T JsonDeserializeFromString<T>(string objectData, TypeNameHandling typeNameHandling = TypeNameHandling.None)
+        public static T JsonDeserializeFromString<T>(this string objectData, TypeNameHandling typeNameHandling = TypeNameHandling.None)
         {
             if (string.IsNullOrEmpty(objectData))
             {

@@ -1,6 +1,5 @@
 /// <summary>
-/// The groups of the quest log. StoryQuests holds the story quest and SideQuests the main quest;
-/// any other category lists the quests its QuestCategoryData supports.
+/// The groups of the quest log. StoryQuests holds the story quest and SideQuests the main quest.
 /// </summary>
 public enum QuestCategoryType
 {

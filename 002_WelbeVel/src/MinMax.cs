@@ -13,6 +13,11 @@ public class MinMax
         return Mathf.Lerp(Min, Max, a);
     }
 
+    public float LerpAngle(float a)
+    {
+        return Mathf.LerpAngle(Min, Max, a);
+    }
+
     /// <summary>
     /// Runs from Max to Min, with a clamped to 0..1. With Min 2 and Max 10, a of 0.25 gives 8.
     /// </summary>

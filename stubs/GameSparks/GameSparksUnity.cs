@@ -5,6 +5,17 @@ using UnityEngine;
 public partial class GameSparksUnity : MonoBehaviour
 {
     public GameSparksSettings settings;
+
+    /// <summary>The id the server would know this device by: the device's advertising id.</summary>
+    public string DeviceID
+    {
+        get
+        {
+            string id = string.Empty;
+            Application.RequestAdvertisingIdentifierAsync((advertisingId, trackingEnabled, error) => id = advertisingId);
+            return id;
+        }
+    }
 }
 
 /// <summary>The project's GameSparks settings asset; this stand-in holds none.</summary>

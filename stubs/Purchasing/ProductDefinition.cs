@@ -47,5 +47,8 @@ namespace UnityEngine.Purchasing
         public string localizedTitle { get; private set; }
         public string localizedDescription { get; private set; }
         public decimal localizedPrice { get; private set; }
+
+        /// <summary>No store answers here, so there is no currency.</summary>
+        public string isoCurrencyCode { get { return string.Empty; } }
     }
 }

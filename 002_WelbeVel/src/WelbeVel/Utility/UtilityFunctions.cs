@@ -40,7 +40,7 @@ namespace WelbeVel.Utility
         /// Puts go and everything under it on layer. Objects on ignoreLayer keep their layer
         /// (-1 ignores none); their children are still set.
         /// </summary>
-        public static void SetLayerRecursively(GameObject go, int layer, int ignoreLayer = -1)
+        public static void SetLayerRecursively(this GameObject go, int layer, int ignoreLayer = -1)
         {
             if (go == null)
             {
@@ -58,14 +58,14 @@ namespace WelbeVel.Utility
             }
         }
 
-        public static void ResetLocalTransform(Transform transform)
+        public static void ResetLocalTransform(this Transform transform)
         {
             transform.localPosition = Vector3.zero;
             transform.localRotation = Quaternion.identity;
             transform.localScale = Vector3.one;
         }
 
-        public static void ResetLocalRectTransform(RectTransform rectTransform)
+        public static void ResetLocalRectTransform(this RectTransform rectTransform)
         {
             rectTransform.anchoredPosition = Vector2.zero;
             Vector3 localPosition = rectTransform.localPosition;
@@ -73,6 +73,32 @@ namespace WelbeVel.Utility
             rectTransform.localPosition = localPosition;
             rectTransform.localRotation = Quaternion.identity;
             rectTransform.localScale = Vector3.one;
+        }
+
+        public static void ResetTransform(this Transform transform)
+        {
+            ResetLocalTransform(transform);
+        }
+
+        /// <summary>
+        /// The first transform named name anywhere under parent, searching each level before the next.
+        /// </summary>
+        public static Transform FindDeepChild(this Transform parent, string name)
+        {
+            var queue = new System.Collections.Generic.Queue<Transform>();
+            queue.Enqueue(parent);
+            while (queue.Count > 0)
+            {
+                foreach (Transform child in queue.Dequeue())
+                {
+                    if (child.name == name)
+                    {
+                        return child;
+                    }
+                    queue.Enqueue(child);
+                }
+            }
+            return null;
         }
 
         public static int TwoToThePowerOf(int power)

@@ -327,10 +327,10 @@ public static class SecurePlayerPrefs
 						SetFloatLocal(value.Key, CloudDatabase.GetFloat(value.Key, 0));
 						break;
 					case DataType.Int:
-						SetIntLocal(value.Key, CloudDatabase.GetInt(value.Key));
+						SetIntLocal(value.Key, CloudDatabase.GetInt(value.Key, 0));
 						break;
 					case DataType.String:
-						SetStringLocal(value.Key, CloudDatabase.GetString(value.Key));
+						SetStringLocal(value.Key, CloudDatabase.GetString(value.Key, string.Empty));
 						break;
 					case DataType.Boolean:
 						break;

@@ -4,8 +4,9 @@ namespace WelbeVel.Prototyping
 	public enum ItemRarity
 	{
 		/// <summary>
-		/// Rising numbers allow numeric rarity comparison; zero has no member.
+		/// Rising numbers allow numeric rarity comparison; zero is an item whose rarity was never set.
 		/// </summary>
+		NotSet = 0,
 		Old = 1,
 		Common = 2,
 		Uncommon = 3,

@@ -42,6 +42,14 @@ namespace WelbeVel.Tools
             }
         }
 
+        /// <summary>
+        /// Reads as its value, so callers can use the property where a T is expected.
+        /// </summary>
+        public static implicit operator T(ObservableProperty<T> observable)
+        {
+            return observable.Property;
+        }
+
         public T HardSetProperty
         {
             set { _property = value; }

@@ -23,7 +23,7 @@ public class SpecialFireable : Fireable
         EventManager.OnSpecialUsed -= EventManager_OnSpecialUsed;
     }
 
-    void EventManager_OnSpecialUsed(SpecialType type, int amount)
+    void EventManager_OnSpecialUsed(SpecialType type)
     {
         if (type == SpecialPowerType)
         {
@@ -63,10 +63,10 @@ public class SpecialFireable : Fireable
         }
     }
 
-    protected override GameObject SpawnProjectile()
+    protected override Transform SpawnProjectile()
     {
-        GameObject g = EventManager.RequestSpawnProjectile(shell);
-        SetLayer(g);
+        Transform g = EventManager.RequestSpawnProjectile(shell);
+        SetLayer(g.gameObject);
         return g;
     }
 
@@ -97,7 +97,7 @@ public class SpecialFireable : Fireable
         UtilityFunctions.SetLayerRecursively(go, LayerMask.NameToLayer(name), -1);
     }
 
-    protected override bool CanAttack()
+    public override bool CanAttack()
     {
         return true;
     }

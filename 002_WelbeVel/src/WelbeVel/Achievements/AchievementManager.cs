@@ -223,8 +223,8 @@ namespace WelbeVel.Achievements
 				AchievementData achievementData = achievementsToRandomized[random];
 				// Removes every entry with the same condition type as the pick, the pick included,
 				// so the daily challenges are all of different kinds.
-				achievementsToRandomized.RemoveAll(a => a.GetAchievementCondition().GetType() == achievementData.GetAchievementCondition().GetType());
-				AchievementCondition achievementCondition = achievementData.GetNewAchievementCondition();
+				achievementsToRandomized.RemoveAll(a => a.GetAchievementCondition(0).GetType() == achievementData.GetAchievementCondition(0).GetType());
+				AchievementCondition achievementCondition = achievementData.GetNewAchievementCondition(0);
 				achievementCondition.IsDaily = true;
 				// UTC now plus 12 hours, in ticks. The literal 12 is used here rather than
 				// DailyResetTime, so changing that constant does not change this.
@@ -238,7 +238,7 @@ namespace WelbeVel.Achievements
 			AchievementData[] alwaysOnAchievements = Array.FindAll(DailyAchievementData, a => a != null && !a.CanBeRandomized);
 			foreach (var item in alwaysOnAchievements)
 			{
-				AchievementCondition achievementCondition = item.GetNewAchievementCondition();
+				AchievementCondition achievementCondition = item.GetNewAchievementCondition(0);
 				achievementCondition.IsDaily = true;
 				achievementCondition.DailyEndTime = ProtectedTime.GetUTCTime().AddHours(12).Ticks;
 				_dailyAchievementsCondition.Add(achievementCondition);
@@ -308,7 +308,7 @@ namespace WelbeVel.Achievements
 				if (achievement == null)
 				{
 					isNewAchievement = true;
-					achievement = data.GetNewAchievementCondition();
+					achievement = data.GetNewAchievementCondition(0);
 					if (achievement == null)
 					{
 						continue;

@@ -154,7 +154,7 @@ namespace WelbeVel.NetworkHub
 
         public void Authenticate()
         {
-            NetworkGameHandler.Instance.Authorize(true);
+            NetworkGameHandler.Instance.Authorize(true, null);
         }
 
         public void Save()

@@ -28,7 +28,7 @@ namespace WelbeVel.Prototyping
 				// level 1..199.
 				en.ItemTier = UnityEngine.Random.Range (1, 5);
 				en.Rarity = (ItemRarity) UnityEngine.Random.Range (1, 10);
-				en.Level = UnityEngine.Random.Range (1, 200);
+				en.CurrentLevel = UnityEngine.Random.Range (1, 200);
 				en.Slot = EquipmentSlot.Cannon;
 				en.DoUpdate ();
 				this.EquipItem (en);
@@ -39,7 +39,7 @@ namespace WelbeVel.Prototyping
 				EquipmentItem en = new EquipmentItem ();
 				en.ItemTier = UnityEngine.Random.Range (1, 5);
 				en.Rarity = (ItemRarity) UnityEngine.Random.Range (1, 10);
-				en.Level = UnityEngine.Random.Range (1, 200);
+				en.CurrentLevel = UnityEngine.Random.Range (1, 200);
 				en.Slot = EquipmentSlot.Hull;
 				en.DoUpdate ();
 				this.EquipItem (en);
@@ -49,7 +49,7 @@ namespace WelbeVel.Prototyping
 				EquipmentItem en = new EquipmentItem ();
 				en.ItemTier = UnityEngine.Random.Range (1, 5);
 				en.Rarity = (ItemRarity) UnityEngine.Random.Range (1, 10);
-				en.Level = UnityEngine.Random.Range (1, 200);
+				en.CurrentLevel = UnityEngine.Random.Range (1, 200);
 				en.Slot = EquipmentSlot.Sail;
 				en.DoUpdate ();
 				this.EquipItem (en);

@@ -512,7 +512,7 @@ namespace WelbeVel.Tutorial
             var quests = QuestManager.GetQuestsByLocationID(LocationID.Settlement_ClarenceTown);
             if (quests == null || quests.Length == 0)
             {
-                QuestManager.CreateQuest(QuestType.Deliver, ItemType.Lumber, LocationID.Settlement_ClarenceTown, 5, 160);
+                QuestManager.CreateQuest(QuestType.Deliver, ItemType.Lumber, LocationID.Settlement_ClarenceTown, 5, 160, ItemType.GoldCoins, 0, InventoryType.ShipInventory);
             }
         }
 

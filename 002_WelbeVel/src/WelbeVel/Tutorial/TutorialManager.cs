@@ -146,7 +146,7 @@ namespace WelbeVel.Tutorial
 			// add duplicates. Its quantity matches the lumber topped up above.
 			Quest[] quests = QuestManager.GetQuestsByLocationID(LocationID.Settlement_ClarenceTown);
 			if(quests == null || quests.Length == 0)
-				QuestManager.CreateQuest(QuestType.Deliver, ItemType.Lumber, LocationID.Settlement_ClarenceTown, (uint)Mathf.FloorToInt(lumberAmount), 160);
+				QuestManager.CreateQuest(QuestType.Deliver, ItemType.Lumber, LocationID.Settlement_ClarenceTown, (uint)Mathf.FloorToInt(lumberAmount), 160, ItemType.GoldCoins, 0, InventoryType.ShipInventory);
 		}
 
 		public void SetHub()

@@ -15,7 +15,7 @@ namespace WelbeVel.IAP.Products
             data.SetActive(24d);
             GemMineSaveData.Save(data);
             // The event fires only after the mine data is saved.
-            WelbeVel.Hub.HubEvents.GemMineActivated();
+            HubEvents.GemMineActivated();
 
             GemMineTreasureSaveData data2 = GemMineTreasureSaveData.Load();
             data2.ResetTime();

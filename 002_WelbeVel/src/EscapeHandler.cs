@@ -6,7 +6,7 @@ using WelbeVel;
 /// Sends the Escape key to the callback with the lowest priority number. Only that one callback
 /// runs per press.
 /// </summary>
-public class EscapeHandler : Singleton<EscapeHandler> {
+public partial class EscapeHandler : Singleton<EscapeHandler> {
 
     protected override bool _dontDestroyOnLoad { get { return false;  }}
 

@@ -23,6 +23,11 @@ namespace WelbeVel.Garage
         public MenuBaseData MenuData { get; set; }
 
         /// <summary>
+        /// Set while the tutorial walks the player through the shipyard.
+        /// </summary>
+        public bool IsTutorial;
+
+        /// <summary>
         /// The shipyard's price factors at its current level, or null without menu data.
         /// </summary>
         public ShipyardData ShipyardData

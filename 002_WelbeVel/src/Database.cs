@@ -13,7 +13,7 @@ using WelbeVel.Utility;
 using Pirates = WelbeVel.Pirates;
 using Flag = Database.Flag;
 
-public class Database : Singleton<Database> {
+public partial class Database : Singleton<Database> {
 
     [Serializable]
     public abstract class DBItem {

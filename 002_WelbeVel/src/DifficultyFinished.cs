@@ -41,7 +41,7 @@ public class DifficultyFinished : MonoBehaviour
         EventManager.SetDifficulty(Mathf.Min(Singleton<LoadInScenes>.Instance.Difficulty + 1, 2));
         // Mission 3 is used as the entry mission for the new difficulty.
         EventManager.SetMission(3);
-        EventManager.LoadNextMission();
+        Singleton<LoadInScenes>.Instance.LoadGameplay();
     }
 
     public void LoadMissions()

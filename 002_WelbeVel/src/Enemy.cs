@@ -205,7 +205,7 @@ public class Enemy : EnemyShip
         {
             // Sinking this ship changes nation affinity by the faction's reward, and the change is
             // saved straight away.
-            NationsManager.AddAffinity(NationsManager.GetRelationRewards(Faction));
+            NationsManager.AddAffinity(NationsManager.GetRelationRewards(Faction, false));
             NationsManager.Save();
         }
     }

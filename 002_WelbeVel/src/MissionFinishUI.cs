@@ -361,7 +361,7 @@ public class MissionFinishUI : MonoBehaviour
 					}
 				}
 
-				QuestManager.HandleProgression(curData.Faction);
+				QuestManager.HandleProgression(curData.Faction, 1);
 
 				AnalyticsManager.CreateEvent("Combat_Complete", "Level " + curData.Level);
 
@@ -379,7 +379,7 @@ public class MissionFinishUI : MonoBehaviour
 					PremiumGoldReward.CurrentAmountCount += Mathf.CeilToInt(reward * (float)1f * 1.5f);
 					
 					NormalXpReward.CurrentAmountCount += account.FinalXp((int)QuestManager.MainQuest.QuestData.Experience, false);
-					PremiumXpReward.CurrentAmountCount += account.FinalXp((int)QuestManager.MainQuest.QuestData.Experience);
+					PremiumXpReward.CurrentAmountCount += account.FinalXp((int)QuestManager.MainQuest.QuestData.Experience, true);
 
 					account.CurrentMainQuestIndex++;
 					HubEvents.QuestCompleted();
@@ -405,7 +405,7 @@ public class MissionFinishUI : MonoBehaviour
 					PremiumGoldReward.CurrentAmountCount += Mathf.CeilToInt(reward * (float) 1 * 1.5f);
 					
 					NormalXpReward.CurrentAmountCount += account.FinalXp((int)QuestManager.StoryQuest.QuestData.Experience, false);
-					PremiumXpReward.CurrentAmountCount += account.FinalXp((int)QuestManager.StoryQuest.QuestData.Experience);
+					PremiumXpReward.CurrentAmountCount += account.FinalXp((int)QuestManager.StoryQuest.QuestData.Experience, true);
 
 					account.CurrentStoryQuestIndex++;
 					HubEvents.QuestCompleted();
@@ -416,7 +416,7 @@ public class MissionFinishUI : MonoBehaviour
 					PlayerPrefs.SetInt("AskToRate", PlayerPrefs.GetInt("AskToRate", 0) + 1);
 					
 					NormalXpReward.CurrentAmountCount += account.FinalXp(curData.Experience, false);
-					PremiumXpReward.CurrentAmountCount += account.FinalXp(curData.Experience);
+					PremiumXpReward.CurrentAmountCount += account.FinalXp(curData.Experience, true);
 					
 					if (curData.GoldReward != null)
 					{

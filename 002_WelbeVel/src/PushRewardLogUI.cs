@@ -98,7 +98,7 @@ public class PushRewardLogUI : MonoBehaviour
             PushNotificationRewardManager.Save();
 
             NotificationLogUI.RemoveNotification(NotificationKey);
-            NotificationLogUI.instance.ShowLog(null, null);
+            NotificationLogUI.instance.ShowLog((NotificationItem)null, null);
 
             ClaimButton.Interactable = false;
         }

@@ -201,13 +201,14 @@ public class QuestLogUI : MonoBehaviour
             {
                 StoryQuestProperties storyQuestProperties = Database.Instance.StoryQuestline.StoryQuestLineProperties[Account.Instance.CurrentStoryQuestIndex];
                 // The level hint stays on while the player's level is at or below the required
-                // level. The same rule is repeated for the main quest.
+                // level. The same rule is repeated for the main quest. This version's
+                // QuestObjectiveUI has no level hint, so showLevel is not passed on.
                 if (storyQuestProperties.LevelRequired >= Account.Instance.Level)
                 {
                     showLevel = true;
                 }
             }
-            this.storyQuest.SetQuest(QuestManager.StoryQuest, false, showLevel: showLevel);
+            this.storyQuest.SetQuest(QuestManager.StoryQuest, false, false, false, false);
         }
         // This also runs when there is no story quest, and in that case SetQuestCategory hides the
         // row.
@@ -279,7 +280,7 @@ public class QuestLogUI : MonoBehaviour
             {
                 questObjectiveCache = questsUI[questIndex];
                 questObjectiveCache.GameObject.SetActive(true);
-                questObjectiveCache.SetQuest(quest);
+                questObjectiveCache.SetQuest(quest, false, false, false, false);
                 SetQuestCategory(questObjectiveCache);
                 ++questIndex;
             }
@@ -309,7 +310,7 @@ public class QuestLogUI : MonoBehaviour
                     showLevel = true;
                 }
             }
-            mainQuestUI.SetQuest(QuestManager.MainQuest, false, showLevel: showLevel);
+            mainQuestUI.SetQuest(QuestManager.MainQuest, false, false, false, false);
             
         }
         SetQuestCategory(mainQuestUI);
@@ -454,7 +455,7 @@ public class QuestLogUI : MonoBehaviour
                     }
                 }
 
-                mainQuestUI.SetQuest(QuestManager.MainQuest, showLevel: showLevel);
+                mainQuestUI.SetQuest(QuestManager.MainQuest, false, false, false, false);
                 mainQuestUI.GameObject.SetActive(true);
                 ReachLevelMainQuestText.gameObject.SetActive(false);
             }

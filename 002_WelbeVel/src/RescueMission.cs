@@ -77,7 +77,7 @@ public class RescueMission : DynamicMission
         Mission.MissionReward reward = new Mission.MissionReward();
         // Registers an empty title and description, with the same default reward for all three
         // tiers.
-        MissionEvents.RegisterMissionData(new Mission.MissionData(questName:title, questDescription:description, questNumber:MissionNumber, primaryMissionReward: reward, secondaryMissionReward: reward, bonusMissionReward: reward));
+        MissionEvents.RegisterMissionData(new Mission.MissionData(title, description, MissionNumber, reward, reward, reward));
 
         CurrentObjectiveIndex = 0;
         globalObjective = new GlobalMissionObjective(GlobalConditions);

@@ -16,7 +16,7 @@ public class RestartLevelAfterLostFocus : Singleton<RestartLevelAfterLostFocus> 
 		if( hasFocus ) {
 			// Reloads only after more than MaxMinutes away, never from the menu or while an ad
 			// video plays.
-			if ( _time.AddMinutes(MaxMinutes).Ticks < DateTime.UtcNow.Ticks && LoadInScenes.SceneState != SceneState.Menu && !VideoAdHandler.WachtingAd ) {
+			if ( _time.AddMinutes(MaxMinutes).Ticks < DateTime.UtcNow.Ticks && LoadInScenes.SceneState != SceneState.Hub && !VideoAdHandler.WachtingAd ) {
 				// Reset before loading so a second focus event does not trigger another reload.
 				_time = DateTime.UtcNow;
 				switch( LoadInScenes.SceneState )

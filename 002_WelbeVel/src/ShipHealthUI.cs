@@ -20,7 +20,7 @@ public class ShipHealthUI : MonoBehaviour
 
     private void Awake()
     {
-        shipHealthBar.fillAmount = PlayerData.GetHealthModifier();
+        shipHealthBar.fillAmount = PlayerData.GetHealthSaveData().Health;
 
         repairShipButton.onClick.AddListener(RepairClicked);
 
@@ -30,17 +30,17 @@ public class ShipHealthUI : MonoBehaviour
     private void OnEnable()
     {
         // Refreshes when the player switches ships, since health and repair cost are per ship.
-        Account.Instance.CurrentShipIndex.OnChanged += CheckHealth;
+        Account.Instance.CurrentShipId.OnChanged += CheckHealth;
     }
 
     private void OnDisable()
     {
-        Account.Instance.CurrentShipIndex.OnChanged -= CheckHealth;
+        Account.Instance.CurrentShipId.OnChanged -= CheckHealth;
     }
 
     private void CheckHealth()
     {
-        float health = PlayerData.GetHealthModifier();
+        float health = PlayerData.GetHealthSaveData().Health;
         shipHealthBar.fillAmount = health;
 
         if (health < 1f)
@@ -69,7 +69,7 @@ public class ShipHealthUI : MonoBehaviour
         // Health is restored only if the purchase succeeds.
         if (Account.Instance.PurchaseItem(repairCost, CurrencyType.HardCurrency))
         {
-            PlayerData.SetHealthModifier(1f);
+            PlayerData.SetHealth(1f);
 
             shipHealthBar.fillAmount = 1f;
             repairShipButton.gameObject.SetActive(false);

@@ -1,7 +1,7 @@
 public enum ShipType
 {
     /// <summary>
-    /// There is no None entry, so an unset ShipType reads as El_Gigante. Values run 0 to 29 in
+    /// There is no None entry, so an unset ShipType reads as El_Gigante. Values run 0 to 30 in
     /// declaration order.
     /// </summary>
     El_Gigante,
@@ -33,5 +33,6 @@ public enum ShipType
     Junk,
     Argus,
     SeaDevil,
-    SerketsCrypt
+    SerketsCrypt,
+    Chip_Hart
 }

@@ -64,7 +64,7 @@ public class StoryQuestAcceptUI : MonoBehaviour
         PlayerPrefs.Save();
 
         NotificationLogUI.RemoveNotification("startStoryQuest");
-        Quests.QuestManager.CheckStoryQuest();
+        WelbeVel.Quests.QuestManager.CheckStoryQuest();
         NotificationLogUI.instance.ShowAndHideNotificationItems(true);
     }
 }

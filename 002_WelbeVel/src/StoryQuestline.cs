@@ -21,4 +21,10 @@ public class StoryQuestline : ScriptableObject
     {
         return I2.Loc.ScriptLocalization.Get("Quests/" + ID.ToString() + "_Description");
     }
+
+    public string GetEnemyName(StoryQuestID ID)
+    {
+        // The story enemy's name is localised under the same key scheme, "Quests/<ID>_Enemy".
+        return I2.Loc.ScriptLocalization.Get("Quests/" + ID.ToString() + "_Enemy");
+    }
 }

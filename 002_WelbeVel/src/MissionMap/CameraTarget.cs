@@ -7,6 +7,10 @@ namespace MissionMap
 	{
 		Player,
 		Free,
-		MoveToTarget
+		MoveToTarget,
+		// The camera looks over the map; the player marker is hidden.
+		World,
+		// The camera follows the enemy the player has targeted.
+		Enemy
 	}
 }

@@ -337,7 +337,7 @@ namespace MissionMap
 
             // A hostile ship pursues only if it is granted a pursuing-enemy slot. AlwaysPersue
             // skips both the relation check and the slot request.
-            if (AlwaysPersue || (relations == RelationType.Hostile && MissionMapEvents.RequestPersuingEnemy()))
+            if (AlwaysPersue || (relations == RelationType.HostileTo && MissionMapEvents.RequestPersuingEnemy()))
             {
                 persueIcon.enabled = true;
                 persueIcon.color = idleColor;

@@ -377,7 +377,7 @@ namespace MissionMap
             }
 
             // Handle quest progression.
-            WelbeVel.Quests.QuestManager.HandleProgression(Faction);
+            WelbeVel.Quests.QuestManager.HandleProgression(Faction, 1);
 
             if (GoldReward != null)
             {

@@ -835,7 +835,7 @@ namespace MissionMap {
 			for (int i = 0; i < mapLocations.Length; i++) {
 				// Every qualifying port is targeted in turn, so the last match in the array ends
 				// up as the target.
-				if (mapLocations[i].newLoc != null && mapLocations[i].newLoc.LocationType == Database.SettlementType.Port && !(mapLocations[i] is SettlementMissionMapLocation))
+				if (mapLocations[i].newLoc != null && mapLocations[i].newLoc.LocationType == LocationType.Hub && !(mapLocations[i] is SettlementMissionMapLocation))
 					SetLocationTarget(i);
 			}
 		}

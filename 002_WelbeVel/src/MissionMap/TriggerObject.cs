@@ -35,6 +35,17 @@ namespace MissionMap
 
         public List<TriggerCollision> Collisions = new List<TriggerCollision>();
 
+        /// <summary>
+        /// True while no other zone overlaps this one.
+        /// </summary>
+        public bool IsEmpty
+        {
+            get
+            {
+                return Collisions.Count == 0;
+            }
+        }
+
         public float Radius
         {
             get

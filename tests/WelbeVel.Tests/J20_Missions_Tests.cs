@@ -1,0 +1,134 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace WelbeVel.Tests
+{
+    public class J20_Missions_Tests : GameTest
+    {
+        /// <summary>A mission as a scene holds it: the objectives list is what the inspector fills.</summary>
+        private class SceneMission : Mission
+        {
+            public void SetObjectives(params MissionObjective[] objectives)
+            {
+                Objectives = new List<MissionObjective>(objectives);
+            }
+        }
+
+        private static MissionObjective TimeLimit(float seconds, bool successOnZero)
+        {
+            return new MissionObjective
+            {
+                ObjectiveConditionData = new List<ObjectiveConditionData>
+                {
+                    new ObjectiveConditionData { ConditionType = ConditionType.TimeLimit, TimeLimit = seconds, SuccessOnZero = successOnZero }
+                }
+            };
+        }
+
+        private static SceneMission StartMission(params MissionObjective[] objectives)
+        {
+            var go = new GameObject("Mission");
+            go.SetActive(false);
+            SceneMission mission = go.AddComponent<SceneMission>();
+            mission.SetObjectives(objectives);
+            go.SetActive(true);
+            return mission;
+        }
+
+        [Fact]
+        public void MissionRunsItsObjectivesInOrderAndCompletesOnce()
+        {
+            int objectivesDone = 0, completed = 0, defeats = 0;
+            EventManager.Event onObjective = () => objectivesDone++;
+            EventManager.Event onComplete = () => completed++;
+            EventManager.GenericDelegate<System.Action> onDefeat = cb => defeats++;
+            MissionEvents.OnObjectiveComplete += onObjective;
+            EventManager.OnPreMissionComplete += onComplete;
+            EventManager.OnShowDefeatAnimation += onDefeat;
+            try
+            {
+                SceneMission mission = StartMission(TimeLimit(1f, true), TimeLimit(2f, true));
+                FrameLoop.Step();
+                Assert.True(mission.IsActive);
+                Assert.Equal(0, mission.CurrentObjectiveIndex);
+
+                FrameLoop.Run(40);
+                Assert.Equal(1, mission.CurrentObjectiveIndex);
+                Assert.Equal(1, objectivesDone);
+                Assert.Equal(0, completed);
+
+                FrameLoop.Run(70);
+                Assert.False(mission.IsActive);
+                Assert.Null(mission.CurrentMissionObjective);
+                Assert.Equal(1, completed);
+
+                // A player death after the mission ended no longer fails it.
+                EventManager.PlayerKilled();
+                FrameLoop.Run(30);
+                Assert.Equal(0, defeats);
+                Assert.Equal(1, completed);
+            }
+            finally
+            {
+                MissionEvents.OnObjectiveComplete -= onObjective;
+                EventManager.OnPreMissionComplete -= onComplete;
+                EventManager.OnShowDefeatAnimation -= onDefeat;
+            }
+        }
+
+        [Fact]
+        public void RunningOutOfTimeOrLosingTheShipFailsTheMissionOnce()
+        {
+            int completed = 0, defeats = 0;
+            EventManager.Event onComplete = () => completed++;
+            EventManager.GenericDelegate<System.Action> onDefeat = cb => defeats++;
+            EventManager.OnPreMissionComplete += onComplete;
+            EventManager.OnShowDefeatAnimation += onDefeat;
+            try
+            {
+                SceneMission timed = StartMission(TimeLimit(1f, false), TimeLimit(1f, true));
+                FrameLoop.Run(45);
+                Assert.False(timed.IsActive);
+                Assert.Equal(0, timed.CurrentObjectiveIndex);
+                Assert.Equal(1, defeats);
+
+                Object.Destroy(timed.gameObject);
+                SceneMission sunk = StartMission(TimeLimit(60f, true));
+                FrameLoop.Step();
+                EventManager.PlayerKilled();
+                EventManager.PlayerKilled();
+                FrameLoop.Run(5);
+                Assert.False(sunk.IsActive);
+                Assert.Equal(2, defeats);
+                Assert.Equal(0, completed);
+            }
+            finally
+            {
+                EventManager.OnPreMissionComplete -= onComplete;
+                EventManager.OnShowDefeatAnimation -= onDefeat;
+            }
+        }
+
+        [Theory]
+        [InlineData(0, 4u, 4)]
+        [InlineData(1, 3u, 3)]
+        [InlineData(2, 4u, 6)]
+        public void HarderDifficultiesAskForAQuarterMoreTargetsEachStep(int difficulty, uint required, int expected)
+        {
+            WelbeVel.Singleton<LoadInScenes>.Instance.Difficulty = difficulty;
+            var objective = new MissionObjective
+            {
+                ObjectiveConditionData = new List<ObjectiveConditionData>
+                {
+                    new ObjectiveConditionData { ConditionType = ConditionType.DestroyTargets, RequiredTargets = required }
+                }
+            };
+            var global = new GlobalMissionObjective(new List<ObjectiveConditionData>());
+
+            objective.Begin(ref global);
+
+            Assert.Equal(expected, objective.objectiveConditions[0].GetConditionAmount());
+        }
+    }
+}

@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using DaldeRio.Networking;
+using UnityEngine;
+using Xunit;
+
+namespace WelbeVel.Tests
+{
+    public class J33_Multiplayer_Tests : GameTest
+    {
+        private static NetworkGameHandler Handler()
+        {
+            Social.localUser.Authenticate(ok => { });
+            var go = new GameObject("NetworkGameHandler");
+            go.SetActive(false);
+            var handler = go.AddComponent<NetworkGameHandler>();
+            handler.transportType = NetworkGameHandler.TransportType.UNet;
+            go.SetActive(true);
+            FrameLoop.Step();
+            return handler;
+        }
+
+        [Fact]
+        public void QuickMatchOpensASessionWithOnlyThePlayerAndCancelLeavesIt()
+        {
+            var handler = Handler();
+            var menu = new GameObject("Menu").AddComponent<NetworkMenuHandler>();
+            FrameLoop.Step();
+            Assert.Same(handler, NetworkGameHandler.Instance);
+
+            NetworkPlayer found = null;
+            int allLeft = 0, left = 0;
+            var states = new List<NetworkGameHandler.GameState>();
+            Action<NetworkPlayer> onFound = p => found = p;
+            Action onAllLeft = () => allLeft++;
+            Action onLeft = () => left++;
+            Action<NetworkGameHandler.GameState> onState = s => states.Add(s);
+            NetworkEvents.OnMatchHasBeenFound += onFound;
+            NetworkEvents.OnAllLeft += onAllLeft;
+            NetworkEvents.OnPlayerLeftTheMatch += onLeft;
+            NetworkGameHandler.OnStateChanged += onState;
+            try
+            {
+                menu.StartMatchMaking(1, 0);
+                Assert.Equal(NetworkGameHandler.GameState.SettingUp, handler.gameState);
+                Assert.True(NetworkGameHandler.IsConnected);
+                Assert.Same(handler.GetSelf(), found);
+                Assert.True(found.IsOurself);
+                Assert.Equal(0, handler.GetSelfIndex());
+
+                // No opponent is in the session, so any departure leaves the player alone.
+                handler.OnPeersDisconnected(new[] { "2" });
+                Assert.Equal(1, allLeft);
+
+                menu.CancelMatchMaking();
+                Assert.Equal(NetworkGameHandler.GameState.Aborted, handler.gameState);
+                Assert.False(NetworkGameHandler.IsConnected);
+                Assert.Equal(1, left);
+                Assert.Equal(NetworkGameHandler.GameState.Aborted, states[states.Count - 1]);
+
+                // The menu is free again after the abort: a new search starts a new setup.
+                menu.StartMatchMaking(1, 0);
+                Assert.Equal(NetworkGameHandler.GameState.SettingUp, handler.gameState);
+            }
+            finally
+            {
+                NetworkEvents.OnMatchHasBeenFound -= onFound;
+                NetworkEvents.OnAllLeft -= onAllLeft;
+                NetworkEvents.OnPlayerLeftTheMatch -= onLeft;
+                NetworkGameHandler.OnStateChanged -= onState;
+            }
+        }
+
+        [Fact]
+        public void SpawnMessagesAreReadBackAndOnlyKnownParticipantsGetObjects()
+        {
+            var handler = Handler();
+            handler.CreateQuickGame(1, 0);
+
+            var prefab = new GameObject("Cannonball");
+            prefab.SetActive(false);
+            var objectsGo = new GameObject("NetworkGameObjects");
+            objectsGo.SetActive(false);
+            var objects = objectsGo.AddComponent<NetworkGameObjects>();
+            objects.networkPrefabs = new List<GameObject> { prefab };
+            objectsGo.SetActive(true);
+
+            var position = new Vector3(1.5f, -2f, 30f);
+            var rotation = Quaternion.Euler(0f, 90f, 0f);
+
+            // From a peer the session does not hold: the copy is refused.
+            handler.OnRealTimeMessageReceived(true, "2", new NetworkReader(NetworkGameObjects.GetSpawnMessage(prefab, "2_1", position, rotation)));
+            Assert.False(objects.CurrentlySpawnedObejcts.ContainsKey("2_1"));
+
+            // From the player's own peer id: ignored, the player already has its objects.
+            handler.OnRealTimeMessageReceived(true, handler.GetSelf().PeerId, new NetworkReader(NetworkGameObjects.GetSpawnMessage(prefab, "1_1", position, rotation)));
+            Assert.False(objects.CurrentlySpawnedObejcts.ContainsKey("1_1"));
+
+            // From the session's only participant named by its account id: spawned where the message says.
+            string account = handler.GetSelf().GlobalUserId;
+            handler.OnRealTimeMessageReceived(true, account, new NetworkReader(NetworkGameObjects.GetSpawnMessage(prefab, "x_9", position, rotation)));
+            var spawned = objects.CurrentlySpawnedObejcts["x_9"];
+            Assert.Same(handler.GetSelf(), spawned.Owner);
+            Assert.Equal(position, spawned.transform.position);
+            Assert.Equal(90f, spawned.transform.eulerAngles.y, 3);
+            Assert.True(spawned.gameObject.activeSelf);
+
+            // Built-in commands are consumed by the handler; other messages reach the subscribers.
+            var received = new List<byte>();
+            Action<string, NetworkReader> onMessage = (sender, reader) => received.Add(reader.Data[0]);
+            NetworkGameHandler.OnMessageReceived += onMessage;
+            handler.OnRealTimeMessageReceived(true, "2", new NetworkReader(new byte[] { MessageConstants.REQUESTSYNC }));
+            handler.OnRealTimeMessageReceived(true, "2", new NetworkReader(new byte[] { MessageConstants.SCORESUPDATE }));
+            NetworkGameHandler.OnMessageReceived -= onMessage;
+            Assert.Equal(new[] { MessageConstants.SCORESUPDATE }, received);
+
+            // Quitting clears the match's objects while the handler is still there.
+            handler.Quit();
+            FrameLoop.Step();
+            Assert.Empty(objects.CurrentlySpawnedObejcts);
+        }
+
+        [Theory]
+        [InlineData(1500, new[] { 1500 }, new[] { 1f }, 1516)]
+        [InlineData(1500, new[] { 1500 }, new[] { 0f }, 1484)]
+        [InlineData(1500, new[] { 1500 }, new[] { 0.5f }, 1500)]
+        [InlineData(1500, new[] { 1900 }, new[] { 1f }, 1529)]
+        [InlineData(1500, new[] { 1500, 1500, 1500 }, new[] { 1f, 1f, 1f }, 1515)]
+        public void EloMovesByTheSurpriseOfTheResult(int player, int[] enemies, float[] positions, int expected)
+        {
+            var result = new Elo.MatchResult { PlayerElo = player, EnemyEloes = enemies, RelativePositionsToEnemies = positions };
+            Assert.Equal(expected, Elo.GetNewElo(result));
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using UnityEngine;
+using WelbeVel.UI;
+using Xunit;
+
+namespace WelbeVel.Tests
+{
+    public class J35_UIFramework_Tests : GameTest
+    {
+        [Fact]
+        public void EscapeRunsOnlyTheCallbackWithTheLowestPriority()
+        {
+            var calls = new List<string>();
+            var escape = EscapeHandler.Instance;
+            escape.Register(5, () => calls.Add("menu"));
+            escape.Register(1, () => calls.Add("popup"));
+            escape.Register(1, () => calls.Add("second popup"));
+            escape.Register(9, () => calls.Add("pause"));
+
+            InputSimulation.PressKey(KeyCode.Escape);
+            FrameLoop.Step();
+            FrameLoop.Step();
+            Assert.Equal(new[] { "popup" }, calls);
+
+            escape.UnRegister(1);
+            InputSimulation.PressKey(KeyCode.Escape);
+            FrameLoop.Step();
+            Assert.Equal(new[] { "popup", "menu" }, calls);
+
+            escape.UnRegister(5);
+            escape.UnRegister(9);
+            escape.HandleEscapePress();
+            Assert.Equal(2, calls.Count);
+        }
+
+        [Fact]
+        public void DialogueSplitsIntoSentencesAndKeepsRichTextTagsAtTheirPlaceInEachSentence()
+        {
+            var data = ScriptableObject.CreateInstance<DialogueData>();
+            data.Dialogues = new[]
+            {
+                new DialogueData.DialogueInfo { Character = "Nobody", Text = "Ahoy! Come <b>here</b> now." },
+                new DialogueData.DialogueInfo { Character = "Nobody", Text = "No <i>end", SentenceSplit = true },
+            };
+
+            Dialogue[] dialogues = data.ToDialogueSequence().Dialogues;
+
+            Assert.Equal(3, dialogues.Length);
+            Assert.Equal("Ahoy!", dialogues[0].Text);
+            Assert.Equal("Come <b>here</b> now.", dialogues[1].Text);
+            Assert.Equal("Come here now.", dialogues[1].NoRichText);
+            var bold = Assert.Single(dialogues[1].RichTextElement);
+            Assert.Equal("b", bold.Start.Name);
+            Assert.Equal(5, bold.Start.StartIndex);
+            Assert.Equal(dialogues[1].Text.IndexOf("</b>"), bold.End.StartIndex);
+
+            // No sentence end: the whole text is one dialogue; an unclosed tag is not an element.
+            Assert.Equal("No <i>end", dialogues[2].Text);
+            Assert.Empty(dialogues[2].RichTextElement);
+        }
+    }
+}

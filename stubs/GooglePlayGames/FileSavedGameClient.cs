@@ -170,7 +170,7 @@ namespace GooglePlayGames
         /// <summary>Removes the saved game's files.</summary>
         public void Delete(ISavedGameMetadata metadata)
         {
-            if (!platform.IsAuthenticated() || metadata == null || !ValidName(metadata.Filename))
+            if (!platform.IsAuthenticated() || metadata == null || !ValidName(metadata.Filename) || !Directory.Exists(Folder()))
             {
                 return;
             }

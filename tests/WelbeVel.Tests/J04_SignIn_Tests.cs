@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+using UnityEngine;
+using WelbeVel.UI;
+using WelbeVel.SocialPlatforms;
+using Xunit;
+
+namespace WelbeVel.Tests
+{
+    /// <summary>J04 Sign-in: Play Games sign-in and sign-out with the remembered prompt preference; the rating prompt.</summary>
+    public class J04_SignIn_Tests : GameTest
+    {
+        [Fact]
+        public void SignOut_StopsAutomaticSignIn_UntilThePlayerSignsInByHand()
+        {
+            // As the first scene sets the platform up.
+            PlayGamesPlatform.InitializeInstance(new PlayGamesClientConfiguration.Builder().EnableSavedGames().Build());
+            PlayGamesPlatform.Activate();
+            bool? result = null;
+            SocialManager.SignIn(false, ok => result = ok);
+            FrameLoop.Step();
+            Assert.True(result);
+            Assert.True(SocialManager.Authenticated);
+
+            SocialManager.SignOut();
+            Assert.False(SocialManager.Authenticated);
+            Assert.Equal(0, PlayerPrefs.GetInt("PromptGoogleLogin", 1));
+
+            result = null;
+            SocialManager.SignIn(true, ok => result = ok);
+            FrameLoop.Step();
+            Assert.False(result);
+            Assert.False(SocialManager.Authenticated);
+
+            SocialManager.SignIn(false, ok => result = ok);
+            FrameLoop.Step();
+            Assert.True(result);
+            Assert.True(SocialManager.Authenticated);
+            Assert.Equal(1, PlayerPrefs.GetInt("PromptGoogleLogin", 0));
+            SocialManager.SignOut();
+        }
+
+        [Fact]
+        public void RateScreen_NotNowPushesTheAskCountFurtherBackEachTime_AndRateStopsAsking()
+        {
+            var menus = new GameObject("MenuManager");
+            menus.SetActive(false);
+            var menuManager = menus.AddComponent<MenuManager>();
+            menuManager.Menus = new List<MenuInfo>();
+            menuManager.IgnoreStartupMenu = true;
+            menus.SetActive(true);
+
+            var go = new GameObject("RateScreen");
+            go.SetActive(false);
+            var rate = go.AddComponent<RateScreen>();
+            rate.RateScreenName = "RateMe";
+            rate.RateButton = new GameObject("RateButton");
+            go.SetActive(true);
+
+            rate.NotNow();
+            Assert.Equal(-3, PlayerPrefs.GetInt("AskToRate", 0));
+            rate.NotNow();
+            Assert.Equal(-6, PlayerPrefs.GetInt("AskToRate", 0));
+            Assert.Equal(0, PlayerPrefs.GetInt("NoRate", 0));
+
+            rate.Rate();
+            Assert.Equal(1, PlayerPrefs.GetInt("NoRate", 0));
+        }
+    }
+}

@@ -12,7 +12,8 @@ namespace WelbeVel.Tests
     {
         public J23_TreasureChests_Tests()
         {
-            SecurePlayerPrefs.DeleteAll();
+            // The saved values are cached in memory across tests: start this job's keys empty.
+            SecurePlayerPrefs.DeleteKey("TreasureChestData");
         }
 
         private static TreasureSceneLoaderUI MakeLoader()

@@ -11,7 +11,8 @@ namespace WelbeVel.Tests
     {
         public J24_DailyRewards_Tests()
         {
-            SecurePlayerPrefs.DeleteAll();
+            // The saved values are cached in memory across tests: start this job's keys empty.
+            SecurePlayerPrefs.DeleteKey("DailyRewardsSaveData");
         }
 
         public override void Dispose()

@@ -10,7 +10,9 @@ namespace WelbeVel.Tests
     {
         public J25_SpinTheWheel_Tests()
         {
-            SecurePlayerPrefs.DeleteAll();
+            // The saved values are cached in memory across tests: start this job's keys empty.
+            SecurePlayerPrefs.DeleteKey("SpinTheWheel_SpinCount");
+            SecurePlayerPrefs.DeleteKey("SpinTheWheel_IAPSpins");
         }
 
         private static T Make<T>(string name) where T : Component

@@ -15,7 +15,10 @@ namespace WelbeVel.Tests
     {
         public J26_GemMine_Tests()
         {
-            SecurePlayerPrefs.DeleteAll();
+            // The saved values are cached in memory across tests: start this job's keys empty.
+            SecurePlayerPrefs.DeleteKey("GemMineSaveData");
+            SecurePlayerPrefs.DeleteKey("GemMineCollectedGems");
+            SecurePlayerPrefs.DeleteKey("TestBuilding");
         }
 
         private static RectTransform Rect(string name, Transform parent = null)

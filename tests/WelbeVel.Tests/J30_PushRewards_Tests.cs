@@ -12,7 +12,8 @@ namespace WelbeVel.Tests
     {
         public J30_PushRewards_Tests()
         {
-            SecurePlayerPrefs.DeleteAll();
+            // The saved values are cached in memory across tests: start this job's keys empty.
+            SecurePlayerPrefs.DeleteKey("PushNotificationReward");
             // The pending list is a static cache; null makes the manager read it from the save again.
             PushNotificationRewardManager.RewardData = null;
         }

@@ -174,8 +174,9 @@ namespace GooglePlayGames
             {
                 return;
             }
-            File.Delete(DataPath(metadata.Filename));
-            File.Delete(MetaPath(metadata.Filename));
+            // A game never written has no folder yet: there is nothing to remove.
+            if (File.Exists(DataPath(metadata.Filename))) File.Delete(DataPath(metadata.Filename));
+            if (File.Exists(MetaPath(metadata.Filename))) File.Delete(MetaPath(metadata.Filename));
         }
     }
 }

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using MissionMap;
+using WelbeVel.Pirates.Enums;
+using WelbeVel.Quests;
+using Xunit;
+
+namespace WelbeVel.Tests
+{
+    public class J13_SeaMap_Tests : GameTest
+    {
+        [Fact]
+        public void Encounter_RollsNearThePlayerLevel_WithAFactionAFleetAndGoldApartFromCargo()
+        {
+            SecurePlayerPrefs.DeleteLocal();
+            for (int i = 0; i < 30; i++)
+            {
+                var enemy = new MissionMap.EnemyShipData(10);
+                Assert.InRange(enemy.Level, 7, 12);
+                Assert.NotEqual(Factions.None, enemy.Faction);
+                var fleet = QuestGenerator.GetEnemies(enemy.Level, false);
+                Assert.Equal(fleet[0], enemy.ShipType);
+                Assert.Equal(fleet.Count - 1, enemy.Adds == null ? 0 : enemy.Adds.Length);
+                Assert.DoesNotContain(enemy.Cargo, c => c.Type == ItemType.None);
+                Assert.Equal(RewardManager.GetExperienceFromCombatLevel(enemy.Level), enemy.Experience);
+            }
+        }
+
+        [Theory]
+        [InlineData(10, new[] { ShipType.La_Creole })]
+        [InlineData(22, new[] { ShipType.La_Creole, ShipType.HMS_Draver })]
+        [InlineData(30, new[] { ShipType.Santa_Sereia })]
+        [InlineData(100, new[] { ShipType.La_Estagon, ShipType.Santa_Sereia, ShipType.HMS_Draver })]
+        [InlineData(200, new[] { ShipType.HMS_Victory, ShipType.La_Estagon, ShipType.HMS_Draver })]
+        public void Fleet_SpendsTheLevelBudgetOnTheStrongestShipsFirst_AtMostThree(int level, ShipType[] expected)
+        {
+            Assert.Equal(new List<ShipType>(expected), QuestGenerator.GetEnemies(level, false));
+        }
+    }
+}

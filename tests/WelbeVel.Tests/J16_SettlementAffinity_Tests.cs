@@ -1,0 +1,65 @@
+using UnityEngine;
+using WelbeVel.Pirates.Enums;
+using WelbeVel.Quests;
+using WelbeVel.Serialize;
+using System.Collections.Generic;
+using Xunit;
+
+namespace WelbeVel.Tests
+{
+    public class J16_SettlementAffinity_Tests : GameTest
+    {
+        [Fact]
+        public void ClaimingAQuestWithFactionRewards_AppliesThemInOrderClampedAndSavesThem()
+        {
+            SecurePlayerPrefs.DeleteLocal();
+            QuestManager.Initialise();
+            // NationsManager keeps its list in memory for the process: set the starting values.
+            NationsManager.SetAffinity(Factions.British, 0.9f);
+            NationsManager.SetAffinity(Factions.French, 0.5f);
+            int changed = 0;
+            System.Action onChanged = () => changed++;
+            NationsManager.OnDataChanged += onChanged;
+            try
+            {
+                var data = new QuestData
+                {
+                    QuestType = QuestType.Kill, Amount = 1, FactionType = Factions.Pirate, RewardType = ItemType.GoldCoins,
+                    FactionRewards = new[]
+                    {
+                        new FactionReward { FactionType = Factions.British, value = 0.3f },
+                        new FactionReward { FactionType = Factions.British, value = -0.3f },
+                        new FactionReward { FactionType = Factions.French, value = -0.7f },
+                        new FactionReward { FactionType = Factions.None, value = 0.2f },
+                    }
+                };
+                var quest = QuestManager.CreateQuest(new Quest(data));
+                QuestManager.ClaimQuest(quest, Vector3.zero);
+            }
+            finally
+            {
+                NationsManager.OnDataChanged -= onChanged;
+            }
+
+            Assert.Equal(0.7f, NationsManager.GetAffinity(Factions.British), 4);
+            Assert.Equal(0f, NationsManager.GetAffinity(Factions.French), 4);
+            Assert.Null(NationsManager.GetNationsSaveData(Factions.None));
+            Assert.Equal(1, changed);
+            var saved = SerializeToString.XmlDeserializeFromString<List<NationsManager.NationsSaveData>>(SecurePlayerPrefs.GetString("NationsSaveData", string.Empty));
+            Assert.Equal(0.7f, saved.Find(n => n.FactionType == Factions.British).Affinity, 4);
+        }
+
+        [Theory]
+        [InlineData(0f, RelationType.AtWarWith, 0)]
+        [InlineData(0.39f, RelationType.HostileTo, 1)]
+        [InlineData(0.5f, RelationType.NeutralWith, 2)]
+        [InlineData(0.99f, RelationType.FriendsWith, 4)]
+        [InlineData(1f, RelationType.FriendsWith, -1)]
+        public void AffinityBands_GiveRelationAndRank(float affinity, RelationType relation, int rank)
+        {
+            Assert.Equal(relation, NationsManager.GetRelationshipType(affinity));
+            if (rank >= 0)
+                Assert.Equal(rank, NationsManager.GetRank(affinity));
+        }
+    }
+}

@@ -16,12 +16,12 @@ namespace WelbeVel.Tests
 
         public J05_Shop_Tests()
         {
-            SecurePlayerPrefs.DeleteLocal();
             gems = CatalogueIAPManager.Product<HardCurrencyProduct>("gems_small");
             gems.Amount = 100;
             manager = CatalogueIAPManager.Create(new IAPProduct[] { gems });
             manager.OnFail.AddListener((message, product) => { failMessage = message; failProduct = product; });
             manager.OnPurchase.AddListener(product => purchased = product);
+            Account.Instance.MadePurchase = false; // the saved flag outlives a test
         }
 
         [Fact]

@@ -9,11 +9,6 @@ namespace WelbeVel.Tests
 {
     public class J06_SpecialOffers_Tests : GameTest
     {
-        public J06_SpecialOffers_Tests()
-        {
-            SecurePlayerPrefs.DeleteLocal();
-        }
-
         private static SpecialOfferPlayerStats.IAPOffer Offer(string name, int hours)
         {
             return new SpecialOfferPlayerStats.IAPOffer { Name = name, CountDownHours = hours };
@@ -33,10 +28,10 @@ namespace WelbeVel.Tests
             offer.IAPOffersMid = new SpecialOfferPlayerStats.IAPOffer[0];
             offer.IAPOffersHigh = new SpecialOfferPlayerStats.IAPOffer[0];
             GlobalSpecialOffers.Subscribe(active, DateTime.UtcNow.AddHours(1));
-            CatalogueIAPManager.Create(new IAPProduct[] { activePack, pack }, new SpecialOfferBase[] { offer });
             SpecialOfferBase told = null;
             bool toldIsOffer = false;
             offer.OnNewOffer += (o, isOffer) => { told = o; toldIsOffer = isOffer; };
+            CatalogueIAPManager.Create(new IAPProduct[] { activePack, pack }, new SpecialOfferBase[] { offer });
 
             FrameLoop.Step(); // IAPManager.Update ticks the offer
 

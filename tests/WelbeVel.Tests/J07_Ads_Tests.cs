@@ -1,0 +1,80 @@
+using UnityEngine;
+using WelbeVel.Ads;
+using WelbeVel.SocialPlatforms;
+using WelbeVel.UI;
+using Xunit;
+
+namespace WelbeVel.Tests
+{
+    public class J07_Ads_Tests : GameTest
+    {
+        private static HeyzapHandler AdsHandler(bool preloadVideo)
+        {
+            var go = new GameObject("Ads");
+            go.SetActive(false);
+            var handler = go.AddComponent<HeyzapHandler>();
+            typeof(AAdsHandler).GetField("shouldPreloadRewardedVideo",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(handler, preloadVideo); // a serialized inspector field; no other way to set it
+            go.SetActive(true);
+            return handler;
+        }
+
+        private static UIButton FreeGoldButton(int amount)
+        {
+            new GameObject("Menus").AddComponent<MenuManager>(); // the scene's menu manager
+            var go = new GameObject("FreeGold");
+            go.SetActive(false);
+            var button = go.AddComponent<UIButton>();
+            button.onClick = new UnityEngine.Events.UnityEvent(); // serialized in the scene
+            var free = go.AddComponent<FreeMoneyButton>();
+            free.currencyType = CurrencyType.HardCurrency;
+            free.Amount = amount;
+            go.SetActive(true);
+            return button;
+        }
+
+        [Fact]
+        public void FreeGoldButton_PaysAfterTheRewardedVideo_AmountPlusFivePerLevel()
+        {
+            AdsHandler(true);
+            var button = FreeGoldButton(25);
+            FrameLoop.Step(); // Start preloads the rewarded video
+            Account.Instance.Level = 4;
+            int goldBefore = Account.Instance.HardCurrencyProperty.Property;
+
+            button.onClick.Invoke();
+
+            Assert.Equal(goldBefore + 45, Account.Instance.HardCurrencyProperty.Property);
+            Assert.False(AAdsHandler.Instance.IsRewardedVideoAvailable());
+        }
+
+        [Fact]
+        public void FreeGoldButton_WithNoVideoLoaded_PaysNothingAndLoadsOne()
+        {
+            AdsHandler(false);
+            var button = FreeGoldButton(25);
+            FrameLoop.Step();
+            int goldBefore = Account.Instance.HardCurrencyProperty.Property;
+
+            button.onClick.Invoke();
+
+            Assert.Equal(goldBefore, Account.Instance.HardCurrencyProperty.Property);
+            Assert.True(AAdsHandler.Instance.IsRewardedVideoAvailable());
+        }
+
+        [Theory]
+        [InlineData(0L, false, true)]
+        [InlineData(36000L, false, true)]
+        [InlineData(36001L, false, false)]
+        [InlineData(36001L, true, true)]
+        public void NoAds_UntilTenHoursOfPlayAndNeverAfterAPurchase(long gameTime, bool purchased, bool noAds)
+        {
+            // Saved stats outlive a test: brought to the given total.
+            PlayerStatsManager.Instance.IncrementStat("game_time", gameTime - PlayerStatsManager.Instance.GetStat("game_time"));
+            Account.Instance.MadePurchase = purchased;
+
+            Assert.Equal(noAds, Account.Instance.NoAds);
+        }
+    }
+}

@@ -174,8 +174,9 @@ namespace GooglePlayGames
             {
                 return;
             }
-            File.Delete(DataPath(metadata.Filename));
-            File.Delete(MetaPath(metadata.Filename));
+            // File.Delete throws when the folder is missing (nothing was ever saved under this player).
+            if (File.Exists(DataPath(metadata.Filename))) File.Delete(DataPath(metadata.Filename));
+            if (File.Exists(MetaPath(metadata.Filename))) File.Delete(MetaPath(metadata.Filename));
         }
     }
 }

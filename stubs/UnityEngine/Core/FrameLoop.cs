@@ -100,9 +100,13 @@ namespace UnityEngine
         public static void Reset()
         {
             Resetting?.Invoke();
-            foreach (GameObject go in gameObjects.ToArray())
+            // OnDestroy handlers may create objects (a singleton's Instance); later passes destroy those too.
+            for (int pass = 0; pass < 4 && gameObjects.Exists(g => !g.m_Destroyed); pass++)
             {
-                if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyNow(go);
+                foreach (GameObject go in gameObjects.ToArray())
+                {
+                    if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyNow(go);
+                }
             }
             gameObjects.Clear();
             behaviours.Clear();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +23,26 @@ namespace WelbeVel.Tests
             Directory.CreateDirectory(DataPath);
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
             FrameLoop.Reset();
+            ClearSaveState();
+        }
+
+        /// <summary>
+        /// The game keeps its save state in static fields of SecurePlayerPrefs and CloudDatabase (the loaded save,
+        /// load and save in progress), which a new process starts empty. The game has no call that empties them,
+        /// so each test sets them back to those start values, as a fresh start of the game would find them.
+        /// </summary>
+        private static void ClearSaveState()
+        {
+            foreach (Type type in new[] { typeof(SecurePlayerPrefs), typeof(WelbeVel.Cloud.CloudDatabase) })
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (!field.IsLiteral && !field.IsInitOnly)
+                    {
+                        field.SetValue(null, null);
+                    }
+                }
+            }
         }
 
         public virtual void Dispose()

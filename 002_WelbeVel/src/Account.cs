@@ -566,9 +566,9 @@ public class Account : Singleton<Account> {
     public bool NoAds {
         get {
             if (_noAds == -1) {
-                long gameTime = PlayerStatsManager.Instance.GetStat("game_time");
+                long gameTime = PlayerStatsManager.Instance.GetStat(PlayerStatsUpdater.Game_Time);
                 // The result is cached: 0 means ads may show (no purchase and game_time above
-                // adCooldown), and 1 means they may not. Only the MadePurchase setter clears the
+                // adCooldown of play time), and 1 means they may not. Only the MadePurchase setter clears the
                 // cache, so crossing the time threshold later in the session is not picked up
                 // until then.
                 _noAds = (!MadePurchase && (gameTime > adCooldown)) ? 0 : 1;

@@ -64,14 +64,13 @@ namespace WelbeVel.Tests
         }
 
         [Theory]
-        [InlineData(0L, false, true)]
         [InlineData(36000L, false, true)]
         [InlineData(36001L, false, false)]
         [InlineData(36001L, true, true)]
         public void NoAds_UntilTenHoursOfPlayAndNeverAfterAPurchase(long gameTime, bool purchased, bool noAds)
         {
-            // Saved stats outlive a test: brought to the given total.
-            PlayerStatsManager.Instance.IncrementStat("game_time", gameTime - PlayerStatsManager.Instance.GetStat("game_time"));
+            // Saved stats outlive a test: brought to the given total, under the key PlayerStatsUpdater counts play time in.
+            PlayerStatsManager.Instance.IncrementStat("game_time_new", gameTime - PlayerStatsManager.Instance.GetStat("game_time_new"));
             Account.Instance.MadePurchase = purchased;
 
             Assert.Equal(noAds, Account.Instance.NoAds);

@@ -19,6 +19,12 @@ namespace GooglePlayGames
         private static PlayGamesPlatform instance;
         private static PlayGamesClientConfiguration configuration;
 
+        static PlayGamesPlatform()
+        {
+            // A reset of the engine's frame loop starts the application again: not initialised, nobody signed in.
+            UnityEngine.FrameLoop.Resetting += () => { instance = null; configuration = default(PlayGamesClientConfiguration); };
+        }
+
         private bool authenticated;
         private int daysSinceLastPlayed = -1;
         private readonly Dictionary<string, long> bestScores = new Dictionary<string, long>();

@@ -8,6 +8,12 @@ namespace UnityEngine
     {
         private static ISocialPlatform _active;
 
+        static Social()
+        {
+            // A reset of the frame loop starts the application again: no platform activated, nobody signed in.
+            FrameLoop.Resetting += () => _active = null;
+        }
+
         public static ISocialPlatform Active
         {
             get

@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Xml;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -7,7 +10,8 @@ using UnityEngine;
 namespace WelbeVel.Serialize
 {
     /// <summary>
-    /// Turns save data into strings and back, as XML or as JSON. Reading never throws: an empty or
+    /// Turns save data into strings and back, as XML or as JSON; XmlSerializer can't write a
+    /// dictionary, so dictionaries are written as data-contract XML. Reading never throws: an empty or
     /// unreadable string gives default(T), so callers can fall back with ??.
     /// </summary>
     public static class SerializeToString
@@ -25,10 +29,19 @@ namespace WelbeVel.Serialize
 
             try
             {
-                XmlSerializer serializer = new XmlSerializer(typeof(T));
                 using (StringWriter writer = new StringWriter())
                 {
-                    serializer.Serialize(writer, objectInstance);
+                    if (objectInstance is IDictionary)
+                    {
+                        using (XmlWriter xml = XmlWriter.Create(writer))
+                        {
+                            new DataContractSerializer(typeof(T)).WriteObject(xml, objectInstance);
+                        }
+                    }
+                    else
+                    {
+                        new XmlSerializer(typeof(T)).Serialize(writer, objectInstance);
+                    }
                     return writer.ToString();
                 }
             }
@@ -48,10 +61,16 @@ namespace WelbeVel.Serialize
 
             try
             {
-                XmlSerializer serializer = new XmlSerializer(typeof(T));
                 using (StringReader reader = new StringReader(objectData))
                 {
-                    return (T)serializer.Deserialize(reader);
+                    if (typeof(IDictionary).IsAssignableFrom(typeof(T)))
+                    {
+                        using (XmlReader xml = XmlReader.Create(reader))
+                        {
+                            return (T)new DataContractSerializer(typeof(T)).ReadObject(xml);
+                        }
+                    }
+                    return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
                 }
             }
             catch (Exception)

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The ad handler the game runs on (AdType.Hezap). No ad network is reached here: a preload
-/// succeeds at once, an ad shows at once and reports that it finished, and a banner is only
+/// succeeds at once, an ad shows at once and, as a network reports after the player has watched,
+/// reports that it finished on the next frame, and a banner is only
 /// written to the log. Ads are kept per tag; a null tag is the default placement.
 /// </summary>
 public class HeyzapHandler : AAdsHandler
@@ -43,8 +44,8 @@ public class HeyzapHandler : AAdsHandler
     }
 
     /// <summary>
-    /// A video that was not preloaded fails to show. A shown video is used up and plays to its
-    /// end at once.
+    /// A video that was not preloaded fails to show. A shown video is used up and has played to
+    /// its end by the next frame.
     /// </summary>
     public override void ShowRewardedVideoAds(string tag)
     {
@@ -57,6 +58,12 @@ public class HeyzapHandler : AAdsHandler
 
         OnAdAudioStarted();
         SafelyCall(OnRewardedVideoAdShow, tag);
+        StartCoroutine(FinishRewardedVideo(tag));
+    }
+
+    private System.Collections.IEnumerator FinishRewardedVideo(string tag)
+    {
+        yield return null;
         SafelyCall(OnRewardedVideoAdResultComplete, tag);
         OnAdAudioFinished();
         SafelyCall(OnRewardedVideoAdHide, tag);

@@ -44,8 +44,11 @@ namespace WelbeVel.Tests
             int goldBefore = Account.Instance.HardCurrencyProperty.Property;
 
             button.onClick.Invoke();
+            Assert.True(WelbeVel.Ads.VideoAdHandler.WachtingAd);
+            FrameLoop.Step(); // the video has played to its end
 
             Assert.Equal(goldBefore + 45, Account.Instance.HardCurrencyProperty.Property);
+            Assert.False(WelbeVel.Ads.VideoAdHandler.WachtingAd);
             Assert.False(AAdsHandler.Instance.IsRewardedVideoAvailable());
         }
 

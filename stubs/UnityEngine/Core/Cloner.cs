@@ -100,6 +100,32 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// As Unity's serializer leaves no serialized field null: a new component or asset gets an empty string,
+        /// array or list, and a new object of each serializable class, in place of null (to the serializer's
+        /// depth); references to engine objects stay null.
+        /// </summary>
+        internal static void FillDefaults(object obj, Type type, int depth)
+        {
+            for (Type t = type; t != null && !IsEngineBase(t) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(Flags))
+                {
+                    if (f.DeclaringType != t || !IsSerialized(f) || f.GetValue(obj) != null) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(obj, string.Empty);
+                    else if (ft.IsArray) f.SetValue(obj, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType) f.SetValue(obj, Activator.CreateInstance(ft));
+                    else if (!typeof(Object).IsAssignableFrom(ft) && !ft.IsValueType && depth < 7)
+                    {
+                        object value = CreateInstance(ft);
+                        FillDefaults(value, ft, depth + 1);
+                        f.SetValue(obj, value);
+                    }
+                }
+            }
+        }
+
         private static bool IsEngineBase(Type t)
         {
             return t == typeof(object) || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour)

@@ -12,6 +12,7 @@ namespace UnityEngine
         {
             string prefix = type == LogType.Log ? string.Empty : "[" + type + "] ";
             Console.WriteLine(prefix + message);
+            if (type == LogType.Exception && !string.IsNullOrEmpty(stackTrace)) Console.WriteLine(stackTrace);
             Logged?.Invoke(message, stackTrace ?? string.Empty, type);
         }
 

@@ -87,6 +87,7 @@ namespace UnityEngine
                 }
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
+            Cloner.FillDefaults(c, componentType, 0);
             c.m_GameObject = this;
             m_Components.Add(c);
             FrameLoop.Register(c);

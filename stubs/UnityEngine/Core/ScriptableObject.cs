@@ -11,6 +11,7 @@ namespace UnityEngine
         {
             if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract) return null;
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Cloner.FillDefaults(so, type, 0);
             so.name = string.Empty;
             Messages.Send(so, "Awake");
             Messages.Send(so, "OnEnable");

@@ -7,11 +7,10 @@ namespace WelbeVel.Tests
     public class BootTests : GameTest
     {
         /// <summary>
-        /// The boot is a process start: the start program runs in a process of its own, so no state of other
-        /// tests is in it.
+        /// A boot is a process start: the start program runs in a process of its own, so nothing of other tests is
+        /// in it. The data folder is the device's, kept from one run to the next.
         /// </summary>
-        [Fact]
-        public void FirstSceneSignsInLoadsTheSavesAndAsksForSceneOne()
+        private string RunStart()
         {
             var start = new ProcessStartInfo("dotnet", Path.Combine(System.AppContext.BaseDirectory, "Start.dll"))
             {
@@ -23,13 +22,27 @@ namespace WelbeVel.Tests
             {
                 string log = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
-
                 Assert.Equal(0, process.ExitCode);
-                Assert.Contains("Authenticated succesful: True", log);
-                Assert.Contains("On Local Data Loaded", log);
-                Assert.Contains("On Cloud Data Loaded: True", log);
-                Assert.EndsWith("The game asked for its next scene: 1", log.TrimEnd());
+                return log;
             }
+        }
+
+        [Fact]
+        public void BootSignsInLoadsTheSavesReachesTheHub_AndTheNextBootReadsBackTheCloudSave()
+        {
+            string first = RunStart();
+            Assert.Contains("Authenticated succesful: True", first);
+            Assert.Contains("On Local Data Loaded", first);
+            Assert.Contains("Creating new cloud save file", first);
+            Assert.Contains("The game asked for its next scene: 1", first);
+            Assert.Contains("Saved data to cloud True", first);
+            Assert.Contains("The game asked for its next scene: Hub", first);
+
+            string second = RunStart();
+            Assert.Contains("Cloud Data found", second);
+            Assert.DoesNotContain("Creating new cloud save file", second);
+            Assert.DoesNotContain("Cloud time played: 0\n", second);
+            Assert.Contains("The game asked for its next scene: Hub", second);
         }
     }
 }

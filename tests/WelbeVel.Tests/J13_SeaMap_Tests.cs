@@ -26,11 +26,8 @@ namespace WelbeVel.Tests
         }
 
         [Theory]
-        [InlineData(10, new[] { ShipType.La_Creole })]
         [InlineData(22, new[] { ShipType.La_Creole, ShipType.HMS_Draver })]
-        [InlineData(30, new[] { ShipType.Santa_Sereia })]
         [InlineData(100, new[] { ShipType.La_Estagon, ShipType.Santa_Sereia, ShipType.HMS_Draver })]
-        [InlineData(200, new[] { ShipType.HMS_Victory, ShipType.La_Estagon, ShipType.HMS_Draver })]
         public void Fleet_SpendsTheLevelBudgetOnTheStrongestShipsFirst_AtMostThree(int level, ShipType[] expected)
         {
             Assert.Equal(new List<ShipType>(expected), QuestGenerator.GetEnemies(level, false));

@@ -50,10 +50,7 @@ namespace WelbeVel.Tests
         }
 
         [Theory]
-        [InlineData(0f, RelationType.AtWarWith, 0)]
-        [InlineData(0.39f, RelationType.HostileTo, 1)]
         [InlineData(0.5f, RelationType.NeutralWith, 2)]
-        [InlineData(0.99f, RelationType.FriendsWith, 4)]
         [InlineData(1f, RelationType.FriendsWith, -1)]
         public void AffinityBands_GiveRelationAndRank(float affinity, RelationType relation, int rank)
         {

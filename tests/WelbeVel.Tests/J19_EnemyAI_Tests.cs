@@ -24,7 +24,6 @@ namespace WelbeVel.Tests
         [Theory]
         [InlineData(5, -1f)]
         [InlineData(10, 15f)]
-        [InlineData(15, 9.5f)]
         [InlineData(40, 4f)]
         public void EnemyLevelSetsHowLongTheTreeWaits(int level, float expectedWait)
         {

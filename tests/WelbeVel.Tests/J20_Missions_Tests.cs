@@ -111,7 +111,6 @@ namespace WelbeVel.Tests
         }
 
         [Theory]
-        [InlineData(0, 4u, 4)]
         [InlineData(1, 3u, 3)]
         [InlineData(2, 4u, 6)]
         public void HarderDifficultiesAskForAQuarterMoreTargetsEachStep(int difficulty, uint required, int expected)

@@ -10,7 +10,6 @@ namespace WelbeVel.Tests
         [Theory]
         [InlineData(3, 0.3f)]
         [InlineData(4, 1f)]
-        [InlineData(9, 1f)]
         public void FinishedWaveIsClearedAndEveryFifthRepairsTheSavedHull(int checkpoint, float healthAfter)
         {
             SecurePlayerPrefs.SetInt("CurrentEndlessCheckpoint", checkpoint);

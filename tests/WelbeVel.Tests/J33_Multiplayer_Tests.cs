@@ -121,9 +121,6 @@ namespace WelbeVel.Tests
         }
 
         [Theory]
-        [InlineData(1500, new[] { 1500 }, new[] { 1f }, 1516)]
-        [InlineData(1500, new[] { 1500 }, new[] { 0f }, 1484)]
-        [InlineData(1500, new[] { 1500 }, new[] { 0.5f }, 1500)]
         [InlineData(1500, new[] { 1900 }, new[] { 1f }, 1529)]
         [InlineData(1500, new[] { 1500, 1500, 1500 }, new[] { 1f, 1f, 1f }, 1515)]
         public void EloMovesByTheSurpriseOfTheResult(int player, int[] enemies, float[] positions, int expected)

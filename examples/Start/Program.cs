@@ -1,7 +1,7 @@
 // The start: does Unity's part for the game's first two scenes. Unity loads the scene the game asks for and wakes
 // its objects; there are no scene files here, so each scene's objects are made in code as the scene would hold
-// them: scene 0 holds the game's own PreInitialization, the panels and slider its fields point at, and the
-// house-ad object that gives the advertising id; scene 1 holds InitializeGame and the game's Database with its
+// them: scene 0 holds the game's own PreInitialization, the panels and slider its fields point at, the
+// house-ad object that gives the advertising id and the ad handler (both kept across scenes); scene 1 holds InitializeGame and the game's Database with its
 // plainest data (default global stats, an empty story questline). The engine stand-in's frame loop then runs
 // until the game asks for its next scene, and the player closes the game. All that happens in between is the
 // game's own code.
@@ -54,6 +54,8 @@ public static class Program
     {
         var adObject = Inactive("vg_interstitial");
         adObject.AddComponent<vg_interstitial>();
+        var adsHandlerObject = Inactive("AdsHandler");
+        adsHandlerObject.AddComponent<HeyzapHandler>();
 
         var root = Inactive("PreInitialization");
         var preInitialization = root.AddComponent<PreInitialization>();
@@ -64,6 +66,7 @@ public static class Program
         preInitialization.slider = Child(root, "Slider", true).AddComponent<Slider>();
 
         adObject.SetActive(true);
+        adsHandlerObject.SetActive(true);
         root.SetActive(true);
     }
 

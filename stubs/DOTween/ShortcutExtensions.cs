@@ -21,14 +21,14 @@ namespace DG.Tweening
             return TweenManager.Kill(target, complete);
         }
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
-            return Run(Values.Vector3(() => target.position, v => target.position = snapping ? Round(v) : v, endValue, duration), target);
+            return Run(Values.Vector3(() => target.position, v => target.position = v, endValue, duration), target);
         }
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            return Run(Values.Vector3(() => target.localPosition, v => target.localPosition = snapping ? Round(v) : v, endValue, duration), target);
+            return Run(Values.Vector3(() => target.localPosition, v => target.localPosition = v, endValue, duration), target);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Firebase.Analytics
 {
-    /// <summary>An event parameter: a name with a text, whole or decimal value.</summary>
+    /// <summary>An event parameter: a name with a text or whole value.</summary>
     public partial class Parameter
     {
         public Parameter(string parameterName, string parameterValue)
@@ -15,12 +15,6 @@ namespace Firebase.Analytics
         }
 
         public Parameter(string parameterName, long parameterValue)
-        {
-            Name = parameterName;
-            Value = parameterValue;
-        }
-
-        public Parameter(string parameterName, double parameterValue)
         {
             Name = parameterName;
             Value = parameterValue;

@@ -11,18 +11,6 @@ namespace GameSparks.Core
     {
         protected readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        public GSData()
-        {
-        }
-
-        public GSData(IDictionary<string, object> data)
-        {
-            foreach (KeyValuePair<string, object> pair in data)
-            {
-                values[pair.Key] = pair.Value;
-            }
-        }
-
         public string GetString(string key)
         {
             object value;
@@ -143,12 +131,6 @@ namespace GameSparks.Core
     public partial class GSRequestData : GSData
     {
         public GSRequestData AddString(string key, string value)
-        {
-            values[key] = value;
-            return this;
-        }
-
-        internal GSRequestData AddValue(string key, object value)
         {
             values[key] = value;
             return this;

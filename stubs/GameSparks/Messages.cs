@@ -6,12 +6,6 @@ namespace GameSparks.Api.Messages
 {
     public partial class ScriptMessage
     {
-        public ScriptMessage(string extCode, GSData data)
-        {
-            ExtCode = extCode;
-            Data = data;
-        }
-
         /// <summary>Raised for each script message from the server; nothing raises it here.</summary>
         public static Action<ScriptMessage> Listener;
 

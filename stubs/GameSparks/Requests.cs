@@ -59,25 +59,18 @@ namespace GameSparks.Api.Requests
     /// <summary>An event with attributes for the server's event scripts.</summary>
     public partial class LogEventRequest
     {
-        private readonly GSRequestData attributes = new GSRequestData();
-
-        public string EventKey { get; private set; }
-
         public LogEventRequest SetEventKey(string eventKey)
         {
-            EventKey = eventKey;
             return this;
         }
 
         public LogEventRequest SetEventAttribute(string key, long value)
         {
-            attributes.AddValue(key, value);
             return this;
         }
 
         public LogEventRequest SetEventAttribute(string key, string value)
         {
-            attributes.AddString(key, value);
             return this;
         }
 
@@ -92,25 +85,18 @@ namespace GameSparks.Api.Requests
 
     public partial class AnalyticsRequest
     {
-        public bool Durable { get; private set; }
-        public string Key { get; private set; }
-        public GSData Data { get; private set; }
-
         public AnalyticsRequest SetDurable(bool durable)
         {
-            Durable = durable;
             return this;
         }
 
         public AnalyticsRequest SetKey(string key)
         {
-            Key = key;
             return this;
         }
 
         public AnalyticsRequest SetData(GSData data)
         {
-            Data = data;
             return this;
         }
 

@@ -1,10 +1,9 @@
 // Stand-in for Google Play Games' GooglePlayGames.BasicApi enums and PlayerStats: status codes, data sources, leaderboard query options (the time span is UnityEngine.SocialPlatforms.LeaderboardTimeSpan).
 namespace GooglePlayGames.BasicApi
 {
-    /// <summary>Call results; values at or below Success mean success.</summary>
+    /// <summary>Call results.</summary>
     public enum CommonStatusCodes
     {
-        SuccessCached = -1,
         Success = 0,
         SignInRequired = 4
     }
@@ -17,7 +16,6 @@ namespace GooglePlayGames.BasicApi
 
     public enum LeaderboardStart
     {
-        TopScores,
         PlayerCentered
     }
 

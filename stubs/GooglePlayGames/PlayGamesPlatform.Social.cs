@@ -59,9 +59,9 @@ namespace GooglePlayGames
             long best;
             if (authenticated && board != null && TryGetBestScore(board, out best))
             {
-                return new PlayGamesScore(board, best, 1, LocalPlayerId);
+                return new PlayGamesScore(best, 1);
             }
-            return new PlayGamesScore(board, 0, 0, authenticated ? LocalPlayerId : null);
+            return new PlayGamesScore(0, 0);
         }
     }
 
@@ -131,21 +131,16 @@ namespace GooglePlayGames
 
     public partial class PlayGamesScore : IScore
     {
-        internal PlayGamesScore(string leaderboardID, long value, int rank, string userID)
+        internal PlayGamesScore(long value, int rank)
         {
-            this.leaderboardID = leaderboardID;
             this.value = value;
             this.rank = rank;
-            this.userID = userID;
         }
 
-        public string leaderboardID { get; private set; }
         public long value { get; private set; }
 
         /// <summary>1-based; 0 when the player has no rank.</summary>
         public int rank { get; private set; }
-
-        public string userID { get; private set; }
     }
 }
 

@@ -36,19 +36,14 @@ namespace UnityEngine.Purchasing
             get { return definitions.AsReadOnly(); }
         }
 
-        public ConfigurationBuilder AddProduct(string id, ProductType type)
-        {
-            return AddProduct(id, type, null);
-        }
-
         /// <summary>
-        /// The stand-in store is none of the named stores, so the store-specific id is the id itself;
-        /// the per-store ids are kept on the definition.
+        /// The stand-in store is none of the named stores, so the store-specific id is the id itself
+        /// and the per-store ids are not used.
         /// </summary>
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
             definitions.RemoveAll(d => d.id == id);
-            definitions.Add(new ProductDefinition(id, id, type, storeIDs));
+            definitions.Add(new ProductDefinition(id, id, type));
             return this;
         }
     }

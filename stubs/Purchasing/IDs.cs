@@ -1,5 +1,4 @@
 // Stand-in for Unity IAP's UnityEngine.Purchasing.IDs and the store name holders GooglePlay, AppleAppStore, WinRT: per-store product ids.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
@@ -7,7 +6,7 @@ namespace UnityEngine.Purchasing
     /// <summary>
     /// Maps a store name to the product id used on that store.
     /// </summary>
-    public partial class IDs : IEnumerable<KeyValuePair<string, string>>
+    public partial class IDs
     {
         private readonly Dictionary<string, string> idsByStore = new Dictionary<string, string>();
 
@@ -17,16 +16,6 @@ namespace UnityEngine.Purchasing
             {
                 idsByStore[store] = id;
             }
-        }
-
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator()
-        {
-            return idsByStore.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
     }
 

@@ -17,11 +17,10 @@ namespace UnityEngine.Purchasing
         public ProductMetadata metadata { get; private set; }
 
         /// <summary>Listed by the store; buying it still answers unpaid unless a test approved it.</summary>
-        public bool availableToPurchase { get; internal set; }
+        public bool availableToPurchase { get; private set; }
 
         /// <summary>Null until a purchase approved by a test hands one out.</summary>
         public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
 
         public bool hasReceipt
         {

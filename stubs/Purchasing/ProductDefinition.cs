@@ -3,25 +3,16 @@ namespace UnityEngine.Purchasing
 {
     public partial class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
-            : this(id, storeSpecificId, type, null)
-        {
-        }
-
-        internal ProductDefinition(string id, string storeSpecificId, ProductType type, IDs storeIDs)
+        internal ProductDefinition(string id, string storeSpecificId, ProductType type)
         {
             this.id = id;
             this.storeSpecificId = storeSpecificId;
             this.type = type;
-            this.storeIDs = storeIDs;
         }
 
         public string id { get; private set; }
         public string storeSpecificId { get; private set; }
         public ProductType type { get; private set; }
-
-        /// <summary>The per-store ids given to AddProduct, or null.</summary>
-        internal IDs storeIDs { get; private set; }
     }
 
     /// <summary>

@@ -10,21 +10,16 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        UserCancelled,
-        ProductUnavailable,
-        ExistingPurchasePending
+        PurchasingUnavailable
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
         NoProductsAvailable
     }
 }

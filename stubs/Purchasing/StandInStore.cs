@@ -17,7 +17,6 @@ namespace UnityEngine.Purchasing
         private static bool approveNextPurchase;
 
         private readonly IStoreListener listener;
-        private readonly HashSet<Product> pending = new HashSet<Product>();
 
         internal StandInStore(IStoreListener listener, IList<ProductDefinition> definitions)
         {
@@ -38,28 +37,8 @@ namespace UnityEngine.Purchasing
 
         public ProductCollection products { get; private set; }
 
-        public void InitiatePurchase(string productId)
-        {
-            Product product = products.WithID(productId);
-            if (product == null)
-            {
-                // Not a product of this store: reported against a bare definition of the id.
-                product = new Product(new ProductDefinition(productId, productId, ProductType.Consumable), null);
-                product.availableToPurchase = false;
-                listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
-                return;
-            }
-            InitiatePurchase(product);
-        }
-
         public void InitiatePurchase(Product product)
         {
-            if (pending.Contains(product))
-            {
-                listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending);
-                return;
-            }
-
             if (!approveNextPurchase)
             {
                 listener.OnPurchaseFailed(product, PurchaseFailureReason.PurchasingUnavailable);
@@ -67,20 +46,11 @@ namespace UnityEngine.Purchasing
             }
 
             approveNextPurchase = false;
-            product.transactionID = Guid.NewGuid().ToString("N");
+            string transactionID = Guid.NewGuid().ToString("N");
             product.receipt = string.Format(CultureInfo.InvariantCulture,
                 "{{\"Store\":\"StandInStore\",\"TransactionID\":\"{0}\",\"ProductID\":\"{1}\",\"Payload\":\"\"}}",
-                product.transactionID, product.definition.storeSpecificId);
-
-            if (listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending)
-            {
-                pending.Add(product);
-            }
-        }
-
-        public void ConfirmPendingPurchase(Product product)
-        {
-            pending.Remove(product);
+                transactionID, product.definition.storeSpecificId);
+            listener.ProcessPurchase(new PurchaseEventArgs(product));
         }
 
         public T GetExtension<T>() where T : IStoreExtension

@@ -18,11 +18,6 @@ public class AirCraftController : MonoBehaviour
     private float turnInput;
     private float climbInput;
 
-    public float Speed
-    {
-        get { return speed; }
-    }
-
     void Start()
     {
         speed = MinSpeed;

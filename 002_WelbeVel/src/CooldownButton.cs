@@ -13,11 +13,6 @@ public class CooldownButton : UIButton
     protected float _cooldown;
     protected float _remaining;
 
-    public bool IsCoolingDown
-    {
-        get { return _remaining > 0; }
-    }
-
     /// <summary>
     /// Starts a cooldown of remaining seconds. Cooldowns shorter than minimum are not shown, so
     /// a cooldown that is almost over does not flash the overlay.

@@ -2,9 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the item assets that are dragged between slots in the slot-and-key screens
-/// (ShipEquipment): what is shown for the item while it is dragged.
+/// (ShipEquipment).
 /// </summary>
 public abstract partial class DragItemAbstract : ScriptableObject
 {
-    public Sprite Icon;
 }

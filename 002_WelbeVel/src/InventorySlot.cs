@@ -9,18 +9,8 @@ public partial class InventorySlot : MonoBehaviour
     public Image Icon;
     public Text AmountText;
 
-    public InventoryItem Item { get; protected set; }
-
-    /// <summary>
-    /// The slot's position in its list.
-    /// </summary>
-    public int Index { get; protected set; }
-
     public virtual void Initialize(InventoryItem item, int index)
     {
-        Item = item;
-        Index = index;
-
         if (item == null)
         {
             if (Icon != null) Icon.sprite = null;

@@ -12,11 +12,6 @@ public class IsShipVisible : MonoBehaviour
     private ShipInfo shipInfo;
     private bool isVisible;
 
-    public bool IsVisible
-    {
-        get { return isVisible; }
-    }
-
     void Awake()
     {
         shipInfo = GetComponentInParent<ShipInfo>();

@@ -10,7 +10,6 @@ using UnityEngine.EventSystems;
 public abstract class MenuPart<T> : PooledScrollRectElement<T>
 {
     protected T curPart;
-    protected List<T> _allData;
     protected int _placement = -1;
 
     protected Action<PooledScrollRectElement<T>> _onSelect;
@@ -42,7 +41,6 @@ public abstract class MenuPart<T> : PooledScrollRectElement<T>
     /// </summary>
     public virtual void SetPart(T part, List<T> allData, int placement)
     {
-        _allData = allData;
         _placement = placement;
         SetPart(part);
     }

@@ -4,11 +4,6 @@
 /// </summary>
 public static class MissionEvents
 {
-    /// <summary>
-    /// The title, number and rewards of the mission now running, as registered at its start.
-    /// </summary>
-    public static Mission.MissionData CurrentMissionData { get; private set; }
-
     public static event EventManager.Event OnMissionBegin;
     public static event EventManager.Event OnNewObjectiveBegin;
     public static event EventManager.Event OnObjectiveComplete;
@@ -34,7 +29,6 @@ public static class MissionEvents
 
     public static void RegisterMissionData(Mission.MissionData missionData)
     {
-        CurrentMissionData = missionData;
     }
 
     public static void MissionBegin()

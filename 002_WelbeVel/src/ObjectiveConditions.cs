@@ -229,14 +229,6 @@ public class TimeLimitCondition : ObjectiveCondition
         _timeLeft = timeLimit;
     }
 
-    public float TimeLeft
-    {
-        get
-        {
-            return _timeLeft;
-        }
-    }
-
     public override void Begin()
     {
         base.Begin();

@@ -5,6 +5,5 @@ using System.Collections.Generic;
 /// </summary>
 public class SearchPlayersResult
 {
-    public string searchedName;
     public List<SearchPlayersItem> players = new List<SearchPlayersItem>();
 }

@@ -20,8 +20,6 @@ public class ShipStatsBaseUI : MonoBehaviour
     public GameObject UpgradeLevelHolder;
     public Text UpgradeLevelText;
 
-    protected int _upgradeLevel;
-
     protected virtual void Awake()
     {
         SetUpgradeLevel(0);
@@ -64,8 +62,6 @@ public class ShipStatsBaseUI : MonoBehaviour
     /// </summary>
     public virtual void SetUpgradeLevel(int level)
     {
-        _upgradeLevel = level;
-
         if (UpgradeLevelHolder != null)
             UpgradeLevelHolder.SetActive(level > 0);
         if (UpgradeLevelText != null)

@@ -28,14 +28,6 @@ namespace MissionMap
 
         protected EnemyShipData _shipData;
 
-        public EnemyShipData ShipData
-        {
-            get
-            {
-                return _shipData;
-            }
-        }
-
         protected virtual void Awake()
         {
             if (_battleButton != null)

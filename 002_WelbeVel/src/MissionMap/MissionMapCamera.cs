@@ -23,14 +23,6 @@ namespace MissionMap
         protected float _moveTime;
         protected Action _onMoveComplete;
 
-        public CameraTarget CameraTarget
-        {
-            get
-            {
-                return _cameraTarget;
-            }
-        }
-
         protected bool _hasOffset;
 
         protected virtual void OnEnable()

@@ -46,14 +46,6 @@ namespace MissionMap
             }
         }
 
-        public float Radius
-        {
-            get
-            {
-                return _radius;
-            }
-        }
-
         public void SetRadius(float radius)
         {
             _radius = radius;

@@ -5,7 +5,6 @@ namespace DaldeRio.Networking
     /// </summary>
     public class ClanInfo
     {
-        public string clanId;
         public string clanName;
     }
 }

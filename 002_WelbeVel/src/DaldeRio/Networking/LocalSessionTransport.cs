@@ -227,7 +227,7 @@ namespace DaldeRio.Networking
         /// </summary>
         public void SearchPlayers(string displayName)
         {
-            NetworkEvents.PlayerListReceived(new SearchPlayersResult { searchedName = displayName });
+            NetworkEvents.PlayerListReceived(new SearchPlayersResult());
         }
 
         private static string LocalUserName()

@@ -111,17 +111,7 @@ namespace DaldeRio.Networking
         }
 
         public static event Action<ClanInfo> OnClanInfoReceived;
-        public static void ClanInfoReceived(ClanInfo clanInfo)
-        {
-            if (OnClanInfoReceived != null)
-                OnClanInfoReceived(clanInfo);
-        }
 
         public static event Action<ClanBattleInvitation> OnClanBattleStarted;
-        public static void ClanBattleStarted(ClanBattleInvitation invitation)
-        {
-            if (OnClanBattleStarted != null)
-                OnClanBattleStarted(invitation);
-        }
     }
 }

@@ -15,10 +15,6 @@ namespace DaldeRio.Networking
 
         public string GlobalUserId { get; set; }
 
-        public NetworkPlayer()
-        {
-        }
-
         public NetworkPlayer(string _peerId, bool _isOurself, string _displayName)
         {
             SetNetworkPlayer(_peerId, _isOurself, _displayName);

@@ -14,8 +14,6 @@ namespace WelbeVel.Cloud.UI
         public Text LastModifiedTimeText;
         public UIButton Button;
 
-        protected SaveMeta meta;
-
         public virtual void Awake()
         {
             if (Button == null)
@@ -24,7 +22,6 @@ namespace WelbeVel.Cloud.UI
 
         public virtual void SetData(SaveMeta meta)
         {
-            this.meta = meta;
         }
 
         /// <summary>

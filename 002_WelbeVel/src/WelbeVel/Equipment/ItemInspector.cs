@@ -12,19 +12,14 @@ namespace WelbeVel.Equipment
         public ItemSlot InventorySelection;
         public GameObject Preview;
 
-        public ItemData EquipmentItem { get; protected set; }
-        public ItemData InventoryItem { get; protected set; }
-
         public void SetEquipmentSelection(ItemData item)
         {
-            EquipmentItem = item;
             if (EquipmentSelection != null)
                 EquipmentSelection.UpdateItem(item);
         }
 
         public void SetInventorySelection(ItemData item)
         {
-            InventoryItem = item;
             if (InventorySelection != null)
                 InventorySelection.UpdateItem(item);
         }

@@ -21,11 +21,6 @@ namespace WelbeVel.Equipment
         /// </summary>
         protected bool isCompatible = true;
 
-        /// <summary>
-        /// Whether the slot is shown as a preview.
-        /// </summary>
-        protected bool isPreview;
-
         protected virtual void Awake()
         {
             if (Icon == null)
@@ -69,7 +64,6 @@ namespace WelbeVel.Equipment
 
         public virtual void TogglePreview(bool state, bool active)
         {
-            isPreview = state;
         }
     }
 }

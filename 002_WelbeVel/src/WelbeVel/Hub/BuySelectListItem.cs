@@ -23,13 +23,10 @@ namespace WelbeVel.Hub
         public GameObject SelectedMarker;
 
         public int price;
-        public int level;
 
         public Action<BuySelectListItem> OnBuyClicked;
         public Action<BuySelectListItem> OnSelectClicked;
         public Action<BuySelectListItem> OnLevelRequiredClicked;
-
-        public ActiveType ButtonState { get; protected set; }
 
         protected bool _select;
 
@@ -64,8 +61,6 @@ namespace WelbeVel.Hub
 
         public virtual void SetButtonState(ActiveType state)
         {
-            ButtonState = state;
-
             if (BuyButton != null)
                 BuyButton.gameObject.SetActive(state == ActiveType.Buy);
             if (SelectButton != null)
@@ -83,7 +78,6 @@ namespace WelbeVel.Hub
 
         public virtual void SetLevel(int value)
         {
-            level = value;
             if (LevelText != null)
                 LevelText.text = value.ToString();
         }

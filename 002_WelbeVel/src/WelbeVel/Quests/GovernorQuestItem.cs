@@ -55,8 +55,6 @@ namespace WelbeVel.Quests
 
         public int ItemIndex { get; protected set; }
 
-        public bool Locked { get; protected set; }
-
         public Vector3 TreasureFxLocation
         {
             get
@@ -101,7 +99,6 @@ namespace WelbeVel.Quests
         /// </summary>
         public void SetLocked(bool locked)
         {
-            Locked = locked;
             if (QuestButton != null)
             {
                 QuestButton.interactable = !locked;

@@ -3,11 +3,10 @@ using System;
 namespace WelbeVel.TimeHelper
 {
     /// <summary>
-    /// A length of time set in the inspector, kept in ticks.
+    /// A length of time set in the inspector.
     /// </summary>
     [Serializable]
     public class TimeInfo
     {
-        public long Ticks;
     }
 }

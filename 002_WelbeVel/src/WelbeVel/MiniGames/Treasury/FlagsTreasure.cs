@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using I2.Loc;
 using UnityEngine;
 using WelbeVel.Serialize;
 
@@ -17,24 +16,9 @@ namespace WelbeVel.MiniGames.Treasury
 
         protected Database.Flag _currentFlag;
 
-        public override string Name
-        {
-            get { return ScriptLocalization.Get("TreasureChest/Flags"); }
-        }
-
-        public static new string ItemName
-        {
-            get { return ScriptLocalization.Get("TreasureChest/Flags"); }
-        }
-
         protected virtual string SaveID
         {
             get { return "FlagUnlocks"; }
-        }
-
-        public override Sprite Icon
-        {
-            get { return _currentFlag != null ? _currentFlag.Icon : null; }
         }
 
         public override int Amount

@@ -1,4 +1,3 @@
-using I2.Loc;
 using UnityEngine;
 
 namespace WelbeVel.MiniGames.Treasury
@@ -8,33 +7,11 @@ namespace WelbeVel.MiniGames.Treasury
     /// </summary>
     public class GoldTreasure : TreasureItem
     {
-        [SerializeField] protected Sprite _icon;
-        [SerializeField] protected GameObject _cardPrefab;
         [SerializeField] protected int _amount;
-
-        public override string Name
-        {
-            get { return ScriptLocalization.Get("Header/Gold"); }
-        }
-
-        public override Sprite Icon
-        {
-            get { return _icon; }
-        }
 
         public override int Amount
         {
             get { return _amount > 0 ? _amount : 0; }
-        }
-
-        public override string AmountText
-        {
-            get { return Amount.ToString(); }
-        }
-
-        public override GameObject CardPrefab
-        {
-            get { return _cardPrefab; }
         }
 
         public new GoldTreasure Clone()

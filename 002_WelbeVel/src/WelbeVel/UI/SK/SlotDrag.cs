@@ -13,7 +13,6 @@ namespace WelbeVel.UI.SK
 
         public int ItemIndex { get; set; }
 
-        protected SlotScroll<T> _scroll;
         protected KeyDrag<T> _keyPrefab;
         protected Transform _keyParent;
         protected KeyDrag<T> _scrollKey;
@@ -23,7 +22,6 @@ namespace WelbeVel.UI.SK
         /// </summary>
         public virtual void InitSliderSlot(SlotScroll<T> scroll, int index, List<T> items, KeyDrag<T> keyPrefab, Transform keyParent, float slotSize, float keySize)
         {
-            _scroll = scroll;
             ItemIndex = index;
             _keyPrefab = keyPrefab;
             _keyParent = keyParent != null ? keyParent : transform.parent;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's attributes on classes and methods (CreateAssetMenu, ContextMenu, RequireComponent, DisallowMultipleComponent, ExecuteInEditMode, AddComponentMenu): they hold what is given and do nothing at run time.
+// Stand-in for Unity's attributes on classes and methods (CreateAssetMenu, ContextMenu, RequireComponent, DisallowMultipleComponent, ExecuteInEditMode, AddComponentMenu): they hold what is given; AddComponent adds the component a RequireComponent names, the others do nothing at run time.
 using System;
 
 namespace UnityEngine

@@ -4,8 +4,7 @@ using System;
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public abstract class PropertyAttribute : Attribute
+    public abstract partial class PropertyAttribute : Attribute
     {
-        public int order { get; set; }
     }
 }

@@ -9,30 +9,12 @@ namespace UnityEngine
         public float value;
         public float inTangent;
         public float outTangent;
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time;
-            this.value = value;
-            this.inTangent = inTangent;
-            this.outTangent = outTangent;
-        }
     }
 
     [Serializable]
     public partial class AnimationCurve
     {
-        private Keyframe[] m_Keys;
-
-        public AnimationCurve() : this(new Keyframe[0])
-        {
-        }
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            m_Keys = (Keyframe[])keys.Clone();
-            Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
-        }
+        private Keyframe[] m_Keys = new Keyframe[0];
 
         public float Evaluate(float time)
         {

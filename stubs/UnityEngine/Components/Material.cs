@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Material and Shader: a material holds its shader and its named properties in dictionaries; nothing is drawn.
+// Stand-in for Unity's UnityEngine.Material and Shader: a material holds its named properties in dictionaries; nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,13 +17,11 @@ namespace UnityEngine
 
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
 
-        /// <summary>A copy of another material: same shader, name and property values.</summary>
+        /// <summary>A copy of another material: same name and property values.</summary>
         public Material(Material source)
         {
-            shader = source.shader;
             name = source.name;
             m_Floats = new Dictionary<string, float>(source.m_Floats);
             m_Colors = new Dictionary<string, Color>(source.m_Colors);
@@ -31,8 +29,6 @@ namespace UnityEngine
             m_Textures = new Dictionary<string, Texture>(source.m_Textures);
             m_Matrices = new Dictionary<string, Matrix4x4>(source.m_Matrices);
         }
-
-        public Shader shader { get; set; }
 
         /// <summary>The "_Color" property.</summary>
         public Color color

@@ -473,15 +473,6 @@ namespace UnityEngine
             invokes.RemoveAll(t => t.cancelled);
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (InvokeTimer t in invokes)
-            {
-                if (!t.cancelled && t.owner == (object)owner && (method == null || t.method == method)) return true;
-            }
-            return false;
-        }
-
         private static void RunInvokes()
         {
             foreach (InvokeTimer t in invokes.ToArray())

@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.GameObject: a named, tagged, activatable holder of components with a Transform.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -78,13 +77,9 @@ namespace UnityEngine
                 if (componentType.IsInstanceOfType(transform)) return transform;
                 return ReplaceTransform(componentType);
             }
-            foreach (Attribute a in componentType.GetCustomAttributes(true))
+            foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                if (a.GetType().Name != "RequireComponent") continue;
-                foreach (FieldInfo f in a.GetType().GetFields())
-                {
-                    if (f.GetValue(a) is Type required && GetComponent(required) == null) AddComponent(required);
-                }
+                if (r.m_Type0 != null && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             Cloner.FillDefaults(c, componentType, 0);
@@ -233,19 +228,6 @@ namespace UnityEngine
                 if (found != null) return found;
             }
             return null;
-        }
-
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = transform; t != null; t = t.m_Parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                list.AddRange(t.gameObject.GetComponents<T>());
-            }
-            return list.ToArray();
         }
 
         /// <summary>Components of the object and its descendants, depth first; inactive objects skipped unless asked.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Input, Touch, TouchPhase and KeyCode: no device here, so nothing is pressed or
+// Stand-in for Unity's UnityEngine.Input, Touch and KeyCode: no device here, so nothing is pressed or
 // touched unless a test sets it through InputSimulation.
 using System.Collections.Generic;
 
@@ -47,19 +47,6 @@ namespace UnityEngine
 
     public partial struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
-    }
-
-    public enum TouchPhase
-    {
-        Began = 0,
-        Moved = 1,
-        Stationary = 2,
-        Ended = 3,
-        Canceled = 4
     }
 
     public enum KeyCode

@@ -50,10 +50,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { FrameLoop.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { FrameLoop.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { FrameLoop.CancelInvokes(this, null); }
         public void CancelInvoke(string methodName) { FrameLoop.CancelInvokes(this, methodName); }
-        public bool IsInvoking() { return FrameLoop.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return FrameLoop.IsInvoking(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }

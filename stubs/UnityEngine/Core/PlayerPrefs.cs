@@ -40,8 +40,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static void SetString(string key, string value) { Values[key] = value ?? string.Empty; }
 
-        public static void DeleteAll() { Values.Clear(); }
-
         /// <summary>Writes the values to the file: one line per key, "i|f|s TAB base64(key) TAB value".</summary>
         public static void Save()
         {

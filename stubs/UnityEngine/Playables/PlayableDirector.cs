@@ -13,12 +13,9 @@ namespace UnityEngine.Playables
 
     public partial class PlayableDirector : Behaviour
     {
-        private readonly Dictionary<Object, Object> _bindings = new Dictionary<Object, Object>();
         private readonly List<KeyValuePair<double, Playable>> _pending = new List<KeyValuePair<double, Playable>>();
 
         public PlayableAsset playableAsset;
-
-        public event Action<PlayableDirector> stopped;
 
         public double time { get; set; }
 
@@ -29,12 +26,9 @@ namespace UnityEngine.Playables
             get { return playableAsset == null ? 0d : playableAsset.duration; }
         }
 
+        /// <summary>Nothing here reads a track's binding, so none is kept.</summary>
         public void SetGenericBinding(Object key, Object value)
         {
-            if (key != null)
-            {
-                _bindings[key] = value;
-            }
         }
 
         /// <summary>
@@ -83,10 +77,6 @@ namespace UnityEngine.Playables
             _pending.Clear();
             state = PlayState.Paused;
             time = 0d;
-            if (stopped != null)
-            {
-                stopped(this);
-            }
         }
 
         private void StartDue()

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Timeline.TrackColorAttribute and TrackClipTypeAttribute: editor marks on a track class, kept as given.
+// Stand-in for Unity's UnityEngine.Timeline.TrackColorAttribute and TrackClipTypeAttribute: editor marks on a track class; nothing reads them at run time.
 using System;
 
 namespace UnityEngine.Timeline
@@ -8,10 +8,7 @@ namespace UnityEngine.Timeline
     {
         public TrackColorAttribute(float r, float g, float b)
         {
-            color = new Color(r, g, b);
         }
-
-        public Color color { get; private set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -19,9 +16,6 @@ namespace UnityEngine.Timeline
     {
         public TrackClipTypeAttribute(Type clipClass)
         {
-            inspectedType = clipClass;
         }
-
-        public Type inspectedType { get; private set; }
     }
 }

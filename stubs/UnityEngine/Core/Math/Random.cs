@@ -1,11 +1,9 @@
-// Stand-in for Unity's UnityEngine.Random: a seedable pseudo-random source (System.Random).
+// Stand-in for Unity's UnityEngine.Random: a pseudo-random source (System.Random).
 namespace UnityEngine
 {
     public static partial class Random
     {
-        private static System.Random source = new System.Random();
-
-        public static void InitState(int seed) { source = new System.Random(seed); }
+        private static readonly System.Random source = new System.Random();
 
         /// <summary>Float in [min, max] (inclusive).</summary>
         public static float Range(float min, float max)

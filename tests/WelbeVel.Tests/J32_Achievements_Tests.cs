@@ -61,7 +61,7 @@ namespace WelbeVel.Tests
                 EventManager.EnemyKilled(null);
                 Assert.Equal(0, AchievementManager.GetAchievementCondition(id).CurrentAmount);
 
-                SceneManager.LoadScene("Essentials");
+                SceneManager.LoadSceneAsync("Essentials", LoadSceneMode.Single);
                 Assert.True(FrameLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Essentials", 10));
                 for (int i = 0; i < 4; i++)
                     EventManager.EnemyKilled(null);
@@ -78,7 +78,7 @@ namespace WelbeVel.Tests
             {
                 AchievementManager.OnAchievementComplete -= onComplete;
                 // Leaving the battle map unhooks the conditions from the game's static kill event.
-                SceneManager.LoadScene("Hub");
+                SceneManager.LoadSceneAsync("Hub", LoadSceneMode.Single);
                 FrameLoop.Step();
             }
         }

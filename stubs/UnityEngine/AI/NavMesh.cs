@@ -10,7 +10,7 @@ namespace UnityEngine.AI
         /// </summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, distance = 0f, hit = true };
+            hit = new NavMeshHit { position = sourcePosition };
             return true;
         }
 
@@ -19,7 +19,7 @@ namespace UnityEngine.AI
         /// </summary>
         public static bool FindClosestEdge(Vector3 sourcePosition, out NavMeshHit hit, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, distance = 0f, hit = false };
+            hit = new NavMeshHit { position = sourcePosition };
             return false;
         }
 
@@ -36,10 +36,6 @@ namespace UnityEngine.AI
     public partial struct NavMeshHit
     {
         public Vector3 position { get; set; }
-
-        public float distance { get; set; }
-
-        public bool hit { get; set; }
     }
 
     public enum NavMeshPathStatus

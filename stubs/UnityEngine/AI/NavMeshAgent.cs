@@ -16,14 +16,6 @@ namespace UnityEngine.AI
         public int avoidancePriority = 50;
         public bool isStopped;
 
-        public Vector3 velocity { get; private set; }
-
-        public Vector3 destination
-        {
-            get { return _destination; }
-            set { SetDestination(value); }
-        }
-
         public bool hasPath
         {
             get { return _hasPath; }
@@ -98,7 +90,6 @@ namespace UnityEngine.AI
         {
             _hasPath = false;
             _path.Clear();
-            velocity = Vector3.zero;
         }
 
         private static readonly List<NavMeshAgent> moving = new List<NavMeshAgent>();
@@ -136,14 +127,12 @@ namespace UnityEngine.AI
             Vector3 desired = desiredVelocity;
             if (desired == Vector3.zero)
             {
-                velocity = Vector3.zero;
                 return;
             }
             Vector3 position = transform.position;
             Vector3 toTarget = _destination - position;
             float step = speed * Time.deltaTime;
             transform.position = toTarget.magnitude <= step ? _destination : position + toTarget.normalized * step;
-            velocity = desired;
             if (angularSpeed > 0f)
             {
                 Vector3 flat = new Vector3(desired.x, 0f, desired.z);

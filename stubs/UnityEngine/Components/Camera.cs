@@ -75,13 +75,10 @@ namespace UnityEngine
             return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
 
-        /// <summary>The ray from the camera through a screen point in pixels.</summary>
+        /// <summary>A ray only goes to Physics.Raycast, which has nothing to hit, so it carries nothing.</summary>
         public Ray ScreenPointToRay(Vector3 position)
         {
-            float vx = Screen.width > 0 ? position.x / Screen.width : 0.5f;
-            float vy = Screen.height > 0 ? position.y / Screen.height : 0.5f;
-            Vector3 local = new Vector3((vx * 2f - 1f) * TanHalfFov * Aspect, (vy * 2f - 1f) * TanHalfFov, 1f);
-            return new Ray(transform.position, transform.rotation * local.normalized);
+            return new Ray();
         }
     }
 }

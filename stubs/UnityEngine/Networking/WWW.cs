@@ -16,11 +16,8 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             _request = Task.Run(() => Get(url));
         }
-
-        public string url { get; private set; }
 
         public bool isDone
         {

@@ -3,14 +3,6 @@ namespace UnityEngine.UI
 {
     public partial class Image : MaskableGraphic
     {
-        public enum Type
-        {
-            Simple = 0,
-            Sliced = 1,
-            Tiled = 2,
-            Filled = 3
-        }
-
         private float m_FillAmount = 1f;
 
         public Sprite sprite { get; set; }
@@ -23,8 +15,6 @@ namespace UnityEngine.UI
             get { return m_FillAmount; }
             set { m_FillAmount = Mathf.Clamp01(value); }
         }
-
-        public Type type { get; set; }
 
         public bool preserveAspect { get; set; }
     }

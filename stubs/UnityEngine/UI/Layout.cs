@@ -10,10 +10,6 @@ namespace UnityEngine.UI
         {
         }
 
-        public virtual void SetLayoutHorizontal()
-        {
-        }
-
         public virtual void SetLayoutVertical()
         {
         }
@@ -31,10 +27,6 @@ namespace UnityEngine.UI
     public partial class ContentSizeFitter : UIBehaviour
     {
         public virtual void SetLayoutHorizontal()
-        {
-        }
-
-        public virtual void SetLayoutVertical()
         {
         }
     }

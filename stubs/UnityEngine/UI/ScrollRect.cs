@@ -19,11 +19,7 @@ namespace UnityEngine.UI
 
         public RectTransform content;
 
-        public bool horizontal = true;
-
         public bool vertical = true;
-
-        public bool inertia = true;
 
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 
@@ -162,10 +158,7 @@ namespace UnityEngine.UI
             }
             Vector2 before = normalizedPosition;
             Vector2 position = content.anchoredPosition;
-            if (horizontal)
-            {
-                position.x += offset.x;
-            }
+            position.x += offset.x;
             if (vertical)
             {
                 position.y += offset.y;
@@ -204,10 +197,6 @@ namespace UnityEngine.UI
                 return;
             }
             Vector2 delta = eventData.delta;
-            if (!horizontal)
-            {
-                delta.x = 0f;
-            }
             if (!vertical)
             {
                 delta.y = 0f;
@@ -220,10 +209,6 @@ namespace UnityEngine.UI
         public virtual void OnEndDrag(PointerEventData eventData)
         {
             m_Dragging = false;
-            if (!inertia)
-            {
-                velocity = Vector2.zero;
-            }
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Slider: holds a value kept between minValue and maxValue and raises onValueChanged when it changes.
+// Stand-in for Unity's UnityEngine.UI.Slider: holds a value kept between its minimum (m_MinValue, 0 unless the scene sets it) and maxValue and raises onValueChanged when it changes.
 using System;
 using UnityEngine.Events;
 
@@ -16,16 +16,6 @@ namespace UnityEngine.UI
         private float m_Value;
 
         public SliderEvent onValueChanged = new SliderEvent();
-
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set
-            {
-                m_MinValue = value;
-                Set(m_Value);
-            }
-        }
 
         public float maxValue
         {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Ray: an origin and a normalized direction.
+// Stand-in for Unity's UnityEngine.Ray: Physics here has nothing to hit and nothing reads a ray's origin or direction, so none is kept.
 using System;
 
 namespace UnityEngine
@@ -6,13 +6,5 @@ namespace UnityEngine
     [Serializable]
     public partial struct Ray
     {
-        private Vector3 m_Origin;
-        private Vector3 m_Direction;
-
-        public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
-
-        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-
     }
 }

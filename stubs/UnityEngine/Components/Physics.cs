@@ -8,7 +8,6 @@ namespace UnityEngine
         Force = 0,
         Acceleration = 5,
         Impulse = 1,
-        VelocityChange = 2,
     }
 
     [Flags]

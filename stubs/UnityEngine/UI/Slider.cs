@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Slider: holds a value kept between its minimum (m_MinValue, 0 unless the scene sets it) and maxValue and raises onValueChanged when it changes.
+// Stand-in for Unity's UnityEngine.UI.Slider: holds a value kept between 0 and maxValue and raises onValueChanged when it changes.
 using System;
 using UnityEngine.Events;
 
@@ -11,7 +11,6 @@ namespace UnityEngine.UI
         {
         }
 
-        private float m_MinValue;
         private float m_MaxValue = 1f;
         private float m_Value;
 
@@ -35,7 +34,7 @@ namespace UnityEngine.UI
 
         private void Set(float input)
         {
-            float clamped = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            float clamped = Mathf.Clamp(input, 0f, m_MaxValue);
             if (m_Value == clamped)
             {
                 return;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Android bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy, AndroidJavaException):
+// Stand-in for Unity's Android bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaException):
 // there is no Java VM here, so every call into Java throws AndroidJavaException; a static object field
 // answers with a handle to that object, whose calls throw in turn.
 using System;
@@ -39,9 +39,5 @@ namespace UnityEngine
     public partial class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) : base(className) { }
-    }
-
-    public partial class AndroidJavaProxy
-    {
     }
 }

@@ -36,11 +36,8 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static void SetFloat(string key, float value) { Values[key] = value; }
 
-        public static string GetString(string key) { return GetString(key, string.Empty); }
         public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static void SetString(string key, string value) { Values[key] = value ?? string.Empty; }
-
-        public static void DeleteAll() { Values.Clear(); }
 
         /// <summary>Writes the values to the file: one line per key, "i|f|s TAB base64(key) TAB value".</summary>
         public static void Save()

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Slider: holds a value kept between minValue and maxValue and raises onValueChanged when it changes.
+// Stand-in for Unity's UnityEngine.UI.Slider: holds a value kept between 0 and maxValue and raises onValueChanged when it changes.
 using System;
 using UnityEngine.Events;
 
@@ -11,21 +11,10 @@ namespace UnityEngine.UI
         {
         }
 
-        private float m_MinValue;
         private float m_MaxValue = 1f;
         private float m_Value;
 
         public SliderEvent onValueChanged = new SliderEvent();
-
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set
-            {
-                m_MinValue = value;
-                Set(m_Value);
-            }
-        }
 
         public float maxValue
         {
@@ -45,7 +34,7 @@ namespace UnityEngine.UI
 
         private void Set(float input)
         {
-            float clamped = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            float clamped = Mathf.Clamp(input, 0f, m_MaxValue);
             if (m_Value == clamped)
             {
                 return;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's coroutine yield types (YieldInstruction, Coroutine, WaitForSeconds, WaitForSecondsRealtime,
-// WaitForEndOfFrame, WaitForFixedUpdate, CustomYieldInstruction), stepped by the FrameLoop.
+// WaitForEndOfFrame, WaitForFixedUpdate, CustomYieldInstruction, WaitUntil, WaitWhile), stepped by the FrameLoop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -73,5 +73,23 @@ namespace UnityEngine
                 return wait;
             }
         }
+    }
+
+    public sealed partial class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> m_Predicate;
+
+        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
+
+        public override bool keepWaiting { get { return !m_Predicate(); } }
+    }
+
+    public sealed partial class WaitWhile : CustomYieldInstruction
+    {
+        private readonly Func<bool> m_Predicate;
+
+        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
+
+        public override bool keepWaiting { get { return m_Predicate(); } }
     }
 }

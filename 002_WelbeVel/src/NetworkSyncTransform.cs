@@ -120,11 +120,6 @@ public class NetworkSyncTransform : PlayerController
         throttleInput = sailsState != 0 ? 1f : 0f;
     }
 
-    protected virtual void OnBrakeInputChanged(float input)
-    {
-        brakeInput = input;
-    }
-
     protected override void Update()
     {
         base.Update();

@@ -8,9 +8,9 @@ namespace MissionMap
 		Player,
 		Free,
 		MoveToTarget,
-		// The camera looks over the map; the player marker is hidden.
+		// Read by MissionMapPlayerIcon (no player marker) and PlayerMapShip (a tap drops the enemy target);
+		// nothing in this version sets them.
 		World,
-		// The camera follows the enemy the player has targeted.
 		Enemy
 	}
 }

@@ -1,5 +1,7 @@
 using System.Diagnostics;
 using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace WelbeVel.Tests
@@ -43,6 +45,41 @@ namespace WelbeVel.Tests
             Assert.DoesNotContain("Creating new cloud save file", second);
             Assert.DoesNotContain("Cloud time played: 0\n", second);
             Assert.Contains("The game asked for its next scene: Hub", second);
+        }
+
+        [Fact]
+        public void DeniedStoragePermission_ShowsTheDeniedPanelAndHoldsTheNextScene()
+        {
+            const string storage = "android.permission.WRITE_EXTERNAL_STORAGE";
+            AndroidPermissionsManager.DeniedPermissions.Add(storage);
+            try
+            {
+                var root = new GameObject("PreInitialization");
+                root.SetActive(false);
+                var boot = root.AddComponent<PreInitialization>();
+                boot.PermissionRequest = new GameObject("PermissionRequest");
+                boot.PermissionDenied = new GameObject("PermissionDenied");
+                boot.SettingsButton = new GameObject("SettingsButton");
+                boot.EnableButton = new GameObject("EnableButton");
+                foreach (var panel in new[] { boot.PermissionRequest, boot.PermissionDenied, boot.SettingsButton, boot.EnableButton })
+                    panel.SetActive(false);
+                root.SetActive(true);
+                Assert.True(boot.PermissionRequest.activeSelf);
+
+                boot.RequestPermission();
+                FrameLoop.Run(60);
+
+                Assert.False(boot.PermissionRequest.activeSelf);
+                Assert.True(boot.PermissionDenied.activeSelf);
+                // No Java VM answers the rationale question, so only the settings page can grant the permission.
+                Assert.True(boot.SettingsButton.activeSelf);
+                Assert.False(boot.EnableButton.activeSelf);
+                Assert.Empty(SceneManager.Requested);
+            }
+            finally
+            {
+                AndroidPermissionsManager.DeniedPermissions.Remove(storage);
+            }
         }
     }
 }

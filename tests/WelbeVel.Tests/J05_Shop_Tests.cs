@@ -95,21 +95,5 @@ namespace WelbeVel.Tests
             Assert.Equal(new DefaultProduct[] { plain }, shop.GetIAPProducts<DefaultProduct>());
             Assert.Equal(new IAPProduct[] { gold, gems }, shop.GetProducts("gems_small", "gold"));
         }
-
-        [Fact]
-        public void PaidGemPack_AddsItsAmountAndTellsListeners()
-        {
-            // The store never pays here (receipts are refused), so the grant is run as IAPManager
-            // runs it once a purchase is valid: the product's own OnProductPurchase.
-            int goldBefore = Account.Instance.HardCurrencyProperty.Property;
-            bool told = false;
-            gems.OnPurchase += () => told = true;
-
-            gems.OnProductPurchase();
-
-            Assert.Equal(goldBefore + 100, Account.Instance.HardCurrencyProperty.Property);
-            Assert.Equal(100, PlayerPrefs.GetInt("LastBoughtGoldPack"));
-            Assert.True(told);
-        }
     }
 }

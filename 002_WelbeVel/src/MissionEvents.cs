@@ -27,6 +27,10 @@ public static class MissionEvents
     /// </summary>
     public static event EventManager.GenericDoubleDelegate<string, string> OnForceObjectiveText;
 
+    /// <summary>
+    /// Missions announce their title, description and rewards here as they start. Nothing in this
+    /// version reads them back, so they are not kept.
+    /// </summary>
     public static void RegisterMissionData(Mission.MissionData missionData)
     {
     }

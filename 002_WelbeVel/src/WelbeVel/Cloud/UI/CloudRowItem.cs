@@ -20,6 +20,9 @@ namespace WelbeVel.Cloud.UI
                 Button = GetComponent<UIButton>();
         }
 
+        /// <summary>
+        /// The base row shows no more than the menu's texts; subclasses read the save here.
+        /// </summary>
         public virtual void SetData(SaveMeta meta)
         {
         }

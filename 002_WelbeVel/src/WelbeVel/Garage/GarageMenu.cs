@@ -106,25 +106,8 @@ namespace WelbeVel.Garage
             if (item == null || item.PlayerShipData == null || item.ShipSaveStats == null || item.ShipSaveStats.Unlocked)
                 return;
 
-            CurrencyProperty currency = null;
-            switch (currencyType)
-            {
-                case CurrencyType.HardCurrency:
-                    currency = Account.Instance.HardCurrencyProperty;
-                    break;
-                case CurrencyType.IAPCurrency:
-                    currency = Account.Instance.IapCurrencyProperty;
-                    break;
-            }
-
-            if (currency == null)
-            {
-                Debug.LogError("GarageMenu: ships can't be bought with " + currencyType);
-                return;
-            }
-
             int cost = Mathf.RoundToInt(Database.Instance.GlobalStats.CombinedPurchaseCost * item.PlayerShipData.PurchaseCost);
-            if (currency.PurchaseItem(cost, UIWorldPos, item.ShipID))
+            if (Account.Instance.PurchaseItem(cost, currencyType, UIWorldPos))
             {
                 item.ShipSaveStats.Unlocked = true;
                 item.Save();

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using WelbeVel.Hub;
-using WelbeVel.Tools;
 
 namespace WelbeVel.Garage
 {

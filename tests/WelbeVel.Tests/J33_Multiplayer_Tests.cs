@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using DaldeRio.Networking;
 using UnityEngine;
 using Xunit;
@@ -118,6 +119,35 @@ namespace WelbeVel.Tests
             handler.Quit();
             FrameLoop.Step();
             Assert.Empty(objects.CurrentlySpawnedObejcts);
+        }
+
+        [Fact]
+        public void AChatLineSentFromThePanelIsShownWithTheSendersNameAndReplayedOnSignIn()
+        {
+            var handler = Handler();
+            handler.ChangeDisplayName("Anne");
+            var go = new GameObject("GlobalChatPanel");
+            go.SetActive(false);
+            var panel = go.AddComponent<GlobalChatPanel>();
+            // Serialized inspector fields; no other way to set them.
+            T Field<T>(string name) where T : Component
+            {
+                var component = go.AddComponent<T>();
+                typeof(GlobalChatPanel).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(panel, component);
+                return component;
+            }
+            var text = Field<UnityEngine.UI.Text>("_globalChatText");
+            var input = Field<UnityEngine.UI.InputField>("_inputField");
+            var send = Field<UnityEngine.UI.Button>("_sendMessageButton");
+            go.SetActive(true);
+
+            input.text = "Ahoy";
+            send.onClick.Invoke();
+            Assert.Equal("Anne: Ahoy\n", text.text);
+
+            // Signing in clears the panel and asks for the last lines, which come back.
+            handler.Authorize(true, null);
+            Assert.Equal("Anne: Ahoy\n", text.text);
         }
 
         [Theory]

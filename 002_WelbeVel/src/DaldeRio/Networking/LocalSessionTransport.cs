@@ -7,8 +7,9 @@ namespace DaldeRio.Networking
     /// <summary>
     /// The part the game's transports share when no game server is reachable. The player signs in
     /// as the device's local user; a match is a session that holds only that player, as peer 1.
-    /// Messages sent go nowhere and nothing arrives from peers, chat or clans; a player search finds
-    /// no one, as no other player is known.
+    /// Messages sent go nowhere and nothing arrives from peers or clans; a chat line sent is delivered
+    /// back to the sender, the only player held, and kept for the history. A player search finds no
+    /// one, as no other player is known.
     /// </summary>
     public abstract class LocalSessionTransport : ITransport
     {
@@ -19,6 +20,9 @@ namespace DaldeRio.Networking
 
         protected ITransportListener listener;
         protected NetworkPlayer self;
+
+        private readonly List<string[]> globalChat = new List<string[]>();
+        private readonly List<string[]> clanChat = new List<string[]>();
 
         private bool authorized;
         private bool inRoom;
@@ -166,20 +170,40 @@ namespace DaldeRio.Networking
                 self.DisplayName = newName;
         }
 
+        /// <summary>
+        /// The line is kept and delivered, with the sender's name, to the only player held: the sender.
+        /// </summary>
         public void SendGlobalChatMessage(string message)
         {
+            globalChat.Add(new[] { GetSelf().DisplayName, message });
+            if (listener != null)
+                listener.OnGlobalChatMessageReceived(GetSelf().DisplayName, message);
         }
 
         public void SendClanChatMessage(string message)
         {
+            clanChat.Add(new[] { GetSelf().DisplayName, message });
+            if (listener != null)
+                listener.OnClanChatMessageReceived(GetSelf().DisplayName, message);
         }
 
+        /// <summary>
+        /// Delivers again the last lines kept, oldest first.
+        /// </summary>
         public void RequestLastGlobalChatMessages(int entryCount)
         {
+            if (listener == null)
+                return;
+            for (int i = Math.Max(0, globalChat.Count - entryCount); i < globalChat.Count; i++)
+                listener.OnGlobalChatMessageReceived(globalChat[i][0], globalChat[i][1]);
         }
 
         public void RequestLastClanChatMessages(int entryCount)
         {
+            if (listener == null)
+                return;
+            for (int i = Math.Max(0, clanChat.Count - entryCount); i < clanChat.Count; i++)
+                listener.OnClanChatMessageReceived(clanChat[i][0], clanChat[i][1]);
         }
 
         public void ClanCreate(string name) { LogNoServer("ClanCreate"); }

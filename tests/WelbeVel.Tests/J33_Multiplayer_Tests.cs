@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using DaldeRio.Networking;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace WelbeVel.Tests
@@ -148,6 +150,37 @@ namespace WelbeVel.Tests
             // Signing in clears the panel and asks for the last lines, which come back.
             handler.Authorize(true, null);
             Assert.Equal("Anne: Ahoy\n", text.text);
+        }
+
+        [Fact]
+        public void QuickMatchStartsAndAsksForAnArenaOnlyOnceAnOpponentIsInTheRoom()
+        {
+            var handler = Handler();
+            var maker = new GameObject("MatchMaker").AddComponent<WelbeVel.NetworkHub.MatchMakerUI>();
+            FrameLoop.Step();
+            int started = 0;
+            Action<NetworkPlayer> onStarted = p => started++;
+            NetworkEvents.OnMatchStarted += onStarted;
+            try
+            {
+                maker.StartMatchMaking();
+                Assert.Equal(NetworkGameHandler.GameState.SettingUp, handler.gameState);
+                Assert.Equal(0, started);
+                Assert.Empty(SceneManager.Requested);
+                maker.CancelMatchMaking();
+
+                LocalSessionTransport.AddPeerToNextRoomForTest("kidd-id", "Kidd");
+                maker.StartMatchMaking();
+                Assert.Equal(1, started);
+                Assert.Equal(NetworkGameHandler.GameState.Spectator, handler.gameState);
+                Assert.Equal("Kidd", handler.GetPlayer("2").DisplayName);
+                Assert.Contains(SceneManager.Requested[0], new[] { "Multiplayer_Islands", "Multiplayer_Tropical" });
+                Assert.Equal(new[] { "NetworkEssentials" }, SceneManager.Requested.Skip(1));
+            }
+            finally
+            {
+                NetworkEvents.OnMatchStarted -= onStarted;
+            }
         }
 
         [Theory]

@@ -22,9 +22,9 @@ namespace DaldeRio.Networking
             ScriptMessage.Listener += NetworkEvents.ScriptMessageReceived;
         }
 
-        protected override NetworkPlayer CreatePlayer(string peerId, string name, string globalUserId)
+        protected override NetworkPlayer CreatePlayer(string peerId, bool isOurself, string name, string globalUserId)
         {
-            return new GameSparksNetworkPlayer(peerId, true, name, globalUserId, new GSData());
+            return new GameSparksNetworkPlayer(peerId, isOurself, name, globalUserId, new GSData());
         }
 
         protected override void OpenSession()

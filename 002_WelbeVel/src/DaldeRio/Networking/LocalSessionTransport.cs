@@ -6,10 +6,10 @@ namespace DaldeRio.Networking
 {
     /// <summary>
     /// The part the game's transports share when no game server is reachable. The player signs in
-    /// as the device's local user; a match is a session that holds only that player, as peer 1.
-    /// Messages sent go nowhere and nothing arrives from peers or clans; a chat line sent is delivered
-    /// back to the sender, the only player held, and kept for the history. A player search finds no
-    /// one, as no other player is known.
+    /// as the device's local user; a match is a session that holds that player, as peer 1, and only
+    /// the peers a test put into it. Messages sent go nowhere and nothing arrives from peers or clans;
+    /// a chat line sent is delivered back to the sender and kept for the history. A player search
+    /// finds no one, as no other player is known.
     /// </summary>
     public abstract class LocalSessionTransport : ITransport
     {
@@ -21,6 +21,12 @@ namespace DaldeRio.Networking
         protected ITransportListener listener;
         protected NetworkPlayer self;
 
+        /// <summary>
+        /// The peers the next session opened takes in, put there only by AddPeerToNextRoomForTest.
+        /// </summary>
+        private static readonly List<string[]> peersForNextRoom = new List<string[]>();
+
+        private readonly List<NetworkPlayer> peers = new List<NetworkPlayer>();
         private readonly List<string[]> globalChat = new List<string[]>();
         private readonly List<string[]> clanChat = new List<string[]>();
 
@@ -61,29 +67,41 @@ namespace DaldeRio.Networking
             if (self == null)
             {
                 string userId = Social.localUser != null ? Social.localUser.id : null;
-                self = CreatePlayer(LocalPeerId, displayName ?? LocalUserName(), string.IsNullOrEmpty(userId) ? LocalPeerId : userId);
+                self = CreatePlayer(LocalPeerId, true, displayName ?? LocalUserName(), string.IsNullOrEmpty(userId) ? LocalPeerId : userId);
             }
             return self;
         }
 
-        protected abstract NetworkPlayer CreatePlayer(string peerId, string name, string globalUserId);
+        protected abstract NetworkPlayer CreatePlayer(string peerId, bool isOurself, string name, string globalUserId);
 
         /// <summary>
-        /// The session holds only the local player, so that is the only participant found.
+        /// For tests only: the next session opened holds, besides the local player, a peer with this
+        /// account id and name, as when the server matches an opponent. The peer sends nothing.
+        /// </summary>
+        public static void AddPeerToNextRoomForTest(string globalUserId, string name)
+        {
+            peersForNextRoom.Add(new[] { globalUserId, name });
+        }
+
+        /// <summary>
+        /// The local player, or a peer of the session, found by peer number or account id.
         /// </summary>
         public NetworkPlayer GetParticipant(string participantId)
         {
             NetworkPlayer player = GetSelf();
             if (participantId == player.PeerId || participantId == player.GlobalUserId)
                 return player;
-            return null;
+            return peers.Find(p => participantId == p.PeerId || participantId == p.GlobalUserId);
         }
 
         public List<NetworkPlayer> GetConnectedParticipants()
         {
             var players = new List<NetworkPlayer>();
             if (inRoom)
+            {
                 players.Add(GetSelf());
+                players.AddRange(peers);
+            }
             return players;
         }
 
@@ -130,12 +148,16 @@ namespace DaldeRio.Networking
         }
 
         /// <summary>
-        /// Opens the session: its only member is the local player.
+        /// Opens the session: its members are the local player and the peers put into it for a test.
         /// </summary>
         protected virtual void OpenSession()
         {
             if (listener != null)
                 listener.OnRoomSetupProgress(100f);
+
+            foreach (string[] peer in peersForNextRoom)
+                peers.Add(CreatePlayer((peers.Count + 2).ToString(), false, peer[1], peer[0]));
+            peersForNextRoom.Clear();
 
             inRoom = true;
             if (listener != null)
@@ -148,12 +170,13 @@ namespace DaldeRio.Networking
                 return;
 
             inRoom = false;
+            peers.Clear();
             if (listener != null)
                 listener.OnLeftRoom();
         }
 
         /// <summary>
-        /// No other peer is in the session and the sender does not receive its own messages.
+        /// No peer receives anything and the sender does not receive its own messages.
         /// </summary>
         public void SendMessageToAll(bool isReliable, byte[] data)
         {
@@ -171,7 +194,7 @@ namespace DaldeRio.Networking
         }
 
         /// <summary>
-        /// The line is kept and delivered, with the sender's name, to the only player held: the sender.
+        /// The line is kept and delivered, with the sender's name, to the local player: the sender.
         /// </summary>
         public void SendGlobalChatMessage(string message)
         {

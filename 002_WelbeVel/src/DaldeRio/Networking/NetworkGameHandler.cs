@@ -340,8 +340,8 @@ namespace DaldeRio.Networking
         }
 
         /// <summary>
-        /// Success marks the connection but leaves the game state alone; failure changes the state
-        /// but not isConnected.
+        /// Success marks the connection and starts the match once the room holds the player and
+        /// minOpponents others; failure changes the state but not isConnected.
         /// </summary>
         public virtual void OnRoomConnected(bool success)
         {
@@ -352,6 +352,9 @@ namespace DaldeRio.Networking
                 isConnected = true;
 
                 NetworkEvents.MatchHasBeenFound(GetSelf());
+
+                if (GetPlayers().Count > minOpponents)
+                    OnRoomConnectedSuccess();
             }
             else
             {

@@ -12,9 +12,9 @@ namespace DaldeRio.Networking
             return transport;
         }
 
-        protected override NetworkPlayer CreatePlayer(string peerId, string name, string globalUserId)
+        protected override NetworkPlayer CreatePlayer(string peerId, bool isOurself, string name, string globalUserId)
         {
-            var player = new NetworkPlayer(peerId, true, name);
+            var player = new NetworkPlayer(peerId, isOurself, name);
             player.GlobalUserId = globalUserId;
             return player;
         }

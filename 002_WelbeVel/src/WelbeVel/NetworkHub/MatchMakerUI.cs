@@ -43,6 +43,7 @@ namespace WelbeVel.NetworkHub
             }
 
             NetworkEvents.OnNetworkReady += OnNetworkReady;
+            NetworkEvents.OnMatchStarted += NetworkEvents_OnMatchStarted;
 
             if (NetworkGameHandler.Instance == null)
             {
@@ -61,6 +62,7 @@ namespace WelbeVel.NetworkHub
 
             NetworkEvents.OnAuthenticated -= NetworkEvents_OnAuthenticated;
             NetworkEvents.OnNetworkReady -= OnNetworkReady;
+            NetworkEvents.OnMatchStarted -= NetworkEvents_OnMatchStarted;
 
             Shipyard.OnShipEquipped -= Shipyard_OnShipEquipped;
             Account.Instance.OnChanged -= OnAccountLoaded;
@@ -87,6 +89,11 @@ namespace WelbeVel.NetworkHub
             {
                 DisplayName.text = Social.Active.localUser.userName;
             }
+        }
+
+        private void NetworkEvents_OnMatchStarted(NetworkPlayer self)
+        {
+            LoadInScenes.Instance.LoadMatch(Random.Range(0, 2));
         }
 
         protected override void OnNetworkGameStateChanged(NetworkGameHandler.GameState state)

@@ -31,7 +31,7 @@ public class QuestGenerator
     };
 
     /// <summary>
-    /// Ordered weakest to strongest. In GetEnemies, index i is worth 2^(i+1) points.
+    /// Ordered weakest to strongest. In GetEnemies, index i is worth 2^i points.
     /// </summary>
     private static ShipType[] enemyIDs = new ShipType[]
     {

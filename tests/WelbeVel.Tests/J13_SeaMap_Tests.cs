@@ -25,9 +25,19 @@ namespace WelbeVel.Tests
             }
         }
 
+        [Fact]
+        public void NewPlayer_EveryEncounterRollHasAShip()
+        {
+            SecurePlayerPrefs.DeleteLocal();
+            for (int i = 0; i < 20; i++)
+            {
+                Assert.Contains(new MissionMap.EnemyShipData(0).ShipType, new[] { ShipType.HMS_Draver, ShipType.La_Creole });
+            }
+        }
+
         [Theory]
-        [InlineData(22, new[] { ShipType.La_Creole, ShipType.HMS_Draver })]
-        [InlineData(100, new[] { ShipType.La_Estagon, ShipType.Santa_Sereia, ShipType.HMS_Draver })]
+        [InlineData(22, new[] { ShipType.Santa_Sereia, ShipType.La_Creole })]
+        [InlineData(100, new[] { ShipType.HMS_Victory, ShipType.La_Estagon, ShipType.La_Creole })]
         public void Fleet_SpendsTheLevelBudgetOnTheStrongestShipsFirst_AtMostThree(int level, ShipType[] expected)
         {
             Assert.Equal(new List<ShipType>(expected), QuestGenerator.GetEnemies(level, false));

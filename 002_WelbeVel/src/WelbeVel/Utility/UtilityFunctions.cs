@@ -101,9 +101,14 @@ namespace WelbeVel.Utility
             return null;
         }
 
+        /// <summary>
+        /// Counts powers from 1, as the game's callers do: TwoToThePowerOf(1) is 1 and
+        /// TwoToThePowerOf(3) is 4, so GetEnemies' cheapest ship (index 0, TwoToThePowerOf(0 + 1))
+        /// fits the budget of 1 a combat level of 0 gives.
+        /// </summary>
         public static int TwoToThePowerOf(int power)
         {
-            return 1 << power;
+            return 1 << (power - 1);
         }
 
         public static bool Contains<T>(T[] array, T item)

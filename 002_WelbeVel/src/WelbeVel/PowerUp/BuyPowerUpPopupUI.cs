@@ -146,7 +146,7 @@ namespace WelbeVel.PowerUp
         /// </summary>
         protected virtual void OnClickSoftCurrency()
         {
-            if (Singleton<Account>.Instance.HardCurrencyProperty.PurchaseItem(_hardCurrency, SoftCurrencyButton.transform.position, "EquipPowerUp", false))
+            if (Singleton<Account>.Instance.HardCurrencyProperty.PurchaseItem(_softCurrency, SoftCurrencyButton.transform.position, "EquipPowerUp", false))
             {
                 OnPurchasedClick();
             }

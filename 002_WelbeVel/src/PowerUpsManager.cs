@@ -8,8 +8,9 @@ using WelbeVel.TimeTools;
 /// <summary>
 /// Owns the player's power-ups: adds them (treasure rewards), activates one for ActiveDuration
 /// seconds, answers whether a type is running, and tells listeners through OnPowerUpsUpdated when
-/// anything changes, including a running power-up ending. The list is kept in
-/// Account.PowerUpsData, so it is saved with the account.
+/// anything changes, including a running power-up ending. The amounts are those of the power-up
+/// store (WelbeVel.PowerUp.PowerUpManager), which the shop fills, each type under its name; the
+/// running times are kept in Account.PowerUpsData, so they are saved with the account.
 /// </summary>
 public partial class PowerUpsManager : Singleton<PowerUpsManager>
 {
@@ -42,16 +43,23 @@ public partial class PowerUpsManager : Singleton<PowerUpsManager>
     }
 
     /// <summary>
-    /// null when the player never had a power-up of this type.
+    /// null when the player holds none of this type and never ran one.
     /// </summary>
     public PowerUp GetPowerUp(PowerUpType type)
     {
-        return PowerUps.Find(x => x.Type == type);
+        PowerUp powerUp = PowerUps.Find(x => x.Type == type);
+        if (powerUp == null && new PowerUp(type).Amount > 0)
+        {
+            powerUp = new PowerUp(type);
+            PowerUps.Add(powerUp);
+        }
+
+        return powerUp;
     }
 
     public bool HasActivePowerUp(PowerUpType type)
     {
-        PowerUp powerUp = GetPowerUp(type);
+        PowerUp powerUp = PowerUps.Find(x => x.Type == type);
         return powerUp != null && powerUp.Active;
     }
 
@@ -61,9 +69,9 @@ public partial class PowerUpsManager : Singleton<PowerUpsManager>
     public int GetPowerUpsCount()
     {
         int count = 0;
-        foreach (PowerUp powerUp in PowerUps)
+        for (int i = 0; i < (int)PowerUpType.NumberOfTypes; i++)
         {
-            count += powerUp.Amount;
+            count += new PowerUp((PowerUpType)i).Amount;
         }
 
         return count;

@@ -11,7 +11,7 @@ namespace WelbeVel.Tests
         private static GameObject Child(string name) { return new GameObject(name); }
 
         [Fact]
-        public void HiddenTreasureMission_ShowsHotColdCues_AndCollectingMovesTheMapToCollected()
+        public void SailingUpToTheDigSpot_ShowsFarMediumCloseAndTheDigButton_AndDiggingMovesTheMapToCollected()
         {
             SecurePlayerPrefs.DeleteLocal();
             Account.Instance.ActiveTreasureMaps.Property = new List<TreasureID> { TreasureID.Treasure_1, TreasureID.Treasure_2 };
@@ -26,20 +26,26 @@ namespace WelbeVel.Tests
             mission.TreasureMapObject = Child("MapObject");
             mission.BarClose = Child("BarClose"); mission.BarMedium = Child("BarMedium"); mission.BarFar = Child("BarFar");
             mission.ShipClose = Child("ShipClose"); mission.ShipMedium = Child("ShipMedium"); mission.ShipFar = Child("ShipFar");
+            var dig = Child("DigButton").AddComponent<Button>();
+            dig.transform.SetParent(mission.ShowTreasureUI.transform);
+            dig.onClick.AddListener(mission.OnCollectTreasure); // as the scene wires it
             go.SetActive(true);
-            FrameLoop.Step();
-            Assert.False(mission.ShowTreasureUI.activeSelf);
+            new GameObject("DigSpot").AddComponent<TreasureDigSpot>();
+            var player = Child("PlayerShip");
+            player.tag = "Player";
 
-            EventManager.PlayerTreasureEnter();
-            Assert.True(mission.ShowTreasureUI.activeSelf);
-            EventManager.TreasureMediumDistance();
-            Assert.Equal(new[] { false, true, true }, new[] { mission.BarClose.activeSelf, mission.BarMedium.activeSelf, mission.BarFar.activeSelf });
-            Assert.Equal(new[] { false, true, false }, new[] { mission.ShipClose.activeSelf, mission.ShipMedium.activeSelf, mission.ShipFar.activeSelf });
-            EventManager.TreasureCloseDistance();
-            Assert.Equal(new[] { true, true, true }, new[] { mission.BarClose.activeSelf, mission.BarMedium.activeSelf, mission.BarFar.activeSelf });
-            Assert.Equal(new[] { true, false, false }, new[] { mission.ShipClose.activeSelf, mission.ShipMedium.activeSelf, mission.ShipFar.activeSelf });
+            var seen = new List<string>();
+            foreach (float x in new[] { 400f, 200f, 100f, 30f })
+            {
+                player.transform.position = new Vector3(x, 0, 0);
+                FrameLoop.Step();
+                seen.Add((mission.BarClose.activeSelf ? "C" : "") + (mission.BarMedium.activeSelf ? "M" : "") + (mission.BarFar.activeSelf ? "F" : "")
+                    + (mission.ShipClose.activeSelf ? "c" : "") + (mission.ShipMedium.activeSelf ? "m" : "") + (mission.ShipFar.activeSelf ? "f" : "")
+                    + (mission.ShowTreasureUI.activeSelf ? " dig" : ""));
+            }
+            Assert.Equal(new List<string> { "Ff", "MFm", "CMFc", "CMFc dig" }, seen);
 
-            mission.OnCollectTreasure();
+            dig.onClick.Invoke();
             Assert.Equal(new List<TreasureID> { TreasureID.Treasure_1 }, Account.Instance.ActiveTreasureMaps.Property);
             Assert.Equal(new List<TreasureID> { TreasureID.Treasure_2 }, Account.Instance.CollectedTreasures.Property);
         }

@@ -30,7 +30,7 @@ namespace WelbeVel.Tests
         }
 
         [Fact]
-        public void BootSignsInLoadsTheSavesReachesTheHub_AndTheNextBootReadsBackTheCloudSave()
+        public void BootSignsInLoadsTheSavesAsksForAdsConsentReachesTheHub_AndTheNextBootReadsBackTheCloudSave()
         {
             string first = RunStart();
             Assert.Contains("Authenticated succesful: True", first);
@@ -38,9 +38,15 @@ namespace WelbeVel.Tests
             Assert.Contains("Creating new cloud save file", first);
             Assert.Contains("The game asked for its next scene: 1", first);
             Assert.Contains("Saved data to cloud True", first);
-            Assert.Contains("The game asked for its next scene: Hub", first);
+            // Scene 1 holds the load until the player has answered the ads-consent panel.
+            int shown = first.IndexOf("The game shows the ads-consent panel");
+            int answered = first.IndexOf("The player answers the ads-consent panel");
+            Assert.InRange(shown, 0, answered);
+            Assert.Contains("Scenes the game asked for while the panel is shown: none", first);
+            Assert.True(first.IndexOf("The game asked for its next scene: Hub") > answered);
 
             string second = RunStart();
+            Assert.DoesNotContain("ads-consent panel", second);
             Assert.Contains("Cloud Data found", second);
             Assert.DoesNotContain("Creating new cloud save file", second);
             Assert.DoesNotContain("Cloud time played: 0\n", second);

@@ -1,14 +1,19 @@
 using BattleShip.IAP;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using WelbeVel.Garage;
 using WelbeVel.IAP.Products;
+using WelbeVel.IAP.UI;
+using WelbeVel.UI;
 using Xunit;
 
 namespace WelbeVel.Tests
 {
-    public class J05_Shop_Tests : GameTest
+    public class J05_Shop_Tests : ShipsGameTest
     {
         private readonly HardCurrencyProduct gems;
+        private readonly SubscriptionProduct premium;
+        private readonly ShipProduct frigate;
         private readonly CatalogueIAPManager manager;
         private string failMessage;
         private IAPProduct failProduct;
@@ -18,9 +23,22 @@ namespace WelbeVel.Tests
         {
             gems = CatalogueIAPManager.Product<HardCurrencyProduct>("gems_small");
             gems.Amount = 100;
-            manager = CatalogueIAPManager.Create(new IAPProduct[] { gems });
+            premium = CatalogueIAPManager.Product<SubscriptionProduct>("premium");
+            premium.productType = ProductType.Subscription;
+            frigate = CatalogueIAPManager.Product<ShipProduct>("frigate");
+            frigate.productType = ProductType.NonConsumable;
+            frigate.ShipName = "Frigate";
+            frigate.IAPCurrencyAmount = 10;
+            frigate.AdditionalAmmo = new ShipProduct.AmmoType[0];
+            manager = CatalogueIAPManager.Create(new IAPProduct[] { gems, premium, frigate });
             manager.OnFail.AddListener((message, product) => { failMessage = message; failProduct = product; });
             manager.OnPurchase.AddListener(product => purchased = product);
+            ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("Frigate", UnlockType.LevelRequired));
+            // The account as the scene holds it, naming the premium subscription.
+            var accountObject = new GameObject("Account");
+            accountObject.SetActive(false);
+            accountObject.AddComponent<Account>().PremiumProductIds = new[] { "premium" };
+            accountObject.SetActive(true);
             Account.Instance.MadePurchase = false; // the saved flag outlives a test
         }
 
@@ -54,6 +72,54 @@ namespace WelbeVel.Tests
             Assert.Null(failMessage);
             Assert.Equal(goldBefore, Account.Instance.HardCurrencyProperty.Property);
             Assert.False(Account.Instance.MadePurchase);
+        }
+
+        [Fact]
+        public void RefusedReceipts_OwnNoSubscriptionOrShip_NoPremiumNoAdRemoval_AlsoOnTheNextStart()
+        {
+            FrameLoop.Step();
+
+            foreach (IAPProduct product in new IAPProduct[] { premium, frigate })
+            {
+                StandInStore.ApproveNextPurchaseForTest();
+                manager.BuyProduct(product);
+                Assert.True(product.product.hasReceipt); // the store holds it, the validator refused it
+            }
+            Assert.False(premium.IsPurchased || frigate.IsPurchased || Account.Instance.IsPremium);
+
+            // The next start (scene 0, then scene 1, whose InitializeGame turns ads off for an owned product).
+            Database.Instance.StoryQuestline = ScriptableObject.CreateInstance<StoryQuestline>();
+            Assert.Equal("1", Program.Boot(900));
+            Assert.Equal("Hub", Program.Initialize(900));
+            Assert.Equal(1, SecurePlayerPrefs.GetInt("CanShowAd", 1));
+            Assert.False(premium.IsPurchased || frigate.IsPurchased || Account.Instance.IsPremium);
+        }
+
+        [Fact]
+        public void ShipBoughtWithGems_IsOwnedWithItsButtonOff_AndASecondPurchaseTakesNothingAndKeepsUpgrades()
+        {
+            Account.Instance.IapCurrencyProperty.AddCurrency(30);
+            var go = new GameObject("ShipPack");
+            go.SetActive(false);
+            var button = go.AddComponent<UIButton>();
+            var pack = go.AddComponent<ShipPack>();
+            pack.ProductPurchaseState = IAPButton.ButtonState.DisableInteractable;
+            pack.ProductId = "frigate";
+            go.SetActive(true);
+            Assert.True(button.Interactable);
+
+            pack.Purchase();
+            var stats = ShipStats.LoadStats("Frigate");
+            Assert.True(stats.Unlocked);
+            stats.GetUpgrade(UpgradeSlotType.Damage).Level = 3;
+            ShipStats.SaveStats("Frigate", stats);
+            int gemsLeft = Account.Instance.IAPCurrency;
+            pack.Purchase();
+
+            Assert.True(frigate.IsPurchased);
+            Assert.False(button.Interactable);
+            Assert.Equal(gemsLeft, Account.Instance.IAPCurrency);
+            Assert.Equal(3, ShipStats.LoadStats("Frigate").GetUpgrade(UpgradeSlotType.Damage).Level);
         }
 
         [Theory]

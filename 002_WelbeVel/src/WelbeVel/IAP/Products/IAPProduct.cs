@@ -54,23 +54,28 @@ namespace WelbeVel.IAP.Products
         [NonSerialized] protected List<Action<ProductMetadata>> pendingMetadata = new List<Action<ProductMetadata>>();
 
         /// <summary>
-        /// Only a non-consumable or subscription the store holds a receipt for counts as
-        /// purchased; a consumable can always be bought again.
+        /// Only a non-consumable or subscription the game has granted (OnProductPurchase, after a
+        /// validated receipt or a payment in game currency) counts as purchased, as the save
+        /// remembers it; a store receipt alone does not. A consumable can always be bought again.
         /// </summary>
         public virtual bool IsPurchased
         {
             get
             {
-                return productType != ProductType.Consumable && product != null && product.hasReceipt;
+                return productType != ProductType.Consumable && SecurePlayerPrefs.GetInt("IAPPurchased_" + id, 0) == 1;
             }
         }
 
         /// <summary>
-        /// Grants what the product holds, then tells the listeners.
+        /// Grants what the product holds, remembers a non-consumable or subscription as owned, then
+        /// tells the listeners.
         /// </summary>
         public void OnProductPurchase()
         {
             ProductPurchase();
+
+            if (productType != ProductType.Consumable)
+                SecurePlayerPrefs.SetInt("IAPPurchased_" + id, 1);
 
             if (OnPurchase != null)
                 OnPurchase();

@@ -55,14 +55,16 @@ namespace WelbeVel.IAP.Products
 
         /// <summary>
         /// Only a non-consumable or subscription the game has granted (OnProductPurchase, after a
-        /// validated receipt or a payment in game currency) counts as purchased, as the save
-        /// remembers it; a store receipt alone does not. A consumable can always be bought again.
+        /// validated receipt or a payment in game currency) counts as purchased, as the device's
+        /// PlayerPrefs remember it (a New Game's SecurePlayerPrefs.DeleteAll leaves them, so NewGame
+        /// grants owned products again); a store receipt alone does not. A consumable can always be
+        /// bought again.
         /// </summary>
         public virtual bool IsPurchased
         {
             get
             {
-                return productType != ProductType.Consumable && SecurePlayerPrefs.GetInt("IAPPurchased_" + id, 0) == 1;
+                return productType != ProductType.Consumable && PlayerPrefs.GetInt("IAPPurchased_" + id, 0) == 1;
             }
         }
 
@@ -75,7 +77,7 @@ namespace WelbeVel.IAP.Products
             ProductPurchase();
 
             if (productType != ProductType.Consumable)
-                SecurePlayerPrefs.SetInt("IAPPurchased_" + id, 1);
+                PlayerPrefs.SetInt("IAPPurchased_" + id, 1);
 
             if (OnPurchase != null)
                 OnPurchase();

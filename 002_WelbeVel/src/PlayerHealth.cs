@@ -42,11 +42,13 @@ public class PlayerHealth : Health
 	private void OnEnable()
     {
         EventManager.OnPlayerKilled += DoDeath;
+        EventManager.OnPreKillPlayer += OnPreKillPlayer;
     }
     
 	private void OnDisable()
     {
         EventManager.OnPlayerKilled -= DoDeath;
+        EventManager.OnPreKillPlayer -= OnPreKillPlayer;
     }
     
 	protected override void Start()
@@ -109,6 +111,18 @@ public class PlayerHealth : Health
         // Only raises the pre-kill event; the base death runs later in DoDeath when OnPlayerKilled
         // fires, and only while this component is enabled.
         EventManager.PreKillPlayer();
+    }
+
+    /// <summary>
+    /// In endless mode the EmergencyRepair menu offers a repair first (its Close kills the
+    /// player); elsewhere the kill follows at once.
+    /// </summary>
+    private void OnPreKillPlayer()
+    {
+        if (LoadInScenes.SceneState == SceneState.Endless)
+            WelbeVel.UI.MenuManager.Instance.OpenMenu("EmergencyRepair", true, true);
+        else
+            EventManager.PlayerKilled();
     }
 
     private void DoDeath()

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using WelbeVel.UI;
 using Xunit;
 
 namespace WelbeVel.Tests
@@ -108,6 +109,80 @@ namespace WelbeVel.Tests
                 EventManager.OnPreMissionComplete -= onComplete;
                 EventManager.OnShowDefeatAnimation -= onDefeat;
             }
+        }
+
+        /// <summary>
+        /// What the battle's scenes hold for the end of a mission: the menu manager with the result menu (closed) and
+        /// the VictoryAnimation and DefeatAnimation scenes' animations. Returns the result menu.
+        /// </summary>
+        internal static GameObject BattleEndScenes(string resultMenu)
+        {
+            var canvas = new GameObject("Menus");
+            canvas.SetActive(false);
+            var menu = new GameObject(resultMenu);
+            menu.transform.SetParent(canvas.transform);
+            canvas.AddComponent<MenuManager>().Menus = new List<MenuInfo>
+            {
+                new MenuInfo { Id = resultMenu, Name = resultMenu, MenuRect = menu.transform, InitializeMenu = true }
+            };
+            canvas.SetActive(true);
+            foreach (bool defeat in new[] { false, true })
+            {
+                var go = new GameObject(defeat ? "DefeatAnimation" : "VictoryAnimation");
+                go.SetActive(false);
+                go.AddComponent<BattleEndAnimation>().Defeat = defeat;
+                go.SetActive(true);
+            }
+            FrameLoop.Step();
+            return menu;
+        }
+
+        [Fact]
+        public void SunkPlayerFailsTheMissionAndTheDefeatScreenFollowsItsAnimation()
+        {
+            GameObject failMenu = BattleEndScenes("MissionFail");
+            SceneMission mission = StartMission(TimeLimit(60f, true));
+            PlayerHealth hull = new GameObject("Player").AddComponent<PlayerHealth>();
+            FrameLoop.Step();
+
+            hull.TakeDamage(hull.StartHealth, ProjectileType.MortarBall, Vector3.zero, null);
+            Assert.False(hull.IsAlive());
+            Assert.False(mission.IsActive);
+            FrameLoop.Run(30);
+            Assert.False(failMenu.activeSelf);
+            FrameLoop.Run(70);
+            Assert.True(failMenu.activeSelf);
+        }
+
+        [Fact]
+        public void SinkingTheLastTargetLetsTheQuitButtonOpenTheVictoryScreen()
+        {
+            GameObject completeMenu = BattleEndScenes("MissionComplete");
+            Health target = new GameObject("Target").AddComponent<Health>();
+            SceneMission mission = StartMission(new MissionObjective
+            {
+                ObjectiveConditionData = new List<ObjectiveConditionData>
+                {
+                    new ObjectiveConditionData
+                    {
+                        ConditionType = ConditionType.DestroyTargets, RequiredTargets = 1,
+                        Destructibles = new[] { new MissionDestructibles { DestructibleItems = new[] { target.transform } } }
+                    }
+                }
+            });
+            var quit = new GameObject("Quit");
+            quit.SetActive(false);
+            quit.AddComponent<UIButton>().onClick = new UnityEngine.Events.UnityEvent(); // serialized in the scene
+            quit.AddComponent<MissionQuitButton>();
+            quit.SetActive(true);
+            FrameLoop.Step();
+
+            target.TakeDamage(target.StartHealth, ProjectileType.Cannonball, Vector3.zero, null);
+            FrameLoop.Run(5);
+            Assert.False(mission.IsActive);
+            quit.GetComponent<UIButton>().onClick.Invoke();
+            FrameLoop.Run(100);
+            Assert.True(completeMenu.activeSelf);
         }
 
         [Theory]

@@ -1,9 +1,10 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 namespace WelbeVel.Tests
 {
-    public class J17_ShipControl_Tests : GameTest
+    public class J17_ShipControl_Tests : ShipsGameTest
     {
         [Fact]
         public void SailsAndSteeringButtonsBecomeThePublishedShipInputs()
@@ -76,6 +77,106 @@ namespace WelbeVel.Tests
                 EventManager.OnXAccelerationChanged -= onTilt;
                 InputSimulation.SetAcceleration(Vector3.zero);
             }
+        }
+
+        /// <summary>
+        /// The battle's player as the scene and the Database hold it: a sloop with guns on both broadsides whose
+        /// ShipInfo carries the firing cones, zoom 80.
+        /// </summary>
+        private static Player BattlePlayer()
+        {
+            PlayerShipData data = ShipsWorld.Ship("Sloop");
+            data.GunSlots = new List<PlayerShipData.GunSlot>
+            {
+                new PlayerShipData.GunSlot { SlotType = SlotType.Left }, new PlayerShipData.GunSlot { SlotType = SlotType.Right }
+            };
+            Database db = ShipsWorld.Database(ShipsWorld.GlobalStats(), data);
+            db.Guns.Add(new Database.Gun { ID = "DeckCannon" });
+            WelbeVel.Singleton<Account>.Instance.CurrentShipId.Property = "Sloop";
+
+            var info = new GameObject("ShipInfo");
+            info.transform.SetParent(db.Ships[0].Prefab.transform);
+            ShipInfo shipInfo = info.AddComponent<ShipInfo>();
+            shipInfo.zoomDistance = 80;
+            shipInfo.Flags = new GameObject[0];
+            shipInfo.SailAnim = new Animator[0];
+            var cones = new GameObject("FiringCones");
+            cones.transform.SetParent(info.transform);
+            FiringConeFx fx = shipInfo.FiringConeFx = cones.AddComponent<FiringConeFx>();
+            fx.ConeMaterial = new Material((Shader)null);
+            TriggerEvents Cone(string side)
+            {
+                var cone = new GameObject(side);
+                cone.transform.SetParent(cones.transform);
+                cone.AddComponent<MeshRenderer>();
+                return cone.AddComponent<TriggerEvents>();
+            }
+            fx.FrontTrigger = Cone("Front");
+            fx.BackTrigger = Cone("Back");
+            fx.LeftTrigger = Cone("Left");
+            fx.RightTrigger = Cone("Right");
+            fx.FrontCone = fx.FrontTrigger.gameObject;
+            fx.BackCone = fx.BackTrigger.gameObject;
+            fx.LeftCone = fx.LeftTrigger.gameObject;
+            fx.RightCone = fx.RightTrigger.gameObject;
+
+            var go = new GameObject("Player");
+            go.SetActive(false);
+            go.AddComponent<PlayerHealth>();
+            var mortar = new GameObject("Mortar");
+            mortar.SetActive(false);
+            mortar.AddComponent<Mortar>();
+            go.AddComponent<MortarFireable>()._mortar = mortar;
+            Player player = go.AddComponent<Player>();
+            player.MainFire = new AudioClip[1];
+            player.ShipObject = new GameObject("Hull").transform;
+            player.BankCurve = new AnimationCurve();
+            go.SetActive(true);
+            return player;
+        }
+
+        [Fact]
+        public void CompassTurnsAndZoomsTheCameraAndTheSideThatFiresFollows()
+        {
+            var cam = new GameObject("GameCamera") { tag = "MainCamera" }.AddComponent<GameCamera>();
+            cam.gameObject.AddComponent<Camera>();
+            Player player = BattlePlayer();
+            player.transform.eulerAngles = new Vector3(0f, 30f, 0f);
+            FrameLoop.Run(3);
+            FiringConeFx cones = player.GetComponentInChildren<FiringConeFx>();
+            Assert.Equal(80f, Vector3.Distance(cam.transform.position, player.transform.position), 2);
+            Assert.True(cones.LeftCone.activeSelf);
+
+            var compass = new GameObject("QuickTurn");
+            compass.SetActive(false);
+            QuickTurn quickTurn = compass.AddComponent<QuickTurn>();
+            quickTurn.Yaw = new[] { 0f, 90f, 180f, 270f };
+            quickTurn.DirectionButtons = new WelbeVel.UI.UIButton[4];
+            for (int i = 0; i < 4; i++)
+            {
+                quickTurn.DirectionButtons[i] = new GameObject("Direction").AddComponent<WelbeVel.UI.UIButton>();
+                quickTurn.DirectionButtons[i].onClick = new UnityEngine.Events.UnityEvent(); // serialized in the scene
+            }
+            compass.SetActive(true);
+            quickTurn.DirectionButtons[(int)SlotType.Right].onClick.Invoke();
+            FrameLoop.Step();
+            Assert.Equal(120f, cam.transform.eulerAngles.y, 1);
+            Assert.True(cones.RightCone.activeSelf);
+            Assert.False(cones.LeftCone.activeSelf);
+
+            // The settings' control picker opens with the scheme picked before.
+            ControlPicker Picker()
+            {
+                var go = new GameObject("ControlPicker");
+                go.SetActive(false);
+                ControlPicker picker = go.AddComponent<ControlPicker>();
+                picker.buttonText = go.AddComponent<UnityEngine.UI.Text>();
+                go.SetActive(true);
+                FrameLoop.Step();
+                return picker;
+            }
+            Picker().SwitchControls();
+            Assert.Equal("Tilt", Picker().buttonText.text);
         }
     }
 }

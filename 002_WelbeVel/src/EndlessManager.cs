@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using WelbeVel.Serialize;
 using System.Collections.Generic;
 using WelbeVel.UI;
+using WelbeVel.Endless;
 
 public class EndlessManager : MonoBehaviour
 {
@@ -348,7 +349,8 @@ public class EndlessManager : MonoBehaviour
         EventManager.WaveClear(wave);
         EventManager.ShowVictoryAnimation(() =>
         {
-            MenuManager.Instance.OpenMenu("EndlessComplete", true, true);
+            // The track moves to the next wave; a reward wave saves it once its reward is claimed.
+            MenuManager.Instance.OpenMenu("EndlessComplete", true, true).MenuRect.GetComponentInChildren<EndlessRewardsUI>(true).SetWave(wave + 1, (wave + 1) % 5 == 0);
         });
     }
 
@@ -378,7 +380,8 @@ public class EndlessManager : MonoBehaviour
         Failed = true;
         EventManager.ShowDefeatAnimation(() =>
         {
-            MenuManager.Instance.OpenMenu("EndlessComplete", true, true);
+            // The track and the saved checkpoint roll back to the last fifth wave reached.
+            MenuManager.Instance.OpenMenu("EndlessComplete", true, true).MenuRect.GetComponentInChildren<EndlessRewardsUI>(true).ResetToCheckpoint(wave + 1, delegate { });
         });
     }
 

@@ -123,7 +123,11 @@ namespace WelbeVel.Tests
             menu.transform.SetParent(canvas.transform);
             canvas.AddComponent<MenuManager>().Menus = new List<MenuInfo>
             {
-                new MenuInfo { Id = resultMenu, Name = resultMenu, MenuRect = menu.transform, InitializeMenu = true }
+                new MenuInfo
+                {
+                    Id = resultMenu, Name = resultMenu, MenuRect = menu.transform, InitializeMenu = true,
+                    SiblingIndex = new SiblingIndexInfo(), CanvasSorting = new CanvasSorting() // serialized in the scene
+                }
             };
             canvas.SetActive(true);
             foreach (bool defeat in new[] { false, true })

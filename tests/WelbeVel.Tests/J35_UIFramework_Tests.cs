@@ -58,5 +58,22 @@ namespace WelbeVel.Tests
             Assert.Equal("No <i>end", dialogues[2].Text);
             Assert.Empty(dialogues[2].RichTextElement);
         }
+
+        [Fact]
+        public void RowsCopiedFromOnePrefab_AClickRunsOnlyItsOwnRowsHandler()
+        {
+            var prefab = new GameObject("Row").AddComponent<UIButton>();
+            var list = new GameObject("List");
+            list.SetActive(false);
+            var group = list.AddComponent<UIToggleGroup>();
+            group.UIButtons = new[] { Object.Instantiate(prefab, list.transform), Object.Instantiate(prefab, list.transform), Object.Instantiate(prefab, list.transform) };
+            list.SetActive(true);
+            var selected = new List<int>();
+            group.OnSelected = selected.Add;
+
+            group.UIButtons[1].onClick.Invoke();
+
+            Assert.Equal(new[] { 1 }, selected);
+        }
     }
 }

@@ -1,6 +1,6 @@
 // Part of the Unity stand-in (no Unity counterpart): Instantiate's copy of an object tree. Like Unity's serializer it
 // copies the serialized fields (public or [SerializeField], not static/readonly/[NonSerialized], of a serializable type;
-// stand-in engine components keep all their fields);
+// stand-in engine components keep all their fields but [NonSerialized] ones, such as a UnityEvent's listeners added in code);
 // references to objects inside the copied tree point at their copies, others stay as they are.
 using System;
 using System.Collections;
@@ -93,7 +93,7 @@ namespace UnityEngine
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(Flags))
                 {
-                    if (engine ? f.IsStatic || f.IsLiteral : !IsSerialized(f)) continue;
+                    if (engine ? f.IsStatic || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false) : !IsSerialized(f)) continue;
                     object value = f.GetValue(src);
                     f.SetValue(dst, engine && value != null && !(value is Object) && !IsSerializable(value.GetType()) ? value : CopyValue(value, map, depth));
                 }

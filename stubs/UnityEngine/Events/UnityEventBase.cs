@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events.UnityEventBase: keeps the listeners added in code.
+// Stand-in for Unity's UnityEngine.Events.UnityEventBase: keeps the listeners added in code (not serialized: a copy
+// made by Instantiate starts with its own empty list, as in Unity; no persistent listeners are modelled).
 using System;
 using System.Collections.Generic;
 
@@ -7,6 +8,7 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract partial class UnityEventBase
     {
+        [NonSerialized]
         private readonly List<Delegate> _listeners = new List<Delegate>();
 
         protected void AddDelegate(Delegate listener)

@@ -51,5 +51,34 @@ namespace WelbeVel.Tests
                 Assert.InRange(next.At, expectedWait, expectedWait + 0.1f);
             }
         }
+
+        [Fact]
+        public void ASunkEnemy_RaisesEnemyRemovedWithItsShip()
+        {
+            var ship = new GameObject("EnemyShip");
+            ship.SetActive(false);
+            var health = ship.AddComponent<Health>();
+            ship.AddComponent<Death>();
+            ship.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            ship.AddComponent<Enemy>().enabled = false;
+            ship.SetActive(true);
+            FrameLoop.Step();
+            Transform shipTransform = ship.transform;
+            Transform removed = null;
+            EventManager.GenericDelegate<Transform> onRemoved = t => removed = t;
+            EventManager.OnEnemyRemoved += onRemoved;
+            try
+            {
+                health.TakeDamage(health.StartHealth, ProjectileType.Cannonball, Vector3.zero, null);
+                FrameLoop.Step();
+            }
+            finally
+            {
+                EventManager.OnEnemyRemoved -= onRemoved;
+            }
+
+            Assert.True(ship == null);
+            Assert.Same(shipTransform, removed);
+        }
     }
 }

@@ -316,7 +316,10 @@ namespace UnityEngine
             if (ReferenceEquals(obj, null) || obj.m_Destroyed) return;
             if (obj is GameObject go)
             {
-                DestroyGameObject(go);
+                // Every component of the tree stays reachable until OnDestroy has run on each, as in Unity.
+                List<Object> gone = new List<Object>();
+                DestroyGameObject(go, gone);
+                foreach (Object o in gone) o.m_Destroyed = true;
                 go.transform.m_Parent?.m_Children.Remove(go.transform);
                 return;
             }
@@ -339,18 +342,19 @@ namespace UnityEngine
             obj.m_Destroyed = true;
         }
 
-        private static void DestroyGameObject(GameObject go)
+        private static void DestroyGameObject(GameObject go, List<Object> gone)
         {
             foreach (Component c in go.m_Components.ToArray())
             {
                 if (c is MonoBehaviour mb) Disable(mb);
             }
-            foreach (Transform child in go.transform.m_Children.ToArray()) DestroyGameObject(child.gameObject);
-            foreach (Component c in go.m_Components.ToArray()) DestroyComponent(c);
-            go.m_Destroyed = true;
+            foreach (Transform child in go.transform.m_Children.ToArray()) DestroyGameObject(child.gameObject, gone);
+            foreach (Component c in go.m_Components.ToArray()) DestroyComponent(c, gone);
+            gone.Add(go);
         }
 
-        private static void DestroyComponent(Component c)
+        /// <summary>Sends OnDestroy; the component is marked destroyed at once, or added to gone to be marked later.</summary>
+        private static void DestroyComponent(Component c, List<Object> gone = null)
         {
             if (c.m_Destroyed) return;
             if (c is MonoBehaviour mb)
@@ -360,7 +364,8 @@ namespace UnityEngine
                 CancelInvokes(mb, null);
                 if (mb.m_Awoken) Messages.Send(mb, "OnDestroy");
             }
-            c.m_Destroyed = true;
+            if (gone != null) gone.Add(c);
+            else c.m_Destroyed = true;
         }
 
         // ---- Coroutines ----

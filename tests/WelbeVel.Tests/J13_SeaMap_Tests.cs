@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using MissionMap;
+using UnityEngine;
+using UnityEngine.AI;
 using WelbeVel.Pirates.Enums;
 using WelbeVel.Quests;
 using Xunit;
@@ -31,6 +33,29 @@ namespace WelbeVel.Tests
         public void Fleet_SpendsTheLevelBudgetOnTheStrongestShipsFirst_AtMostThree(int level, ShipType[] expected)
         {
             Assert.Equal(new List<ShipType>(expected), QuestGenerator.GetEnemies(level, false));
+        }
+
+        /// <summary>A map ship with only MapCharacter's own movement (the class is abstract).</summary>
+        private class Sailer : MapCharacter
+        {
+        }
+
+        [Fact]
+        public void MapShip_SailsTowardItsTargetByItsVelocity()
+        {
+            var ship = new GameObject("Ship");
+            ship.SetActive(false);
+            ship.AddComponent<Rigidbody>();
+            new GameObject("Agent").AddComponent<NavMeshAgent>().transform.SetParent(ship.transform);
+            var sailer = ship.AddComponent<Sailer>();
+            sailer.Acceleration = 6f;
+            ship.SetActive(true);
+
+            sailer.SetTarget(new Vector3(0f, 0f, 500f));
+            FrameLoop.Run(60);
+
+            Assert.InRange(ship.transform.position.z, 5f, 500f);
+            Assert.Equal(ship.transform.position.z, ship.transform.position.magnitude, 3);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics (Rigidbody, ForceMode, RigidbodyConstraints, Collider and its shapes, Collision, ContactPoint, Joint, ConfigurableJoint, Cloth, Physics, RaycastHit): components hold their settings and a force changes a body's velocity; there is no physics world, so queries find nothing and nothing collides.
+// Stand-in for Unity's physics (Rigidbody, ForceMode, RigidbodyConstraints, Collider and its shapes, Collision, ContactPoint, Joint, ConfigurableJoint, Cloth, Physics, RaycastHit): components hold their settings, a force changes a body's velocity and each fixed step moves a non-kinematic body by its velocity; there are no colliding shapes, so queries find nothing and nothing collides.
 using System;
 
 namespace UnityEngine
@@ -143,10 +143,20 @@ namespace UnityEngine
         public Transform transform { get; set; }
     }
 
-    /// <summary>There is no physics world: rays hit nothing and overlaps find nothing.</summary>
+    /// <summary>There are no colliding shapes: rays hit nothing and overlaps find nothing.</summary>
     public static partial class Physics
     {
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
+        /// <summary>The physics step the frame loop runs after FixedUpdate: each non-kinematic body of an active object moves by its velocity.</summary>
+        internal static void Simulate(float step)
+        {
+            foreach (Object o in FrameLoop.FindObjects(typeof(Rigidbody), false))
+            {
+                Rigidbody body = (Rigidbody)o;
+                if (!body.isKinematic) body.transform.position += body.velocity * step;
+            }
+        }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {

@@ -64,6 +64,7 @@ namespace UnityEngine
                 Time.fixedTime += Time.fixedDeltaTime;
                 Time.inFixedTimeStep = true;
                 CallAll("FixedUpdate");
+                Physics.Simulate(Time.fixedDeltaTime);
                 ResumeCoroutines(typeof(WaitForFixedUpdate));
                 Time.inFixedTimeStep = false;
             }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using WelbeVel.Hub;
 using WelbeVel.Pirates.Enums;
 using WelbeVel.Quests;
 using WelbeVel.Serialize;
@@ -57,6 +58,40 @@ namespace WelbeVel.Tests
             Assert.Equal(relation, NationsManager.GetRelationshipType(affinity));
             if (rank >= 0)
                 Assert.Equal(rank, NationsManager.GetRank(affinity));
+        }
+
+        [Fact]
+        public void GovernorPage_ListsTheSettlementQuestGivenUnderItsResourcesPath()
+        {
+            ShipsWorld.Database(ScriptableObject.CreateInstance<GlobalStats>()).SettlementData = ScriptableObject.CreateInstance<SettlementGlobalData>();
+            var quest = ScriptableObject.CreateInstance<SettlementSimpleKillQuest>();
+            quest.name = "KillPirates";
+            ResourcesFolder.Put("Settlements/Havana/KillPirates", quest); // as Unity's build packs the Resources folder
+            var governor = ScriptableObject.CreateInstance<MenuBaseData>();
+            var tab = ScriptableObject.CreateInstance<SettlementQuestsTab>();
+            tab.SettlementQuestData = new[] { new ResourceSettlementQuest { Path = "Settlements/Havana/KillPirates" } };
+            tab.MenuBaseData = governor;
+            var upgrade = ScriptableObject.CreateInstance<ShopUpgrade>();
+            upgrade.MenuTabs.Add(tab);
+            governor.Addons = new MenuAddon[] { ScriptableObject.CreateInstance<SettlementAddon>() };
+            governor.ShopUpgrades = new[] { upgrade };
+
+            var rowObject = new GameObject("Row");
+            rowObject.SetActive(false);
+            var row = rowObject.AddComponent<GovernorQuestItem>();
+            row.QuestButton = rowObject.AddComponent<UnityEngine.UI.Button>();
+            row.TitleText = rowObject.AddComponent<UnityEngine.UI.Text>();
+            var pageObject = new GameObject("GovernorPage");
+            pageObject.SetActive(false);
+            var page = pageObject.AddComponent<SettlementQuestsUI>();
+            page.GovernorQuestPrefab = row;
+            page.Content = pageObject.transform;
+            page.ComingSoonObject = new GameObject("ComingSoon");
+            page.MenuData = governor;
+            pageObject.SetActive(true);
+
+            var shown = Assert.Single(pageObject.GetComponentsInChildren<GovernorQuestItem>());
+            Assert.Equal(quest.Title, shown.TitleText.text);
         }
     }
 }

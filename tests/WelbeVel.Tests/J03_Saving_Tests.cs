@@ -44,5 +44,22 @@ namespace WelbeVel.Tests
             // left half-way for the next test.
             FrameLoop.Run(30);
         }
+
+        [Fact]
+        public void AChangeAfterTheLastSave_IsReadBackAfterQuittingAndStartingAgain()
+        {
+            Assert.Equal("1", Program.Boot(900));
+            Account.Instance.Level = 7;
+            SecurePlayerPrefs.SetInt("J03_Key", 5);
+            Application.Quit();
+
+            // A new start: a new process, with the data folder kept.
+            FrameLoop.Reset();
+            ClearSaveState();
+            Assert.Equal("1", Program.Boot(900));
+
+            Assert.Equal(7, Account.Instance.Level);
+            Assert.Equal(5, SecurePlayerPrefs.GetInt("J03_Key", 0));
+        }
     }
 }

@@ -72,7 +72,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Sends OnApplicationQuit to the scripts (FrameLoop.QuitRequested turns true) and saves PlayerPrefs.</summary>
+        /// <summary>Sends OnApplicationQuit to the scripts (FrameLoop.QuitRequested turns true), disables and destroys every object, and saves PlayerPrefs.</summary>
         public static void Quit()
         {
             FrameLoop.ApplicationQuit();

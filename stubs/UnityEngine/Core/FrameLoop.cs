@@ -101,14 +101,7 @@ namespace UnityEngine
         public static void Reset()
         {
             Resetting?.Invoke();
-            // OnDestroy handlers may create objects (a singleton's Instance); later passes destroy those too.
-            for (int pass = 0; pass < 4 && gameObjects.Exists(g => !g.m_Destroyed); pass++)
-            {
-                foreach (GameObject go in gameObjects.ToArray())
-                {
-                    if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyNow(go);
-                }
-            }
+            DestroyAll();
             gameObjects.Clear();
             behaviours.Clear();
             startQueue.Clear();
@@ -128,11 +121,35 @@ namespace UnityEngine
         /// <summary>Tells every script the application gained or lost focus (OnApplicationFocus).</summary>
         public static void ApplicationFocus(bool focus) { Broadcast("OnApplicationFocus", focus); }
 
+        /// <summary>
+        /// OnApplicationQuit to every script, then, as Unity does on quitting, OnDisable to every script and every
+        /// object destroyed (OnDestroy); other stand-ins (the sign-in) still hold meanwhile.
+        /// </summary>
         internal static void ApplicationQuit()
         {
             if (QuitRequested) return;
             QuitRequested = true;
             Broadcast("OnApplicationQuit", null);
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+            {
+                if (!mb.m_Destroyed) Disable(mb);
+            }
+            DestroyAll();
+        }
+
+        /// <summary>Destroys every object; all stay reachable until OnDestroy has run on each (as for one object).</summary>
+        private static void DestroyAll()
+        {
+            // OnDestroy handlers may create objects (a singleton's Instance); later passes destroy those too.
+            for (int pass = 0; pass < 4 && gameObjects.Exists(g => !g.m_Destroyed); pass++)
+            {
+                List<Object> gone = new List<Object>();
+                foreach (GameObject go in gameObjects.ToArray())
+                {
+                    if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyGameObject(go, gone);
+                }
+                foreach (Object o in gone) o.m_Destroyed = true;
+            }
         }
 
         /// <summary>Runs the action at the end of the current frame (after destroys).</summary>

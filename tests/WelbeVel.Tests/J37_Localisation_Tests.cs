@@ -45,6 +45,33 @@ namespace WelbeVel.Tests
             Assert.Equal(ScriptLocalization.Get("General/EasterIsland").ToUpper(), GetGameplayNames.GetLocationName(LocationID.Island_Easter));
         }
 
+        [Fact]
+        public void TappingALanguageButton_SwitchesTheLanguage()
+        {
+            string before = LocalizationManager.CurrentLanguage;
+            LocalizationManager.CurrentLanguage = "English";
+            try
+            {
+                var go = new GameObject("Languages");
+                go.SetActive(false);
+                var group = go.AddComponent<UIToggleGroup>();
+                group.UIButtons = new[] { LanguageButton("English"), LanguageButton("French") };
+                go.AddComponent<OnLanguageChanged>();
+                go.SetActive(true);
+                var french = group.UIButtons[1];
+                french.onClick.AddListener(french.GetComponent<SetLanguage>().ApplyLanguage); // the button's inspector hook
+
+                french.onClick.Invoke();
+
+                Assert.Equal("French", LocalizationManager.CurrentLanguage);
+                Assert.Equal(1, group.SelectedIndex);
+            }
+            finally
+            {
+                LocalizationManager.CurrentLanguage = before;
+            }
+        }
+
         private static UIButton LanguageButton(string language)
         {
             var go = new GameObject(language);

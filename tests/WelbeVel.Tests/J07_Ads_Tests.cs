@@ -78,5 +78,25 @@ namespace WelbeVel.Tests
 
             Assert.Equal(noAds, Account.Instance.NoAds);
         }
+
+        [Fact]
+        public void RateButton_OpensTheStorePageOfTheGamesBundleId()
+        {
+            new GameObject("Menus").AddComponent<MenuManager>();
+            var rateScreen = new GameObject("RateScreen").AddComponent<RateScreen>();
+            var log = new System.IO.StringWriter();
+            var console = System.Console.Out;
+            System.Console.SetOut(log);
+            try
+            {
+                rateScreen.Rate();
+            }
+            finally
+            {
+                System.Console.SetOut(console);
+            }
+
+            Assert.Contains("OpenURL: market://details?id=com.example.shipsofbattleageofpirates", log.ToString());
+        }
     }
 }

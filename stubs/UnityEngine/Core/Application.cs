@@ -28,8 +28,8 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static string productName { get { return "WelbeVel"; } }
 
-        /// <summary>No bundle identifier is configured here: empty, as Unity answers when none is set.</summary>
-        public static string identifier { get { return string.Empty; } }
+        /// <summary>The game's bundle identifier (a Player Setting in Unity), the one its code names in its Android data path.</summary>
+        public static string identifier { get { return "com.example.shipsofbattleageofpirates"; } }
 
         /// <summary>The version of the program that started (its entry assembly).</summary>
         public static string version

@@ -64,6 +64,7 @@ namespace UnityEngine
                 Time.fixedTime += Time.fixedDeltaTime;
                 Time.inFixedTimeStep = true;
                 CallAll("FixedUpdate");
+                Physics.Simulate(Time.fixedDeltaTime);
                 ResumeCoroutines(typeof(WaitForFixedUpdate));
                 Time.inFixedTimeStep = false;
             }
@@ -100,14 +101,7 @@ namespace UnityEngine
         public static void Reset()
         {
             Resetting?.Invoke();
-            // OnDestroy handlers may create objects (a singleton's Instance); later passes destroy those too.
-            for (int pass = 0; pass < 4 && gameObjects.Exists(g => !g.m_Destroyed); pass++)
-            {
-                foreach (GameObject go in gameObjects.ToArray())
-                {
-                    if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyNow(go);
-                }
-            }
+            DestroyAll();
             gameObjects.Clear();
             behaviours.Clear();
             startQueue.Clear();
@@ -127,11 +121,35 @@ namespace UnityEngine
         /// <summary>Tells every script the application gained or lost focus (OnApplicationFocus).</summary>
         public static void ApplicationFocus(bool focus) { Broadcast("OnApplicationFocus", focus); }
 
+        /// <summary>
+        /// OnApplicationQuit to every script, then, as Unity does on quitting, OnDisable to every script and every
+        /// object destroyed (OnDestroy); other stand-ins (the sign-in) still hold meanwhile.
+        /// </summary>
         internal static void ApplicationQuit()
         {
             if (QuitRequested) return;
             QuitRequested = true;
             Broadcast("OnApplicationQuit", null);
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+            {
+                if (!mb.m_Destroyed) Disable(mb);
+            }
+            DestroyAll();
+        }
+
+        /// <summary>Destroys every object; all stay reachable until OnDestroy has run on each (as for one object).</summary>
+        private static void DestroyAll()
+        {
+            // OnDestroy handlers may create objects (a singleton's Instance); later passes destroy those too.
+            for (int pass = 0; pass < 4 && gameObjects.Exists(g => !g.m_Destroyed); pass++)
+            {
+                List<Object> gone = new List<Object>();
+                foreach (GameObject go in gameObjects.ToArray())
+                {
+                    if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyGameObject(go, gone);
+                }
+                foreach (Object o in gone) o.m_Destroyed = true;
+            }
         }
 
         /// <summary>Runs the action at the end of the current frame (after destroys).</summary>
@@ -316,7 +334,10 @@ namespace UnityEngine
             if (ReferenceEquals(obj, null) || obj.m_Destroyed) return;
             if (obj is GameObject go)
             {
-                DestroyGameObject(go);
+                // Every component of the tree stays reachable until OnDestroy has run on each, as in Unity.
+                List<Object> gone = new List<Object>();
+                DestroyGameObject(go, gone);
+                foreach (Object o in gone) o.m_Destroyed = true;
                 go.transform.m_Parent?.m_Children.Remove(go.transform);
                 return;
             }
@@ -339,18 +360,19 @@ namespace UnityEngine
             obj.m_Destroyed = true;
         }
 
-        private static void DestroyGameObject(GameObject go)
+        private static void DestroyGameObject(GameObject go, List<Object> gone)
         {
             foreach (Component c in go.m_Components.ToArray())
             {
                 if (c is MonoBehaviour mb) Disable(mb);
             }
-            foreach (Transform child in go.transform.m_Children.ToArray()) DestroyGameObject(child.gameObject);
-            foreach (Component c in go.m_Components.ToArray()) DestroyComponent(c);
-            go.m_Destroyed = true;
+            foreach (Transform child in go.transform.m_Children.ToArray()) DestroyGameObject(child.gameObject, gone);
+            foreach (Component c in go.m_Components.ToArray()) DestroyComponent(c, gone);
+            gone.Add(go);
         }
 
-        private static void DestroyComponent(Component c)
+        /// <summary>Sends OnDestroy; the component is marked destroyed at once, or added to gone to be marked later.</summary>
+        private static void DestroyComponent(Component c, List<Object> gone = null)
         {
             if (c.m_Destroyed) return;
             if (c is MonoBehaviour mb)
@@ -360,7 +382,8 @@ namespace UnityEngine
                 CancelInvokes(mb, null);
                 if (mb.m_Awoken) Messages.Send(mb, "OnDestroy");
             }
-            c.m_Destroyed = true;
+            if (gone != null) gone.Add(c);
+            else c.m_Destroyed = true;
         }
 
         // ---- Coroutines ----

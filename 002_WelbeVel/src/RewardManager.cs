@@ -84,15 +84,17 @@ public static class RewardManager
     }
 
     /// <summary>
-    /// count rewards worth experience gold in all: the first entry is gold (ItemType.None), the
-    /// others goods (see GetProduce), each worth an equal share.
+    /// count rewards worth experience gold in all: the first entry is gold, the others goods (see
+    /// GetProduce), each worth an equal share. A lone reward is a quest's (QuestGenerator), whose
+    /// gold QuestManager.ClaimQuest pays for ItemType.GoldCoins; among a ship's cargo gold is
+    /// ItemType.None, which MissionMapShipData pulls out as its GoldReward.
     /// </summary>
     public static InventoryItem[] GetReward(int experience, int count)
     {
         count = Mathf.Max(count, 1);
         int share = Mathf.Max(experience / count, 1);
         var rewards = new InventoryItem[count];
-        rewards[0] = new InventoryItem(ItemType.None, experience - share * (count - 1));
+        rewards[0] = new InventoryItem(count == 1 ? ItemType.GoldCoins : ItemType.None, experience - share * (count - 1));
         for (int i = 1; i < count; i++)
         {
             rewards[i] = GetProduce(share);

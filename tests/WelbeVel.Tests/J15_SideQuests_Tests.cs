@@ -68,5 +68,26 @@ namespace WelbeVel.Tests
             Assert.True(QuestManager.IsItemRequiredByQuest(ItemType.Lumber));
             Assert.False(QuestManager.IsLocationRequiredByQuest(LocationID.Settlement_Nassau));
         }
+
+        [Fact]
+        public void GeneratedKillQuest_ClaimedPaysItsGold()
+        {
+            var settlement = ScriptableObject.CreateInstance<WelbeVel.Hub.SettlementAddon>(); // a deliver quest's address
+            settlement.Location = LocationID.Settlement_Nassau;
+            var shop = ScriptableObject.CreateInstance<WelbeVel.Hub.ShopData>();
+            shop.Addons = new WelbeVel.Hub.MenuAddon[] { settlement };
+            Database.Instance.Settlements.Add(shop);
+            Database.Instance.SettlementData = ScriptableObject.CreateInstance<SettlementGlobalData>();
+            Quest offered;
+            do offered = QuestGenerator.GenerateQuest(true, false); while (offered.QuestData.QuestType != QuestType.Kill);
+
+            var quest = QuestManager.CreateQuest(offered);
+            QuestManager.HandleProgression(quest.QuestData.FactionType, quest.QuestData.Amount);
+            int gold = Account.Instance.HardCurrencyProperty.Property;
+            QuestManager.ClaimQuest(quest, Vector3.zero);
+
+            Assert.True(quest.QuestData.Reward > 0);
+            Assert.Equal(gold + (int)quest.QuestData.Reward, Account.Instance.HardCurrencyProperty.Property);
+        }
     }
 }

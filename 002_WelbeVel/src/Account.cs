@@ -458,7 +458,7 @@ public class Account : Singleton<Account> {
     /// The dynamic difficulty modifier.
     /// </summary>
     protected ObservableProperty<float> _dynamicDifficultyModifier = new ObservableProperty<float>(0, false);
-    public RemoteConfigObject DynamicDifficultyRCO = new RemoteConfigObject();
+    public RemoteConfigObject DynamicDifficultyRCO = new RemoteConfigObject() { Key = "dynamic_difficulty_modifier" };
     float dynamicDifficultyModifier = -1;
 
     /// <summary>

@@ -129,5 +129,63 @@ namespace WelbeVel.Tests
 
             Assert.Equal(expected, objective.objectiveConditions[0].GetConditionAmount());
         }
+    
+
+        private static MissionFinishUI.StatsBar Bar(Transform parent)
+        {
+            var text = new GameObject("Amount").AddComponent<UnityEngine.UI.Text>();
+            text.transform.SetParent(parent);
+            return new MissionFinishUI.StatsBar { AmountText = text, AmountObject = text.transform };
+        }
+
+        [Fact]
+        public void WinScreen_CountsTheBattlesGoldAndXp_AndClaimGrantsThem()
+        {
+            SecurePlayerPrefs.DeleteLocal();
+            Account account = Account.Instance;
+            account.Level = 5;
+            var enemy = new MissionMap.EnemyShipData(account.Level);
+            PlayerData.CurrentEnemy = enemy;
+            int gold = account.HardCurrencyProperty.Property, xp = account.Experience;
+
+            var go = new GameObject("MissionComplete");
+            go.SetActive(false);
+            var ui = go.AddComponent<MissionFinishUI>(); // the MissionComplete menu's serialized references
+            ui.FailType = MissionFinishUI.eFailType.Complete;
+            ui.audioSouce = go.AddComponent<AudioSource>();
+            ui.CurrentCurrency = Bar(go.transform);
+            ui.NormalGoldReward = Bar(go.transform);
+            ui.NormalXpReward = Bar(go.transform);
+            ui.PremiumGoldReward = Bar(go.transform);
+            ui.PremiumXpReward = Bar(go.transform);
+            ui.OldXpBar = go.AddComponent<UnityEngine.UI.Image>();
+            ui.GainedXpBar = ui.OldXpBar;
+            ui.XpBarGlow = new GameObject("Glow").AddComponent<RectTransform>();
+            ui.XpBarGlow.gameObject.AddComponent<UnityEngine.UI.Image>();
+            ui.LevelText = ui.LevelPrecentText = ui.XpProgressText = ui.CurrentCurrency.AmountText;
+            var levelUp = new GameObject("LevelUp");
+            levelUp.SetActive(false); // shown by a level up only
+            ui.LevelUpAnimScript = levelUp.AddComponent<LevelUpAnim>();
+            ui.LevelUpAnimScript.LevelUpCanvasGroup = levelUp.AddComponent<CanvasGroup>();
+            ui.RewardVideo = new GameObject("Double").AddComponent<WelbeVel.UI.UIButton>();
+            ui.ButtomNavButtons = new GameObject("Nav");
+            ui.GetPremiumButton = new GameObject("Premium");
+            ui.NormalDoubleReward = new GameObject("DoubleReward");
+            ui.PremiumClaimButton = new GameObject("PremiumClaim");
+            ui.NormalClaimButton = new GameObject("Claim");
+            var claim = ui.NormalClaimButton.AddComponent<UnityEngine.UI.Button>();
+            claim.onClick.AddListener(ui.DoClaim);
+            go.SetActive(true);
+            FrameLoop.Run(200);
+
+            int battleXp = account.FinalXp(enemy.Experience, false);
+            Assert.Equal(enemy.GoldReward.Amount.ToString(), ui.NormalGoldReward.AmountText.text);
+            Assert.Equal(battleXp.ToString(), ui.NormalXpReward.AmountText.text);
+            Assert.True(ui.NormalClaimButton.activeSelf);
+            claim.onClick.Invoke();
+
+            Assert.Equal(gold + (int)enemy.GoldReward.Amount, account.HardCurrencyProperty.Property);
+            Assert.Equal(xp + battleXp, account.Experience);
+        }
     }
 }

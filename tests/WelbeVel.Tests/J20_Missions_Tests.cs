@@ -129,7 +129,6 @@ namespace WelbeVel.Tests
 
             Assert.Equal(expected, objective.objectiveConditions[0].GetConditionAmount());
         }
-    
 
         private static MissionFinishUI.StatsBar Bar(Transform parent)
         {
@@ -138,19 +137,12 @@ namespace WelbeVel.Tests
             return new MissionFinishUI.StatsBar { AmountText = text, AmountObject = text.transform };
         }
 
-        [Fact]
-        public void WinScreen_CountsTheBattlesGoldAndXp_AndClaimGrantsThem()
+        /// <summary>The MissionComplete menu with its serialized references, opened (OnEnable) for the won battle.</summary>
+        internal static MissionFinishUI OpenWinScreen()
         {
-            SecurePlayerPrefs.DeleteLocal();
-            Account account = Account.Instance;
-            account.Level = 5;
-            var enemy = new MissionMap.EnemyShipData(account.Level);
-            PlayerData.CurrentEnemy = enemy;
-            int gold = account.HardCurrencyProperty.Property, xp = account.Experience;
-
             var go = new GameObject("MissionComplete");
             go.SetActive(false);
-            var ui = go.AddComponent<MissionFinishUI>(); // the MissionComplete menu's serialized references
+            var ui = go.AddComponent<MissionFinishUI>();
             ui.FailType = MissionFinishUI.eFailType.Complete;
             ui.audioSouce = go.AddComponent<AudioSource>();
             ui.CurrentCurrency = Bar(go.transform);
@@ -173,16 +165,30 @@ namespace WelbeVel.Tests
             ui.NormalDoubleReward = new GameObject("DoubleReward");
             ui.PremiumClaimButton = new GameObject("PremiumClaim");
             ui.NormalClaimButton = new GameObject("Claim");
-            var claim = ui.NormalClaimButton.AddComponent<UnityEngine.UI.Button>();
-            claim.onClick.AddListener(ui.DoClaim);
+            ui.NormalClaimButton.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(ui.DoClaim);
             go.SetActive(true);
+            return ui;
+        }
+
+        [Fact]
+        public void WinScreen_CountsTheBattlesGoldAndXp_AndClaimGrantsThem()
+        {
+            SecurePlayerPrefs.DeleteLocal();
+            Account account = Account.Instance;
+            account.Level = 5;
+            var enemy = new MissionMap.EnemyShipData(account.Level);
+            PlayerData.CurrentEnemy = enemy;
+            int gold = account.HardCurrencyProperty.Property, xp = account.Experience;
+
+            MissionFinishUI ui = OpenWinScreen();
+            PlayerData.CurrentEnemy = null; // static: read by the screen, left to no later test
             FrameLoop.Run(200);
 
             int battleXp = account.FinalXp(enemy.Experience, false);
             Assert.Equal(enemy.GoldReward.Amount.ToString(), ui.NormalGoldReward.AmountText.text);
             Assert.Equal(battleXp.ToString(), ui.NormalXpReward.AmountText.text);
             Assert.True(ui.NormalClaimButton.activeSelf);
-            claim.onClick.Invoke();
+            ui.NormalClaimButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 
             Assert.Equal(gold + (int)enemy.GoldReward.Amount, account.HardCurrencyProperty.Property);
             Assert.Equal(xp + battleXp, account.Experience);

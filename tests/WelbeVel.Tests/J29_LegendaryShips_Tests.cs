@@ -61,5 +61,25 @@ namespace WelbeVel.Tests
             Assert.Same(eventShip, loaded.LegendaryShipData);
             Assert.Equal(21, loaded.GetLevel());
         }
+
+        [Fact]
+        public void WonLegendaryBattle_IsSavedDefeated_AndTheMapNoLongerSpawnsIt()
+        {
+            SecurePlayerPrefs.DeleteLocal();
+            var prefab = new GameObject("HMS_Victory"); // the ship the legendary sails, as the Database lists it
+            prefab.SetActive(false);
+            prefab.AddComponent<ShipObject>().ShipData = ShipsWorld.Ship("HMS_Victory");
+            Database.Instance.Ships = new List<Database.Ship> { new Database.Ship { ID = "HMS_Victory", Prefab = prefab } };
+            Database.Instance.LegendaryShipData = new LegendaryShipDataBase[] { Ship<LegendaryShipData>("Kraken", 10, ShipType.HMS_Victory) };
+            Account.Instance.Level = 4;
+            PlayerData.CurrentEnemy = LegendaryShipSaveDataHelper.LoadList()[0].GetShipData(); // the map ship engaged
+
+            J20_Missions_Tests.OpenWinScreen();
+            PlayerData.CurrentEnemy = null; // static: read by the screen, left to no later test
+
+            var saved = Assert.Single(LegendaryShipSaveDataHelper.LoadList());
+            Assert.True(saved.Defeated);
+            Assert.False(saved.CanSpawn());
+        }
     }
 }

@@ -133,8 +133,8 @@ public class InputManager : InputManagerBase {
 
 
     /// <summary>
-    /// Switches between the Buttons and Arrows layouts (setup 1 and 0); any other value is left
-    /// unchanged.
+    /// Switches Buttons to Arrows (setup 1) and Arrows to Buttons (setup 0); any other value is
+    /// left unchanged.
     /// </summary>
     protected void OnToggle() {
         ThrottleType current = Account.Instance.MovementControls;

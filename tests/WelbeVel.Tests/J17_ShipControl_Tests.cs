@@ -77,5 +77,32 @@ namespace WelbeVel.Tests
                 InputSimulation.SetAcceleration(Vector3.zero);
             }
         }
+
+        [Fact]
+        public void ControlToggle_GoesFromArrowsToButtonsAndBack()
+        {
+            Account account = Account.Instance;
+            var buttons = new GameObject("ButtonsLayout");
+            var arrows = new GameObject("ArrowsLayout");
+            var go = new GameObject("Input");
+            go.SetActive(false);
+            InputManager input = go.AddComponent<InputManager>(); // the battle HUD's serialized references
+            input.ThrottleControls = new[] { buttons, arrows, new GameObject("WheelLayout") };
+            input.LootButton = new GameObject("Loot").AddComponent<WelbeVel.UI.UIButton>();
+            input.Cooldown = go.AddComponent<UnityEngine.UI.Image>();
+            input.ControlToggleBtn = new GameObject("Toggle").AddComponent<WelbeVel.UI.UIButton>();
+            go.SetActive(true);
+            EventManager.SetMovementControl((int)ThrottleType.Arrows); // picked in the settings
+            Assert.True(arrows.activeSelf);
+
+            input.ControlToggleBtn.onClick.Invoke();
+            Assert.Equal(ThrottleType.Buttons, account.MovementControls);
+            Assert.True(buttons.activeSelf);
+            Assert.False(arrows.activeSelf);
+
+            input.ControlToggleBtn.onClick.Invoke();
+            Assert.Equal(ThrottleType.Arrows, account.MovementControls);
+            Assert.True(arrows.activeSelf);
+        }
     }
 }

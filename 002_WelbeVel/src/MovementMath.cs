@@ -6,8 +6,10 @@ using UnityEngine;
 public static class MovementMath
 {
     /// <summary>
-    /// Where target will be after time seconds at velocity. Without includeHeight the prediction
-    /// stays at the target's current height.
+    /// Where target will be after time seconds at velocity, as a point local to target: its
+    /// caller (AttackForward) places it with target.TransformPoint on every update, so the point
+    /// moves and turns with the target. Without includeHeight the prediction stays at the
+    /// target's current height.
     /// </summary>
     public static Vector3 PredictedLocation(Transform target, Vector3 velocity, float time, bool includeHeight)
     {
@@ -17,6 +19,6 @@ public static class MovementMath
             predicted.y = target.position.y;
         }
 
-        return predicted;
+        return target.InverseTransformPoint(predicted);
     }
 }

@@ -51,5 +51,29 @@ namespace WelbeVel.Tests
                 Assert.InRange(next.At, expectedWait, expectedWait + 0.1f);
             }
         }
+
+        [Fact]
+        public void AttackForward_AgentHeadsForWhereItsTargetWillBe()
+        {
+            var player = new GameObject("Player");
+            player.transform.position = new Vector3(200f, 0f, 0f);
+            player.AddComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 10f);
+            var ship = new GameObject("EnemyShip");
+            ship.SetActive(false);
+            var agent = ship.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            agent.speed = 0f;
+            var attack = new BehaviorDesigner.Runtime.Tasks.Movement.AttackForward
+            {
+                Target = new SharedGameObject { Value = player },
+                StopRunningAfter = new SharedFloat { Value = 30f },
+            };
+            ship.AddComponent<BehaviorTree>().RootTasks = new List<Task> { attack };
+            ship.SetActive(true);
+
+            FrameLoop.Run(3);
+
+            Vector3[] corners = agent.path.corners;
+            Assert.Equal(new Vector3(200f, 0f, 50f), corners[corners.Length - 1]); // 5 s ahead of the player
+        }
     }
 }

@@ -168,11 +168,13 @@ public class Enemy : EnemyShip
     {
         base.OnTakenDamage(damageInfo);
         if (!Health.IsAlive())
-            StopCoroutine("RepeatingFireCommand");
-        int s = fireables.Length;
-        for (int i = 0; i < s; i++)
         {
-            fireables[i].enabled = false;
+            StopCoroutine("RepeatingFireCommand");
+            int s = fireables.Length;
+            for (int i = 0; i < s; i++)
+            {
+                fireables[i].enabled = false;
+            }
         }
     }
     #endregion

@@ -75,5 +75,38 @@ namespace WelbeVel.Tests
             Vector3[] corners = agent.path.corners;
             Assert.Equal(new Vector3(200f, 0f, 50f), corners[corners.Length - 1]); // 5 s ahead of the player
         }
+
+        [Fact]
+        public void EnemyHitOnce_StillFires_AndFallsSilentOnlyWhenSunk()
+        {
+            var data = ScriptableObject.CreateInstance<PlayerShipData>(); // the hull as the Database lists it
+            data.GunSlots = new List<PlayerShipData.GunSlot> { new PlayerShipData.GunSlot { SlotType = SlotType.Left }, new PlayerShipData.GunSlot { SlotType = SlotType.Right } };
+            var hull = new GameObject("Hull");
+            hull.SetActive(false);
+            hull.AddComponent<ShipObject>().ShipData = data;
+            hull.AddComponent<ShipInfo>().MeshRenderer = hull.AddComponent<MeshRenderer>();
+            Database.Instance.Ships = new List<Database.Ship> { new Database.Ship { ID = ShipType.Blackbeard.ToString(), Prefab = hull } };
+            Database.Instance.Guns = new List<Database.Gun> { new Database.Gun { ID = "DeckCannon" } };
+            Database.Instance.SettlementData = ScriptableObject.CreateInstance<WelbeVel.Quests.SettlementGlobalData>(); // a sinking's affinity
+            var ship = new GameObject("EnemyShip");
+            ship.SetActive(false);
+            EnemyHealth health = ship.AddComponent<EnemyHealth>();
+            ship.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            var tree = ship.AddComponent<BehaviorEventListener>(); // the tree's attack event
+            ship.AddComponent<Enemy>().ShipType = ShipType.Blackbeard;
+            ship.SetActive(true);
+            FrameLoop.Step();
+            EnemyFireable[] guns = ship.GetComponents<EnemyFireable>();
+            Assert.Equal(2, guns.Length);
+
+            health.TakeDamage(10f, ProjectileType.Cannonball, Vector3.zero, null);
+            Assert.True(health.IsAlive());
+            Assert.All(guns, gun => Assert.True(gun.enabled));
+            Assert.Equal(2, tree.OnShipAttack.GetInvocationList().Length);
+
+            health.TakeDamage(1000f, ProjectileType.Cannonball, Vector3.zero, null);
+            Assert.All(guns, gun => Assert.False(gun.enabled));
+            Assert.Null(tree.OnShipAttack);
+        }
     }
 }

@@ -80,5 +80,63 @@ namespace WelbeVel.Tests
             Assert.True(ship == null);
             Assert.Same(shipTransform, removed);
         }
+
+        [Fact]
+        public void AttackForward_AgentHeadsForWhereItsTargetWillBe()
+        {
+            var player = new GameObject("Player");
+            player.transform.position = new Vector3(200f, 0f, 0f);
+            player.AddComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 10f);
+            var ship = new GameObject("EnemyShip");
+            ship.SetActive(false);
+            var agent = ship.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            agent.speed = 0f;
+            var attack = new BehaviorDesigner.Runtime.Tasks.Movement.AttackForward
+            {
+                Target = new SharedGameObject { Value = player },
+                StopRunningAfter = new SharedFloat { Value = 30f },
+            };
+            ship.AddComponent<BehaviorTree>().RootTasks = new List<Task> { attack };
+            ship.SetActive(true);
+
+            FrameLoop.Run(3);
+
+            Vector3 end = agent.path.corners[agent.path.corners.Length - 1];
+            Assert.Equal(200f, end.x); // beside the player, not twice as far
+            Assert.InRange(end.z - player.transform.position.z, 49f, 51f); // 5 s ahead of the sailing player
+        }
+
+        [Fact]
+        public void EnemyHitOnce_StillFires_AndFallsSilentOnlyWhenSunk()
+        {
+            var data = ScriptableObject.CreateInstance<PlayerShipData>(); // the hull as the Database lists it
+            data.GunSlots = new List<PlayerShipData.GunSlot> { new PlayerShipData.GunSlot { SlotType = SlotType.Left }, new PlayerShipData.GunSlot { SlotType = SlotType.Right } };
+            var hull = new GameObject("Hull");
+            hull.SetActive(false);
+            hull.AddComponent<ShipObject>().ShipData = data;
+            hull.AddComponent<ShipInfo>().MeshRenderer = hull.AddComponent<MeshRenderer>();
+            Database.Instance.Ships = new List<Database.Ship> { new Database.Ship { ID = ShipType.Blackbeard.ToString(), Prefab = hull } };
+            Database.Instance.Guns = new List<Database.Gun> { new Database.Gun { ID = "DeckCannon" } };
+            Database.Instance.SettlementData = ScriptableObject.CreateInstance<WelbeVel.Quests.SettlementGlobalData>(); // a sinking's affinity
+            var ship = new GameObject("EnemyShip");
+            ship.SetActive(false);
+            EnemyHealth health = ship.AddComponent<EnemyHealth>();
+            ship.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            var tree = ship.AddComponent<BehaviorEventListener>(); // the tree's attack event
+            ship.AddComponent<Enemy>().ShipType = ShipType.Blackbeard;
+            ship.SetActive(true);
+            FrameLoop.Step();
+            EnemyFireable[] guns = ship.GetComponents<EnemyFireable>();
+            Assert.Equal(2, guns.Length);
+
+            health.TakeDamage(10f, ProjectileType.Cannonball, Vector3.zero, null);
+            Assert.True(health.IsAlive());
+            Assert.All(guns, gun => Assert.True(gun.enabled));
+            Assert.Equal(2, tree.OnShipAttack.GetInvocationList().Length);
+
+            health.TakeDamage(1000f, ProjectileType.Cannonball, Vector3.zero, null);
+            Assert.All(guns, gun => Assert.False(gun.enabled));
+            Assert.Null(tree.OnShipAttack);
+        }
     }
 }

@@ -1,14 +1,119 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 using WelbeVel.Equipment;
+using WelbeVel.UI;
 using Xunit;
 
 namespace WelbeVel.Tests
 {
     /// <summary>
-    /// J10 equipment and ship stats, through EquipmentData and Account's stats pipeline (the
-    /// equipment screens need scene assets that don't exist here).
+    /// J10 equipment and ship stats, through EquipmentData, Account's stats pipeline and the
+    /// equipment screen made in code.
     /// </summary>
     public class J10_Equipment_Tests : ShipsGameTest
     {
+        private static T Child<T>(string name, Transform parent = null) where T : Component
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent);
+            return go.AddComponent<T>();
+        }
+
+        private static UIButton Button(string name)
+        {
+            var button = Child<UIButton>(name);
+            button.onClick = new UnityEvent(); // serialized in the scene
+            return button;
+        }
+
+        private static EquipmentStats StatsPanel()
+        {
+            var stats = Child<EquipmentStats>("Stats");
+            stats.Damage = new Stat { MainText = Child<Text>("Damage"), Preview = Child<Text>("Preview") };
+            stats.Health = new Stat { MainText = Child<Text>("Health"), Preview = Child<Text>("Preview") };
+            stats.Speed = new Stat { MainText = Child<Text>("Speed"), Preview = Child<Text>("Preview") };
+            return stats;
+        }
+
+        private static ItemManager.Category Category(EquipmentType type, PartScrollItem tile)
+        {
+            var slots = Child<ItemSlotGroup>(type + "Slots");
+            slots.Slots = new ItemSlot[] { Child<EquipmentSlot>("Slot", slots.transform) };
+            var listGo = new GameObject(type + "List");
+            listGo.SetActive(false);
+            var list = listGo.AddComponent<PartScroll>();
+            list.Prefab = tile;
+            listGo.SetActive(true);
+            return new ItemManager.Category { Type = type, Slots = slots, InventoryList = list };
+        }
+
+        [Fact]
+        public void EquipmentScreen_EquipUnequipAndMergeThroughTheListAndButtons_StatsAndSaveFollow()
+        {
+            var db = ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
+            db.ShipEquipment.Add(new Database.Equipment { Type = EquipmentType.Cannon, Tier = 1 });
+            var account = Account.Instance;
+            account.OwnedEquipment.Property = new List<string> { "a%1%1%0%1%0%True", "b%1%1%0%1%0%True" };
+            account.HardCurrencyProperty.Property = 150;
+            PlayerPrefs.SetInt("ShipyardTutorial", 1);
+            Child<MenuManager>("Menus").IgnoreStartupMenu = true;
+
+            var tileGo = new GameObject("Tile");
+            tileGo.SetActive(false);
+            var tile = tileGo.AddComponent<PartScrollItem>();
+            var screen = new GameObject("ShipYard_Upgrades");
+            screen.SetActive(false);
+            var manager = screen.AddComponent<EquipmentManager>();
+            manager.Categories = new[] { Category(EquipmentType.Cannon, tile), Category(EquipmentType.Sail, tile) };
+            manager.Stats = StatsPanel();
+            manager.ShipSelectStats = StatsPanel();
+            manager.Inspector = Child<ItemInspector>("Inspector");
+            manager.Inspector.Preview = new GameObject("CombinePreview");
+            manager.EquipButton = Button("Equip");
+            manager.UnequipButton = Button("Unequip");
+            manager.CombineButton = Button("Combine");
+            manager.ProceedCombineButton = Button("ProceedCombine");
+            screen.SetActive(true);
+            FrameLoop.Step();
+
+            var cannons = manager.Categories[0];
+            var tiles = cannons.InventoryList.GetComponentsInChildren<PartScrollItem>();
+            Assert.Equal(2, tiles.Length);
+            var first = (EquipmentData)tiles[0].CurPart;
+            var damage = manager.Stats.Damage.MainText;
+            Assert.Equal("40", damage.text);
+
+            tiles[0].OnPointerUp(); // picks the cannon (and its slot)
+            manager.EquipButton.OnPointerClick(null);
+            Assert.Same(first, cannons.Equipped[0]);
+            Assert.Equal((40 + first.Damage).ToString(), damage.text);
+            manager.UnequipButton.OnPointerClick(null);
+            Assert.True(cannons.Equipped[0].IsEmpty);
+            Assert.Equal("40", damage.text);
+
+            var kept = (EquipmentData)tiles[0].CurPart;
+            tiles[0].OnPointerUp();
+            manager.EquipButton.OnPointerClick(null);
+            tiles[0].OnPointerUp(); // the other cannon, the only one left in the list
+            int price = tiles[0].CurPart.GetPrice();
+            manager.CombineButton.OnPointerClick(null);
+            Assert.True(manager.Inspector.Preview.activeSelf);
+            manager.ProceedCombineButton.OnPointerClick(null);
+            Assert.Equal(1, kept.Level);
+            Assert.Equal(150 - price, account.HardCurrencyProperty.Property);
+            Assert.False(manager.Inspector.Preview.activeSelf);
+
+            manager.Back();
+            Assert.Equal(new List<string> { kept.Save() }, account.OwnedEquipment.Property);
+#pragma warning disable CS0618 // the stats pipeline still reads the old Equipment list
+            Assert.Equal(kept.Save(), account.CurrentShipSaveData.Equipment[0]);
+#pragma warning restore CS0618
+            account.UpdateStats();
+            Assert.Equal(40 + kept.Damage, account.CalcUpgrade(UpgradeSlotType.Damage));
+        }
+
         [Fact]
         public void Upgrade_CarriesSurplusCardsIntoTheNextLevelsAndTheSeedKeepsTheResult()
         {

@@ -24,6 +24,12 @@ namespace WelbeVel.Equipment
                 InventorySelection.UpdateItem(item);
         }
 
+        public void OpenPreview()
+        {
+            if (Preview != null)
+                Preview.SetActive(true);
+        }
+
         public void ClosePreview()
         {
             if (Preview != null)

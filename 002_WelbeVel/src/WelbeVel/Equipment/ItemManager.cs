@@ -8,7 +8,8 @@ namespace WelbeVel.Equipment
     /// <summary>
     /// Base of the equipment screen: the owned items (data) sorted into categories by type, each
     /// with its equipped slots and its inventory; selecting an inventory item and a slot, and
-    /// equipping, unequipping and combining them. Subclasses react through the On... hooks.
+    /// equipping, unequipping and combining them (the screen's list and buttons). Subclasses react
+    /// through the On... hooks.
     /// </summary>
     public abstract partial class ItemManager : MonoBehaviour
     {
@@ -22,6 +23,11 @@ namespace WelbeVel.Equipment
             public EquipmentType Type;
             public ItemSlotGroup Slots;
 
+            /// <summary>
+            /// Shows Inventory; selecting an entry selects that item.
+            /// </summary>
+            public PartScroll InventoryList;
+
             [NonSerialized] public ItemData[] Equipped = new ItemData[0];
             [NonSerialized] public List<ItemData> Inventory = new List<ItemData>();
         }
@@ -29,6 +35,20 @@ namespace WelbeVel.Equipment
         public Category[] Categories = new Category[0];
         public UISwitchMenu CategorySwitchMenu;
         public ItemInspector Inspector;
+
+        [Header("Buttons")]
+        public UIButton EquipButton;
+        public UIButton UnequipButton;
+
+        /// <summary>
+        /// Opens the combine step: the inspector's preview of the two selections.
+        /// </summary>
+        public UIButton CombineButton;
+
+        /// <summary>
+        /// The combine step's button that combines them.
+        /// </summary>
+        public UIButton ProceedCombineButton;
 
         /// <summary>
         /// Every owned item not equipped, over all categories.
@@ -53,6 +73,15 @@ namespace WelbeVel.Equipment
                 if (category != null)
                     slotAmounts[category.Type] = category.Slots != null ? category.Slots.Slots.Length : 0;
             }
+
+            if (EquipButton != null)
+                EquipButton.onClick.AddListener(Equip);
+            if (UnequipButton != null)
+                UnequipButton.onClick.AddListener(Unequip);
+            if (CombineButton != null)
+                CombineButton.onClick.AddListener(OpenCombine);
+            if (ProceedCombineButton != null)
+                ProceedCombineButton.onClick.AddListener(Combine);
         }
 
         protected virtual void OnEnable()
@@ -79,6 +108,12 @@ namespace WelbeVel.Equipment
                 {
                     Category slotCategory = category;
                     category.Slots.OnSlotSelected = index => EquipmentSelected(index, slotCategory);
+                }
+                if (category.InventoryList != null)
+                {
+                    category.InventoryList.OnItemSelected = InventorySelected;
+                    category.InventoryList.OnItemDeselected = InventoryDeselected;
+                    category.InventoryList.OnItemDragEnded = InventoryDragEnded;
                 }
             }
 
@@ -126,12 +161,15 @@ namespace WelbeVel.Equipment
         }
 
         /// <summary>
-        /// Redraws every slot with what is equipped in it.
+        /// Redraws every inventory list and every slot with what is equipped in it.
         /// </summary>
         protected void Refresh()
         {
             foreach (Category category in Categories)
             {
+                if (category != null && category.InventoryList != null)
+                    category.InventoryList.UpdateElements(category.Inventory);
+
                 if (category == null || category.Slots == null)
                     continue;
 
@@ -183,6 +221,11 @@ namespace WelbeVel.Equipment
         protected void InventoryDeselected()
         {
             curInventoryItem = null;
+            foreach (Category category in Categories)
+            {
+                if (category != null && category.InventoryList != null)
+                    category.InventoryList.ResetSelection();
+            }
             if (Inspector != null)
                 Inspector.SetInventorySelection(null);
 
@@ -222,6 +265,17 @@ namespace WelbeVel.Equipment
         protected virtual void OnCombine(ItemData source, ItemData target) { }
         protected virtual void OnEquip(ItemData previous, ItemData current) { }
         protected virtual void OnUnequip(ItemData item) { }
+
+        /// <summary>
+        /// The combine button: opens the combine step for the selected items.
+        /// </summary>
+        protected void OpenCombine()
+        {
+            if (Inspector != null)
+                Inspector.OpenPreview();
+
+            OnCombineOpened();
+        }
 
         /// <summary>
         /// Puts the selected inventory item into the selected slot of its kind; what was there goes
@@ -283,6 +337,8 @@ namespace WelbeVel.Equipment
             UpdateInventory();
             OnCombine(source, target);
             InventoryDeselected();
+            if (Inspector != null)
+                Inspector.ClosePreview();
         }
 
         /// <summary>

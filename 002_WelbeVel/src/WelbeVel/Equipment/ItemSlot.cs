@@ -1,13 +1,16 @@
+using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace WelbeVel.Equipment
 {
     /// <summary>
     /// One equipment slot on the ship screen: shows the item it holds, can be marked as a
-    /// comparison target and dimmed as a preview. Belongs to an ItemSlotGroup.
+    /// comparison target and dimmed as a preview. Belongs to an ItemSlotGroup; pressing it selects it
+    /// there.
     /// </summary>
-    public partial class ItemSlot : MonoBehaviour
+    public partial class ItemSlot : MonoBehaviour, IPointerClickHandler
     {
         public Image Icon;
 
@@ -33,6 +36,13 @@ namespace WelbeVel.Equipment
         protected virtual void OnEnable()
         {
             UpdateItem(CurItem);
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            ItemSlotGroup group = GetComponentInParent<ItemSlotGroup>();
+            if (group != null)
+                group.SelectSlot(Array.IndexOf(group.Slots, this));
         }
 
         // Hooks for slots built on this one.

@@ -115,6 +115,31 @@ namespace WelbeVel.Tests
         }
 
         [Fact]
+        public void ShopCard_EnabledBeforeItHoldsAnItem_ShowsTheOneItIsGivenAndRedrawsOnALanguageChange()
+        {
+            var go = new GameObject("ShopCard");
+            go.SetActive(false);
+            var card = go.AddComponent<ShopEquipmentSlot>();
+            var stats = go.AddComponent<EquipmentStats>();
+            stats.Damage = new Stat { MainText = Child<Text>("Damage") };
+            stats.Health = new Stat { MainText = Child<Text>("Health") };
+            stats.Speed = new Stat { MainText = Child<Text>("Speed") };
+            card.TitleText = Child<Text>("Title");
+            card.TierText = Child<Text>("Tier");
+            card.PriceText = Child<Text>("Price");
+            card.CardObject = new GameObject("Card");
+            card.CardPurchasedObject = new GameObject("Purchased");
+            go.SetActive(true); // as EquipsPage's Instantiate enables a new card
+
+            var cannon = new EquipmentData("c1%1%1%0%1%0%False");
+            card.UpdateItem(cannon);
+            Assert.Equal(cannon.Damage.ToString(), stats.Damage.MainText.text);
+            card.PriceText.text = string.Empty;
+            EventManager.LanguageChanged();
+            Assert.Equal(cannon.GetPurchasePrice().ToString(), card.PriceText.text);
+        }
+
+        [Fact]
         public void Upgrade_CarriesSurplusCardsIntoTheNextLevelsAndTheSeedKeepsTheResult()
         {
             // Tier 1, rarity 1, level 0: the levels cost 3, 7, 11 cards.

@@ -31,11 +31,13 @@ namespace WelbeVel.Equipment
         }
 
         /// <summary>
-        /// Redraws the item, which may have changed while the slot was hidden.
+        /// Redraws the item, which may have changed while the slot was hidden; a slot that was never
+        /// given one waits for UpdateItem.
         /// </summary>
         protected virtual void OnEnable()
         {
-            UpdateItem(CurItem);
+            if (CurItem != null)
+                UpdateItem(CurItem);
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)

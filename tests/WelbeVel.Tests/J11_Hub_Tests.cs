@@ -1,5 +1,8 @@
 using System;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using WelbeVel.UI;
 using WelbeVel.Hub;
 using WelbeVel.Serialize;
 using WelbeVel.TimeTools;
@@ -8,8 +11,7 @@ using Xunit;
 namespace WelbeVel.Tests
 {
     /// <summary>
-    /// J11 hub. The building menus need the hub scene's assets, so these run through the core the
-    /// menus call: MenuBaseData's build timers and Account's commanders.
+    /// J11 hub: MenuBaseData's build timers, Account's commanders, and building pages made in code.
     /// </summary>
     public class J11_Hub_Tests : ShipsGameTest
     {
@@ -64,6 +66,56 @@ namespace WelbeVel.Tests
             tavern.UpgradeShop(); // already the top level
             Assert.Equal(2, tavern.GetLevel());
             Assert.Equal(2, SecurePlayerPrefs.GetString("Tavern", string.Empty).XmlDeserializeFromString<MenuSaveData>().Level);
+        }
+
+        private static T Make<T>(string name) where T : Component
+        {
+            return new GameObject(name).AddComponent<T>();
+        }
+
+        [Fact]
+        public void UpgradePage_ShowsTheNextLevelsGoods_RefusesWithoutThem_TakesThemAndStartsTheBuild()
+        {
+            var db = ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
+            db.Items.Add(new Database.Item { Type = ItemType.Lumber });
+            var account = Account.Instance;
+            Make<MenuManager>("Menus").IgnoreStartupMenu = true;
+            var tavern = Tavern();
+            tavern.ShopUpgrades[1].UpgradeDescription = "Hub/Tavern Level 2";
+            tavern.ShopUpgrades[1].UpgradeItems.Add(new InventoryItem(ItemType.Lumber, 30));
+
+            var pageGo = new GameObject("UpgradePage");
+            pageGo.SetActive(false);
+            var page = pageGo.AddComponent<HubMenuUpgrade>();
+            page.DescriptionText = Make<Text>("Description");
+            var row = Make<HubResourceItem>("Lumber");
+            row.AmountText = Make<Text>("Amount");
+            row.ItemIcon = Make<Image>("Icon");
+            row.Checkmark = new GameObject("Check");
+            page.Requirements = new[] { row };
+            page.UpgradeButton = Make<UIButton>("Upgrade");
+            page.UpgradeButton.onClick = new UnityEvent(); // serialized in the scene
+            var ui = Make<ShopMenuUI>("ShopMenu");
+            ui.HubMenuUpgrade = page;
+            ui.MenuData = tavern;
+
+            account.AddInventoryItem(InventoryType.HubInventory, new InventoryItem(ItemType.Lumber, 20));
+            ui.SetUpgradePageActive(true);
+            Assert.Equal("Hub/Tavern Level 2", page.DescriptionText.text);
+            Assert.Equal("<color=red>20</color>/30", row.AmountText.text);
+            page.UpgradeButton.OnPointerClick(null);
+            Assert.False(tavern.UpgradeActive());
+            Assert.Equal(20, account.GetItemCount(InventoryType.HubInventory, ItemType.Lumber));
+
+            account.AddInventoryItem(InventoryType.HubInventory, new InventoryItem(ItemType.Lumber, 20));
+            ui.SetUpgradePageActive(false);
+            ui.SetUpgradePageActive(true);
+            page.UpgradeButton.OnPointerClick(null);
+            Assert.Equal(10, account.GetItemCount(InventoryType.HubInventory, ItemType.Lumber));
+            Assert.True(tavern.UpgradeActive());
+            Assert.Equal(0, tavern.GetLevel());
+            Assert.True(tavern.GetCurrentBuildTime() > 0);
+            Assert.Equal("30/30", row.AmountText.text);
         }
 
         [Fact]

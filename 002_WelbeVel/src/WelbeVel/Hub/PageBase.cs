@@ -27,8 +27,8 @@ namespace WelbeVel.Hub
 
         protected virtual void OnEnable()
         {
-            // Data may still be null on first enable; SetMenuData subscribes nothing, so the
-            // update waits for a later enable.
+            // Data may still be null on first enable; SetMenuData subscribes to it once it is
+            // set.
             if (_menuData != null)
             {
                 _menuData.OnDataChange += PreMenuUpdate;
@@ -71,6 +71,10 @@ namespace WelbeVel.Hub
 
             if (MenuData != null)
             {
+                // A live page follows the new data from now on (OnEnable does it otherwise).
+                if (isActiveAndEnabled)
+                    MenuData.OnDataChange += PreMenuUpdate;
+
                 if (!_initialized)
                 {
                     // Init runs once, on the first non-null data, before the first update from

@@ -3,7 +3,9 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using WelbeVel.UI;
+using WelbeVel.Garage;
 using WelbeVel.Hub;
+using WelbeVel.MiniGames.Treasury;
 using WelbeVel.Serialize;
 using WelbeVel.TimeTools;
 using Xunit;
@@ -116,6 +118,42 @@ namespace WelbeVel.Tests
             Assert.Equal(0, tavern.GetLevel());
             Assert.True(tavern.GetCurrentBuildTime() > 0);
             Assert.Equal("30/30", row.AmountText.text);
+        }
+
+        [Fact]
+        public void FlagsPage_ReopenedAfterAChestWonAFlag_OffersIt()
+        {
+            var db = ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
+            db.Flags.Add(new Database.Flag { ID = "Skull" });
+            var shipGo = new GameObject("GarageShip");
+            shipGo.SetActive(false);
+            var garageGo = new GameObject("Garage");
+            garageGo.SetActive(false);
+            var garage = garageGo.AddComponent<GarageMenu>();
+            garage.ItemPrefab = shipGo.AddComponent<GaragePlayer>();
+            garage.ItemPrefab.DefaultSailMaterial = new Material((Shader)null);
+            garageGo.SetActive(true);
+            FrameLoop.Step(); // the garage shows the current ship
+
+            var rowGo = new GameObject("FlagRow");
+            rowGo.SetActive(false);
+            var row = rowGo.AddComponent<FlagListItem>();
+            row.SelectButton = Make<UIButton>("Select");
+            var pageGo = new GameObject("Flags");
+            pageGo.SetActive(false);
+            var page = pageGo.AddComponent<FlagsCustomize>();
+            page.ListItem = row;
+            page.MenuData = Tavern();
+            pageGo.SetActive(true);
+            var shown = pageGo.GetComponentInChildren<FlagListItem>();
+            Assert.False(shown.SelectButton.gameObject.activeSelf);
+            pageGo.SetActive(false);
+
+            var chest = ScriptableObject.CreateInstance<FlagsTreasure>();
+            chest.AssignValue(0);
+            chest.GetTreasury();
+            pageGo.SetActive(true);
+            Assert.True(shown.SelectButton.gameObject.activeSelf);
         }
 
         [Fact]

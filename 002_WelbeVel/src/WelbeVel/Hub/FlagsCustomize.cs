@@ -49,6 +49,8 @@ namespace WelbeVel.Hub
             if (GarageMenu == null)
                 GarageMenu = ItemSelect<GaragePlayer>.GetInstance("Shop") as GarageMenu;
 
+            // Reloads on every enable, so flags won elsewhere (chests) appear.
+            Load();
             base.OnEnable();
         }
 

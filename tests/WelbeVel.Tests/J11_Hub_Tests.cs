@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -154,6 +155,46 @@ namespace WelbeVel.Tests
             chest.GetTreasury();
             pageGo.SetActive(true);
             Assert.True(shown.SelectButton.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void BuildingButton_OpensItsMenuWithTheBuildingsMusic_ClosingFadesBackToTheSceneMusic()
+        {
+            ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
+            var hubMusic = new AudioClip();
+            var tavernMusic = new AudioClip();
+            var audio = WelbeVel.Singleton<WelbeVel.Audio.AudioManager>.Instance;
+            audio.PlayMusic(hubMusic, 0f);
+            var menu = new GameObject("TavernMenu");
+            menu.SetActive(false);
+            var menusGo = new GameObject("Menus");
+            menusGo.SetActive(false);
+            var menus = menusGo.AddComponent<MenuManager>();
+            menus.Menus = new List<MenuInfo> { new MenuInfo { Id = "Tavern", Name = "Tavern", MenuRect = menu.transform, SiblingIndex = new SiblingIndexInfo(), CanvasSorting = new CanvasSorting() } };
+            menus.IgnoreStartupMenu = true;
+            menusGo.SetActive(true);
+            var tavern = Tavern();
+            var music = ScriptableObject.CreateInstance<MusicAddon>();
+            music.Music = tavernMusic;
+            tavern.Addons = new MenuAddon[] { music };
+
+            var buttonGo = new GameObject("TavernButton");
+            buttonGo.SetActive(false);
+            var building = buttonGo.AddComponent<HubMenuButton>();
+            building.MenuId = "Tavern";
+            building.MenuData = tavern;
+            building.Button = Make<UIButton>("Button");
+            building.Button.onClick = new UnityEvent(); // serialized in the scene
+            buttonGo.SetActive(true);
+
+            building.Button.OnPointerClick(null);
+            FrameLoop.Run(30); // the half-second cross-fade
+            Assert.True(menu.activeSelf);
+            Assert.Contains(audio.GetComponents<AudioSource>(), s => s.clip == tavernMusic && s.volume == 1f);
+
+            menus.CloseMenu("Tavern");
+            FrameLoop.Run(30);
+            Assert.Contains(audio.GetComponents<AudioSource>(), s => s.clip == hubMusic && s.volume == 1f);
         }
 
         [Fact]

@@ -258,6 +258,16 @@ namespace WelbeVel.Hub
                 {
                     data.MenuData = MenuData;
                 }
+
+                // Each addon of the building (music, sound fade) is handed to its component on the
+                // menu, which is added the first time.
+                foreach (var addon in MenuData.Addons ?? new MenuAddon[0])
+                {
+                    if (addon == null || addon.AddonComponentType == null) continue;
+                    var component = menuInfo.MenuRect.GetComponent(addon.AddonComponentType)
+                        ?? menuInfo.MenuRect.gameObject.AddComponent(addon.AddonComponentType);
+                    addon.UpdateComponent(component);
+                }
             }
 
             MenuManager.Instance.OpenMenu(menuId, CloseParentMenu, SaveMenuToHistory);

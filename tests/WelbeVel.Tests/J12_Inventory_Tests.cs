@@ -1,14 +1,45 @@
 using UnityEngine;
+using UnityEngine.Events;
+using WelbeVel.UI;
 using Xunit;
 
 namespace WelbeVel.Tests
 {
     /// <summary>
-    /// J12 inventory, through Account (Looting/Boarding/DeathPile need the map scene's locations and
-    /// UI, which don't exist here).
+    /// J12 inventory, through Account, and the port's and boarding's Transfer/Take All buttons with
+    /// the warehouse listening.
     /// </summary>
     public class J12_Inventory_Tests : ShipsGameTest
     {
+        [Fact]
+        public void PortTransferAllAndBoardingTakeAll_MoveWhatFitsAndLeaveTheRest()
+        {
+            // Hold: 2 slots of 50; warehouse: 100 per type.
+            ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante", inventorySpace: 0f));
+            var account = Account.Instance;
+            new GameObject("Warehouse").AddComponent<WarehouseManager>();
+            account.AddInventoryItem(InventoryType.ShipInventory, new InventoryItem(ItemType.Lumber, 90));
+            account.AddInventoryItem(InventoryType.HubInventory, new InventoryItem(ItemType.Lumber, 40));
+
+            var portGo = new GameObject("Port");
+            portGo.SetActive(false);
+            var port = portGo.AddComponent<MissionMap.PortUI>();
+            port.ButtonTransferAll = new GameObject("TransferAll").AddComponent<UIButton>();
+            port.ButtonTransferAll.onClick = new UnityEvent(); // serialized in the scene
+            portGo.SetActive(true);
+            port.ButtonTransferAll.OnPointerClick(null);
+            Assert.Equal(100, account.GetItemCount(InventoryType.HubInventory, ItemType.Lumber));
+            Assert.Equal(30, account.GetItemCount(InventoryType.ShipInventory, ItemType.Lumber));
+
+            PlayerData.CurrentEnemy = new MissionMap.EnemyShipData(10);
+            PlayerData.CurrentEnemy.SetTutorial(); // 5 lumber
+            PlayerData.CurrentEnemy.AddCargo(new[] { new InventoryItem(ItemType.Lumber, 95) });
+            new GameObject("Boarding").AddComponent<Boarding>().TakeAll();
+            Assert.Equal(100, account.GetItemCount(InventoryType.ShipInventory, ItemType.Lumber));
+            Assert.Equal(30f, PlayerData.CurrentEnemy.Cargo[0].Amount);
+            PlayerData.CurrentEnemy = null;
+        }
+
         [Fact]
         public void ShipHold_TakesOnlyWhatItsSlotsAndStacksHold_WarehouseCapsEachType()
         {

@@ -1,6 +1,12 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using WelbeVel.UI;
+using WelbeVel.Garage;
 using WelbeVel.Hub;
+using WelbeVel.MiniGames.Treasury;
 using WelbeVel.Serialize;
 using WelbeVel.TimeTools;
 using Xunit;
@@ -8,8 +14,7 @@ using Xunit;
 namespace WelbeVel.Tests
 {
     /// <summary>
-    /// J11 hub. The building menus need the hub scene's assets, so these run through the core the
-    /// menus call: MenuBaseData's build timers and Account's commanders.
+    /// J11 hub: MenuBaseData's build timers, Account's commanders, and building pages made in code.
     /// </summary>
     public class J11_Hub_Tests : ShipsGameTest
     {
@@ -64,6 +69,132 @@ namespace WelbeVel.Tests
             tavern.UpgradeShop(); // already the top level
             Assert.Equal(2, tavern.GetLevel());
             Assert.Equal(2, SecurePlayerPrefs.GetString("Tavern", string.Empty).XmlDeserializeFromString<MenuSaveData>().Level);
+        }
+
+        private static T Make<T>(string name) where T : Component
+        {
+            return new GameObject(name).AddComponent<T>();
+        }
+
+        [Fact]
+        public void UpgradePage_ShowsTheNextLevelsGoods_RefusesWithoutThem_TakesThemAndStartsTheBuild()
+        {
+            var db = ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
+            db.Items.Add(new Database.Item { Type = ItemType.Lumber });
+            var account = Account.Instance;
+            Make<MenuManager>("Menus").IgnoreStartupMenu = true;
+            var tavern = Tavern();
+            tavern.ShopUpgrades[1].UpgradeDescription = "Hub/Tavern Level 2";
+            tavern.ShopUpgrades[1].UpgradeItems.Add(new InventoryItem(ItemType.Lumber, 30));
+
+            var pageGo = new GameObject("UpgradePage");
+            pageGo.SetActive(false);
+            var page = pageGo.AddComponent<HubMenuUpgrade>();
+            page.DescriptionText = Make<Text>("Description");
+            var row = Make<HubResourceItem>("Lumber");
+            row.AmountText = Make<Text>("Amount");
+            row.ItemIcon = Make<Image>("Icon");
+            row.Checkmark = new GameObject("Check");
+            page.Requirements = new[] { row };
+            page.UpgradeButton = Make<UIButton>("Upgrade");
+            page.UpgradeButton.onClick = new UnityEvent(); // serialized in the scene
+            var ui = Make<ShopMenuUI>("ShopMenu");
+            ui.HubMenuUpgrade = page;
+            ui.MenuData = tavern;
+
+            account.AddInventoryItem(InventoryType.HubInventory, new InventoryItem(ItemType.Lumber, 20));
+            ui.SetUpgradePageActive(true);
+            Assert.Equal("Hub/Tavern Level 2", page.DescriptionText.text);
+            Assert.Equal("<color=red>20</color>/30", row.AmountText.text);
+            page.UpgradeButton.OnPointerClick(null);
+            Assert.False(tavern.UpgradeActive());
+            Assert.Equal(20, account.GetItemCount(InventoryType.HubInventory, ItemType.Lumber));
+
+            account.AddInventoryItem(InventoryType.HubInventory, new InventoryItem(ItemType.Lumber, 20));
+            ui.SetUpgradePageActive(false);
+            ui.SetUpgradePageActive(true);
+            page.UpgradeButton.OnPointerClick(null);
+            Assert.Equal(10, account.GetItemCount(InventoryType.HubInventory, ItemType.Lumber));
+            Assert.True(tavern.UpgradeActive());
+            Assert.Equal(0, tavern.GetLevel());
+            Assert.True(tavern.GetCurrentBuildTime() > 0);
+            Assert.Equal("30/30", row.AmountText.text);
+        }
+
+        [Fact]
+        public void FlagsPage_ReopenedAfterAChestWonAFlag_OffersIt()
+        {
+            var db = ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
+            db.Flags.Add(new Database.Flag { ID = "Skull" });
+            var shipGo = new GameObject("GarageShip");
+            shipGo.SetActive(false);
+            var garageGo = new GameObject("Garage");
+            garageGo.SetActive(false);
+            var garage = garageGo.AddComponent<GarageMenu>();
+            garage.ItemPrefab = shipGo.AddComponent<GaragePlayer>();
+            garage.ItemPrefab.DefaultSailMaterial = new Material((Shader)null);
+            garageGo.SetActive(true);
+            FrameLoop.Step(); // the garage shows the current ship
+
+            var rowGo = new GameObject("FlagRow");
+            rowGo.SetActive(false);
+            var row = rowGo.AddComponent<FlagListItem>();
+            row.SelectButton = Make<UIButton>("Select");
+            var pageGo = new GameObject("Flags");
+            pageGo.SetActive(false);
+            var page = pageGo.AddComponent<FlagsCustomize>();
+            page.ListItem = row;
+            page.MenuData = Tavern();
+            pageGo.SetActive(true);
+            var shown = pageGo.GetComponentInChildren<FlagListItem>();
+            Assert.False(shown.SelectButton.gameObject.activeSelf);
+            pageGo.SetActive(false);
+
+            var chest = ScriptableObject.CreateInstance<FlagsTreasure>();
+            chest.AssignValue(0);
+            chest.GetTreasury();
+            pageGo.SetActive(true);
+            Assert.True(shown.SelectButton.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void BuildingButton_OpensItsMenuWithTheBuildingsMusic_ClosingFadesBackToTheSceneMusic()
+        {
+            ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
+            var hubMusic = new AudioClip();
+            var tavernMusic = new AudioClip();
+            var audio = WelbeVel.Singleton<WelbeVel.Audio.AudioManager>.Instance;
+            audio.PlayMusic(hubMusic, 0f);
+            var menu = new GameObject("TavernMenu");
+            menu.SetActive(false);
+            var menusGo = new GameObject("Menus");
+            menusGo.SetActive(false);
+            var menus = menusGo.AddComponent<MenuManager>();
+            menus.Menus = new List<MenuInfo> { new MenuInfo { Id = "Tavern", Name = "Tavern", MenuRect = menu.transform, SiblingIndex = new SiblingIndexInfo(), CanvasSorting = new CanvasSorting() } };
+            menus.IgnoreStartupMenu = true;
+            menusGo.SetActive(true);
+            var tavern = Tavern();
+            var music = ScriptableObject.CreateInstance<MusicAddon>();
+            music.Music = tavernMusic;
+            tavern.Addons = new MenuAddon[] { music };
+
+            var buttonGo = new GameObject("TavernButton");
+            buttonGo.SetActive(false);
+            var building = buttonGo.AddComponent<HubMenuButton>();
+            building.MenuId = "Tavern";
+            building.MenuData = tavern;
+            building.Button = Make<UIButton>("Button");
+            building.Button.onClick = new UnityEvent(); // serialized in the scene
+            buttonGo.SetActive(true);
+
+            building.Button.OnPointerClick(null);
+            FrameLoop.Run(30); // the half-second cross-fade
+            Assert.True(menu.activeSelf);
+            Assert.Contains(audio.GetComponents<AudioSource>(), s => s.clip == tavernMusic && s.volume == 1f);
+
+            menus.CloseMenu("Tavern");
+            FrameLoop.Run(30);
+            Assert.Contains(audio.GetComponents<AudioSource>(), s => s.clip == hubMusic && s.volume == 1f);
         }
 
         [Fact]

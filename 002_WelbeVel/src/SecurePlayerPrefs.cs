@@ -614,7 +614,7 @@ public static class SecurePlayerPrefs
 
 	public static void DeleteLocal()
 	{
-		saveData = null;
+		saveData = new SaveData();
 		FileStream file = null;
 		try
 		{

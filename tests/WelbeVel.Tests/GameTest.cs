@@ -31,7 +31,7 @@ namespace WelbeVel.Tests
         /// load and save in progress), which a new process starts empty. The game has no call that empties them,
         /// so each test sets them back to those start values, as a fresh start of the game would find them.
         /// </summary>
-        private static void ClearSaveState()
+        protected static void ClearSaveState()
         {
             foreach (Type type in new[] { typeof(SecurePlayerPrefs), typeof(WelbeVel.Cloud.CloudDatabase) })
             {

@@ -40,9 +40,6 @@ namespace WelbeVel.Tests
             SecurePlayerPrefs.GetSaveData().SocialID = Social.localUser.id + "-other";
             Assert.False(SecurePlayerPrefs.OnSocialLogin());
             Assert.False(SecurePlayerPrefs.GetSaveData().IntValues.ContainsKey("J03_Local"));
-            // Reading the wiped save reloads it from the cloud (after a 0.1 s delay); let that finish so no load is
-            // left half-way for the next test.
-            FrameLoop.Run(30);
         }
     }
 }

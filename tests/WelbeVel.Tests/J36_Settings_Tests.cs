@@ -1,4 +1,5 @@
 using UnityEngine;
+using WelbeVel.Cloud;
 using WelbeVel.Quality;
 using Xunit;
 
@@ -37,6 +38,32 @@ namespace WelbeVel.Tests
             Assert.Equal(50, Account.Instance.HardCurrency);
             Assert.Equal(5, Account.Instance.IAPCurrency); // none bought: back to the starting 5
             Assert.Equal(0, SecurePlayerPrefs.GetInt("CanShowAd", 1));
+        }
+
+        [Fact]
+        public void NewGame_ComesBackAtLevelZeroWithTheHubTutorialUnset_AlsoInTheNextRun()
+        {
+            Assert.Equal("1", Program.Boot(900));
+            Database.Instance.GlobalStats = ScriptableObject.CreateInstance<GlobalStats>();
+            Database.Instance.GlobalStats.WarehouseMaxStackSize = new MinMax();
+            SecurePlayerPrefs.SetInt("Level", 6);
+            SecurePlayerPrefs.SetInt("Hub_tutorial", 1);
+            SecurePlayerPrefs.SetInt("PurchasedCurrency", 50);
+            SecurePlayerPrefs.Save();
+            Assert.True(FrameLoop.RunUntil(() => !CloudDatabase.IsSaving, 300));
+
+            new GameObject("NewGame").AddComponent<NewGame>().ResetPlayerPrefs();
+            FrameLoop.Run(30);
+            Assert.Equal(0, Account.Instance.Level);
+            Assert.Equal(0, SecurePlayerPrefs.GetInt("Hub_tutorial", 0));
+            Assert.Equal(50, CloudDatabase.GetInt("PurchasedCurrency", 0)); // in the cloud save the game writes next
+
+            // Closed before its next save: the next run finds no old cloud save.
+            FrameLoop.Reset();
+            ClearSaveState();
+            Assert.Equal("1", Program.Boot(900));
+            Assert.Equal(0, SecurePlayerPrefs.GetInt("Level", 0));
+            Assert.Equal(0, SecurePlayerPrefs.GetInt("Hub_tutorial", 0));
         }
 
         [Fact]

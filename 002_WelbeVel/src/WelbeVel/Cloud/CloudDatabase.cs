@@ -468,7 +468,7 @@ namespace WelbeVel.Cloud
             }
             if (Instance.cloudData != null)
             {
-                Instance.cloudData.Delete(vg_interstitial.UniqueIdentifier, (succeeded) =>
+                Instance.cloudData.Delete("shipsofbattleageofpirates", (succeeded) =>
                 {
                     Debug.Log("Deleted save data: " + succeeded);
                     if (deleted != null)

@@ -1,9 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
 using WelbeVel.UI;
+using WelbeVel.MoreGames;
 using WelbeVel.SocialPlatforms;
+using WelbeVel.SocialPlatforms.UI;
 using Xunit;
 
 namespace WelbeVel.Tests
@@ -67,5 +71,36 @@ namespace WelbeVel.Tests
             rate.Rate();
             Assert.Equal(1, PlayerPrefs.GetInt("NoRate", 0));
         }
-    }
+
+        [Fact]
+        public void RateOpensTheGamesStorePage_AndMoreGamesThePublishersList()
+        {
+            SocialInfo info = SocialManager.Instance.socialInfo;
+            info.RateMe.Add(new SocialLinkID { Platform = RuntimePlatform.Android, GameID = "com.example.ships" });
+            info.MoreGames.Add(new SocialLinkID { Platform = RuntimePlatform.Android, PublisherID = "Example Studio" });
+            var go = new GameObject("Rate");
+            go.SetActive(false);
+            go.AddComponent<UIButton>();
+            var rate = go.AddComponent<SocialButton>();
+            rate.socialType = SocialButton.SocalType.RateMe;
+            go.SetActive(true);
+
+            var log = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                rate.OnPointerClick(null);
+                MoreGamesManager.Instance.Show();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            string[] opened = Array.FindAll(log.ToString().Split(Environment.NewLine), line => line.StartsWith("OpenURL: "));
+            Assert.Equal(new[] { "OpenURL: https://play.google.com/store/apps/details?id=com.example.ships",
+                "OpenURL: market://search?q=pub:Example Studio" }, opened);
+        }
+}
 }

@@ -46,7 +46,7 @@ namespace WelbeVel.SocialPlatforms
 
         public string InstagramURL { get { return socialInfo.InstagramURL; } }
 
-        public string MoreGamesURL
+        public string RateMeURL
         {
             get
             {
@@ -67,7 +67,7 @@ namespace WelbeVel.SocialPlatforms
             }
         }
 
-        public string RateMeURL
+        public string MoreGamesURL
         {
             get
             {

@@ -102,5 +102,5 @@ namespace WelbeVel.Tests
             Assert.Equal(new[] { "OpenURL: https://play.google.com/store/apps/details?id=com.example.ships",
                 "OpenURL: market://search?q=pub:Example Studio" }, opened);
         }
-}
+    }
 }

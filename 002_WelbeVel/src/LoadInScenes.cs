@@ -591,7 +591,7 @@ public class LoadInScenes : Singleton<LoadInScenes>
 		}
 
 		bool adsEnabled = false;
-		if (AdsEnabled != null && !AdsEnabled.DidCheck) {
+		if (AdsEnabled != null) {
 			AdsEnabled.OnValidate((value) => {
 				adsEnabled = AdsEnabled.IsActive;
 			}, null);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using WelbeVel.Ads;
+using WelbeVel.RemoteConfig;
 using WelbeVel.SocialPlatforms;
 using WelbeVel.UI;
 using Xunit;
@@ -77,6 +78,29 @@ namespace WelbeVel.Tests
             Account.Instance.MadePurchase = purchased;
 
             Assert.Equal(noAds, Account.Instance.NoAds);
+        }
+
+        [Fact]
+        public void ALoadAfterTheAdCooldownShowsTheInterstitialWhenAdsAreOn_AndNoneAfterAPurchase()
+        {
+            AdsHandler(false);
+            int shown = 0;
+            AAdsHandler.Instance.OnInterstitialAdShow += tag => shown++;
+            var config = WelbeVel.RemoteConfig.RemoteConfig.Instance;
+            FrameLoop.Step(); // RemoteConfig.Start: interstitial_ads_enabled is on by default
+            PlayerStatsManager.Instance.IncrementStat("game_time_new", 36001 - PlayerStatsManager.Instance.GetStat("game_time_new"));
+            Account.Instance.MadePurchase = false;
+            LoadInScenes.Instance.AdsEnabled = new RemoteConfigObject { Key = "interstitial_ads_enabled" }; // serialized in the scene
+            LoadInScenes.Instance.ShowAdvertisement = true;
+
+            for (int load = 1; load <= 3; load++)
+            {
+                if (load == 3) Account.Instance.MadePurchase = true;
+                LoadInScenes.Instance.LoadMenu();
+                FrameLoop.Run(10);
+                Assert.Equal(load == 3 ? 2 : load, shown);
+                FrameLoop.Step(121f); // past the 120 s cooldown
+            }
         }
     }
 }

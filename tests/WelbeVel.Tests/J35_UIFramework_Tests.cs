@@ -34,6 +34,30 @@ namespace WelbeVel.Tests
         }
 
         [Fact]
+        public void EscapeOnAGlobalStartMenuOpensTheQuitMenu()
+        {
+            var go = new GameObject("Menus");
+            go.SetActive(false);
+            var menus = go.AddComponent<MenuManager>();
+            // Global menus as GlobalMenuData.CreateMenu makes them: id "Global/<name>", name "<name>".
+            menus.Menus = new List<MenuInfo>();
+            foreach (string name in new[] { "Main", "Quit" })
+            {
+                menus.Menus.Add(new MenuInfo { Id = "Global/" + name, Name = name, MenuRect = new GameObject(name).transform,
+                    SiblingIndex = new SiblingIndexInfo(), CanvasSorting = new CanvasSorting() });
+            }
+            menus.StartupMenu = "Global/Main";
+            menus.QuitMenu = "Global/Quit";
+            go.SetActive(true);
+            FrameLoop.Step();
+            Assert.Equal("Global/Main", menus.CurrentMenu.Id);
+
+            InputSimulation.PressKey(KeyCode.Escape);
+            FrameLoop.Step();
+            Assert.Equal("Global/Quit", menus.CurrentMenu.Id);
+        }
+
+        [Fact]
         public void DialogueSplitsIntoSentencesAndKeepsRichTextTagsAtTheirPlaceInEachSentence()
         {
             var data = ScriptableObject.CreateInstance<DialogueData>();

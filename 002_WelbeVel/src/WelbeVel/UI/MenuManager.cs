@@ -703,7 +703,7 @@ namespace WelbeVel.UI
         {
             // Escape closes the current menu. With no menu, or the startup menu on top, it opens
             // QuitMenu.
-            if(CurrentMenu != null && CurrentMenu.Name != StartupMenu)
+            if(CurrentMenu != null && CurrentMenu.Id != StartupMenu)
                 CloseCurrentMenu();
             else
                 OpenMenu(QuitMenu, true); 

@@ -466,7 +466,7 @@ public class NotificationLogUI : MonoBehaviour
 			queue.Add(ID, notification);
 			if (instance != null)
 			{
-				instance.GetNotification(ID);
+				instance.GetNotification(ID).SetNotification(ID, notification);
 			}
 			if (showPopUp)
 			{

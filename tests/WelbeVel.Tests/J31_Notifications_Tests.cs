@@ -109,5 +109,41 @@ namespace WelbeVel.Tests
             Assert.Equal(0f, log.PopUp.alpha, 3);
             Assert.False(log.PopUpButton.Interactable);
         }
+
+        [Fact]
+        public void ARemovedAndReAddedNotificationIsListedAgain()
+        {
+            var log = BuildLog();
+            log.NotificationList = new GameObject("List").AddComponent<RectTransform>();
+            var item = new GameObject("Item");
+            item.SetActive(false);
+            T Part<T>(string name) where T : Component
+            {
+                var part = new GameObject(name);
+                part.transform.SetParent(item.transform);
+                return part.AddComponent<T>();
+            }
+            var prefab = item.AddComponent<NotificationItem>();
+            prefab.Button = Part<UIButton>("Button");
+            prefab.Button.onClick = new UnityEngine.Events.UnityEvent();
+            prefab.Button.Text = Part<Text>("ButtonText");
+            prefab.NotificationTitleText = Part<Text>("Title");
+            prefab.NotificationIconImage = Part<Image>("Icon");
+            prefab.newIcon = Part<Image>("New").gameObject;
+            prefab.foldOutGameObject = Part<RectTransform>("FoldOut").gameObject;
+            log.NotificationItemPrefab = item;
+            log.UpdateLogBase = new NotificationBase("Log/Update");
+            log.gameObject.SetActive(true);
+
+            string id = "quest-" + Guid.NewGuid().ToString("N");
+            NotificationLogUI.AddNotification(id, new NotificationBase("Quests/New"));
+            Assert.True(log.GetNotification(id).Active);
+            NotificationLogUI.RemoveNotification(id);
+            Assert.False(log.GetNotification(id).Active);
+
+            NotificationLogUI.AddNotification(id, new NotificationBase("Quests/Again"));
+            Assert.True(log.GetNotification(id).Active);
+            Assert.Equal("Quests/Again", log.GetNotification(id).NotificationTitleText.text);
+        }
     }
 }

@@ -363,12 +363,14 @@ public class MissionFinishUI : MonoBehaviour
 
 				QuestManager.HandleProgression(curData.Faction, 1);
 
-				// A beaten legendary ship is saved as defeated, so the map spawns it no more.
+				// A beaten legendary ship is saved as defeated, so the map spawns it no more, and counts
+				// for the destroy-a-legendary achievement.
 				if (curData is MissionMap.LegendaryEnemyShipData legendary)
 				{
 					var legendaryShips = MissionMap.LegendaryShipSaveDataHelper.LoadList();
 					MissionMap.LegendaryShipSaveDataHelper.SetDefeat(legendaryShips, legendary.SaveData.Id);
 					MissionMap.LegendaryShipSaveDataHelper.Save(legendaryShips);
+					EventManager.LegendaryDestroyed(legendary.ShipType);
 				}
 
 				AnalyticsManager.CreateEvent("Combat_Complete", "Level " + curData.Level);

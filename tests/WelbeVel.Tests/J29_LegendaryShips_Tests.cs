@@ -74,8 +74,13 @@ namespace WelbeVel.Tests
             Account.Instance.Level = 4;
             PlayerData.CurrentEnemy = LegendaryShipSaveDataHelper.LoadList()[0].GetShipData(); // the map ship engaged
 
+            ShipType? destroyed = null;
+            EventManager.GenericDelegate<ShipType> onDestroyed = type => destroyed = type; // the achievement's condition
+            EventManager.OnLegendaryDestroyed += onDestroyed;
             J20_Missions_Tests.OpenWinScreen();
+            EventManager.OnLegendaryDestroyed -= onDestroyed;
             PlayerData.CurrentEnemy = null; // static: read by the screen, left to no later test
+            Assert.Equal(ShipType.HMS_Victory, destroyed);
 
             var saved = Assert.Single(LegendaryShipSaveDataHelper.LoadList());
             Assert.True(saved.Defeated);

@@ -33,8 +33,13 @@ public class NetworkArena : MonoBehaviour
         // Subscribed in Start and removed in OnDestroy, so a destroyed arena never receives match
         // events.
         NetworkEvents.OnMatchStarted += OnNetworkMatchStarted;
-        // TestMode spawns the ship right away, without waiting for an outside Initialize call.
-        if (TestMode)
+        // The match maker starts the match before it loads this scene, so the arena joins the
+        // match it finds started. TestMode spawns the ship right away, without a match.
+        if (NetworkGameHandler.Instance != null && NetworkGameHandler.Instance.gameState == NetworkGameHandler.GameState.Spectator)
+        {
+            OnNetworkMatchStarted(NetworkGameHandler.Instance.GetSelf());
+        }
+        else if (TestMode)
         {
             Initialize();
         }
@@ -61,6 +66,7 @@ public class NetworkArena : MonoBehaviour
         w.Write((byte)201);
         NetworkGameHandler.SendMessageToAll(true, w.ToArray());
         Debug.Log("NetworkArena: OnNetworkMatchStarted !");
+        Initialize();
     }
 
     public void Reload()

@@ -135,5 +135,17 @@ namespace GameSparks.Core
             values[key] = value;
             return this;
         }
+
+        public GSRequestData AddNumber(string key, long value)
+        {
+            values[key] = value;
+            return this;
+        }
+
+        public GSRequestData AddObject(string key, GSData value)
+        {
+            values[key] = value;
+            return this;
+        }
     }
 }

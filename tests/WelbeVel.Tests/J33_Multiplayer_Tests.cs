@@ -183,6 +183,50 @@ namespace WelbeVel.Tests
             }
         }
 
+        /// <summary>The GameSparks transport, with the first byte of each message sent to all kept.</summary>
+        private class SentToAll : GameSparksNetworkTransport, ITransport
+        {
+            public readonly List<byte> Sent = new List<byte>();
+            void ITransport.SendMessageToAll(bool isReliable, byte[] data) { Sent.Add(data[0]); }
+        }
+
+        [Fact]
+        public void TheArenaLoadedForTheStartedMatchJoinsItAndSpawnsThePlayersShip()
+        {
+            var handler = Handler();
+            var transport = new SentToAll();
+            typeof(NetworkGameHandler).GetField("mpc", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(handler, transport);
+            transport.Init(handler);
+            var maker = new GameObject("MatchMaker").AddComponent<WelbeVel.NetworkHub.MatchMakerUI>();
+            FrameLoop.Step();
+
+            // The arena scene's objects, made as the scenes of the match load.
+            SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                if (scene.name != "NetworkEssentials") return;
+                var prefab = new GameObject("NetworkPlayer");
+                prefab.SetActive(false);
+                prefab.AddComponent<NetworkHealth>();
+                prefab.AddComponent<NetworkPlayerShip>();
+                var go = new GameObject("NetworkArena");
+                go.SetActive(false);
+                go.AddComponent<NetworkGameObjects>().networkPrefabs = new List<GameObject> { prefab };
+                typeof(NetworkArena).GetField("_playerPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(go.AddComponent<NetworkArena>(), prefab);
+                go.SetActive(true);
+            };
+
+            LocalSessionTransport.AddPeerToNextRoomForTest("kidd-id", "Kidd");
+            maker.StartMatchMaking();
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<NetworkPlayerShip>() != null, 100));
+            FrameLoop.Step();
+
+            Assert.Equal(1, transport.Sent.Count(b => b == MessageConstants.CONNECTEDTOGAME));
+            var ship = UnityEngine.Object.FindObjectOfType<NetworkPlayerShip>();
+            Assert.True(ship.IsMaster);
+            Assert.Equal(handler.GetSelf().GlobalUserId, ship.GetPlayerID);
+            Assert.Equal(43f, ship.ShipSize.z);
+        }
+
         [Theory]
         [InlineData(1500, new[] { 1900 }, new[] { 1f }, 1529)]
         [InlineData(1500, new[] { 1500, 1500, 1500 }, new[] { 1f, 1f, 1f }, 1515)]

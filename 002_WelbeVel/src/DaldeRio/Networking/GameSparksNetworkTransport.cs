@@ -1,5 +1,6 @@
 using GameSparks.Api.Messages;
 using GameSparks.Core;
+using WelbeVel.NetworkHub;
 
 namespace DaldeRio.Networking
 {
@@ -24,12 +25,16 @@ namespace DaldeRio.Networking
 
         protected override NetworkPlayer CreatePlayer(string peerId, bool isOurself, string name, string globalUserId)
         {
-            return new GameSparksNetworkPlayer(peerId, isOurself, name, globalUserId, new GSData());
+            // The server gives each player the Stats of its ship; none are kept here, so the game's
+            // own fallbacks apply.
+            return new GameSparksNetworkPlayer(peerId, isOurself, name, globalUserId, new GSRequestData().AddObject("Stats", new GSData()));
         }
 
         protected override void OpenSession()
         {
             GameSparksRTUnity.Instance.Connect();
+            // The local player's SelectedShip is the ship its account has equipped as the match opens.
+            ((GameSparksNetworkPlayer)GetSelf()).ScriptData = new GSRequestData().AddObject("Stats", new GSData()).AddNumber("SelectedShip", NetworkAccount.Instance.CurrentShip);
             base.OpenSession();
         }
     }

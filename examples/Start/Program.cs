@@ -2,8 +2,9 @@
 // its objects; there are no scene files here, so each scene's objects are made in code as the scene would hold
 // them: scene 0 holds the game's own PreInitialization, the panels and slider its fields point at, the
 // house-ad object that gives the advertising id and the ad handler (both kept across scenes); scene 1 holds
-// InitializeGame with its ads-consent panel (whose button answers it), the game's RemoteConfig and the game's
-// Database with its plainest data (default global stats, an empty story questline). The engine stand-in's frame
+// InitializeGame with its ads-consent panel (whose button answers it), the game's RemoteConfig, the game's
+// LoadInScenes with its ads setting (the interstitial_ads_enabled key) and the game's Database with its plainest
+// data (default global stats, an empty story questline). The engine stand-in's frame
 // loop then runs until the game asks for its next scene; where the game first shows the ads-consent panel, the
 // player reads it for a few seconds and answers it with its button. Then the player closes the game. All that
 // happens in between is the game's own code.
@@ -110,6 +111,9 @@ public static class Program
         var remoteConfigObject = Inactive("RemoteConfig");
         remoteConfigObject.AddComponent<WelbeVel.RemoteConfig.RemoteConfig>();
 
+        var loadInScenesObject = Inactive("LoadInScenes");
+        loadInScenesObject.AddComponent<LoadInScenes>().AdsEnabled = new WelbeVel.RemoteConfig.RemoteConfigObject { Key = "interstitial_ads_enabled" };
+
         var root = Inactive("Initialization");
         var initializeGame = root.AddComponent<InitializeGame>();
         initializeGame.logoTime = 1f;
@@ -121,6 +125,7 @@ public static class Program
 
         databaseObject.SetActive(true);
         remoteConfigObject.SetActive(true);
+        loadInScenesObject.SetActive(true);
         root.SetActive(true);
     }
 

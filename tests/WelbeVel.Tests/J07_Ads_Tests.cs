@@ -1,6 +1,5 @@
 using UnityEngine;
 using WelbeVel.Ads;
-using WelbeVel.RemoteConfig;
 using WelbeVel.SocialPlatforms;
 using WelbeVel.UI;
 using Xunit;
@@ -101,25 +100,23 @@ namespace WelbeVel.Tests
         }
 
         [Fact]
-        public void ALoadAfterTheAdCooldownShowsTheInterstitialWhenAdsAreOn_AndNoneAfterAPurchase()
+        public void InTheStartsGame_ALoadAfterTheAdCooldownShowsTheInterstitial_AndNoneAfterAPurchase()
         {
-            AdsHandler(false);
+            Assert.Equal("1", Program.Boot(900));
+            Assert.Equal("Hub", Program.Initialize(900)); // the start's scenes, the default remote config
+            FrameLoop.Run(10); // the load into the Hub ends
             int shown = 0;
             AAdsHandler.Instance.OnInterstitialAdShow += tag => shown++;
-            var config = WelbeVel.RemoteConfig.RemoteConfig.Instance;
-            FrameLoop.Step(); // RemoteConfig.Start: interstitial_ads_enabled is on by default
             PlayerStatsManager.Instance.IncrementStat("game_time_new", 36001 - PlayerStatsManager.Instance.GetStat("game_time_new"));
-            Account.Instance.MadePurchase = false;
-            LoadInScenes.Instance.AdsEnabled = new RemoteConfigObject { Key = "interstitial_ads_enabled" }; // serialized in the scene
-            LoadInScenes.Instance.ShowAdvertisement = true;
+            Account.Instance.MadePurchase = false; // NoAds is worked out again, from the play time now
 
             for (int load = 1; load <= 3; load++)
             {
+                FrameLoop.Step(121f); // past the 120 s cooldown
                 if (load == 3) Account.Instance.MadePurchase = true;
                 LoadInScenes.Instance.LoadMenu();
                 FrameLoop.Run(10);
                 Assert.Equal(load == 3 ? 2 : load, shown);
-                FrameLoop.Step(121f); // past the 120 s cooldown
             }
         }
     }

@@ -46,7 +46,7 @@ namespace WelbeVel.Tests
         }
 
         [Fact]
-        public void TappingALanguageButton_SwitchesTheLanguage()
+        public void TappingALanguageButton_SwitchesTheLanguage_AndTheNextRunStartsInIt()
         {
             string before = LocalizationManager.CurrentLanguage;
             LocalizationManager.CurrentLanguage = "English";
@@ -65,6 +65,14 @@ namespace WelbeVel.Tests
 
                 Assert.Equal("French", LocalizationManager.CurrentLanguage);
                 Assert.Equal(1, group.SelectedIndex);
+
+                Application.Quit(); // the player closes the game
+                System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", System.IO.Path.Combine(DataPath, "other"));
+                FrameLoop.Reset(); // a first run on another device's data starts in English
+                Assert.Equal("English", LocalizationManager.CurrentLanguage);
+                System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
+                FrameLoop.Reset(); // the next run on this data folder starts in the language picked
+                Assert.Equal("French", LocalizationManager.CurrentLanguage);
             }
             finally
             {

@@ -10,7 +10,7 @@ namespace I2.Loc
         /// <summary>Raised when the language changes, so texts can localize again.</summary>
         public static event OnLocalizeCallback OnLocalizeEvent;
 
-        private const string LanguageKey = "I2 Language";
+        private const string LanguageKey = "CurrentLanguage";
 
         // Read from PlayerPrefs on first use in a run; a reset of the frame loop starts the application again.
         private static string _currentLanguage;

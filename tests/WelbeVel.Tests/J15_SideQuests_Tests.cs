@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using WelbeVel.Pirates.Enums;
 using WelbeVel.Quests;
 using Xunit;
@@ -88,6 +91,61 @@ namespace WelbeVel.Tests
 
             Assert.True(quest.QuestData.Reward > 0);
             Assert.Equal(gold + (int)quest.QuestData.Reward, Account.Instance.HardCurrencyProperty.Property);
+        }
+
+        [Fact]
+        public void HubQuestPage_AcceptedQuestIsNotOfferedAgain_AndTheDailyPageKeepsOneHandlerASlot()
+        {
+            Database.Instance.Items.Add(new Database.Item { Type = ItemType.GoldCoins });
+            Database.Instance.Factions.Add(new Database.Faction { Type = Factions.Spanish });
+            Database.Instance.QuestIcons.Add(new Database.QuestIcon { QuestType = QuestType.Kill });
+            QuestGenerator.GeneratedQuestData.Clear(); // the offers the generator keeps for the plain and the daily page
+            foreach (bool daily in new[] { false, true })
+            {
+                var data = new QuestData { QuestType = QuestType.Kill, FactionType = Factions.Spanish, Amount = 2, Reward = 10, RewardType = ItemType.GoldCoins };
+                QuestGenerator.GeneratedQuestData.Add(new QuestGenerator.GeneratedQuestsInfo { NoCollect = true, IsDaily = daily, MaxQuests = 1, Quests = new List<Quest> { new Quest(data) } });
+            }
+            var offered = QuestGenerator.GeneratedQuestData[0].Quests[0];
+            var page = Page<WelbeVel.Hub.QuestGiver>();
+            var slot = page.QuestSlots[0];
+            Assert.Same(offered, slot.Quest);
+
+            slot.AcceptQuest(); // the accept panel's confirm button
+            page.gameObject.SetActive(false);
+            page.gameObject.SetActive(true);
+            Assert.False(slot.gameObject.activeSelf);
+            slot.AcceptQuest();
+            Assert.Single(QuestManager.Quests);
+
+            Assert.Single(Page<WelbeVel.Hub.DailyQuestPage>().QuestSlots[0].OnAccept.GetInvocationList());
+        }
+
+        private static T Page<T>() where T : WelbeVel.Hub.QuestGiver
+        {
+            var slotObject = new GameObject("QuestSlot");
+            slotObject.SetActive(false);
+            var slot = slotObject.AddComponent<QuestObjectiveUI>();
+            // The card's inspector fields, as its prefab holds them.
+            foreach (var field in typeof(QuestObjectiveUI).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (!field.IsPublic && !field.IsDefined(typeof(SerializeField)))
+                    continue;
+                if (field.FieldType == typeof(GameObject))
+                    field.SetValue(slot, new GameObject(field.Name));
+                else if (field.FieldType == typeof(GameObject[]))
+                    field.SetValue(slot, new GameObject[0]);
+                else if (typeof(Component).IsAssignableFrom(field.FieldType))
+                    field.SetValue(slot, new GameObject(field.Name).AddComponent(field.FieldType));
+                if (field.GetValue(slot) is WelbeVel.UI.UIButton button)
+                    button.onClick = new UnityEvent();
+            }
+            var go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            var page = go.AddComponent<T>();
+            page.QuestSlots = new[] { slot };
+            page.MenuData = ScriptableObject.CreateInstance<WelbeVel.Hub.MenuBaseData>();
+            go.SetActive(true);
+            return page;
         }
     }
 }

@@ -34,7 +34,6 @@ namespace WelbeVel.Hub
             for (var i = 0; i < count; i++)
             {
                 QuestSlots[i].OnAbandoned += OnQuestAbandoned;
-                QuestSlots[i].OnAccept += AcceptQuest;
                 CheckQuest(i, QuestSlots[i]);
                 QuestSlots[i].gameObject.SetActive(true);
             }

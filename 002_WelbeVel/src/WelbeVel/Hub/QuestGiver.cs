@@ -18,8 +18,8 @@ namespace WelbeVel.Hub
         protected virtual bool isDaily => false;
 
         /// <summary>
-        /// Handlers are removed from every slot first, so subclasses that subscribe on each update
-        /// never stack them. Each slot then shows the quest offered for its index.
+        /// The handler is removed before it is added, so updating again never stacks it. Each slot
+        /// then shows the quest offered for its index.
         /// </summary>
         protected override void MenuUpdate()
         {
@@ -35,6 +35,7 @@ namespace WelbeVel.Hub
             {
                 QuestObjectiveUI slot = QuestSlots[i];
                 slot.OnAccept -= AcceptQuest;
+                slot.OnAccept += AcceptQuest;
                 if (i < quests.Length && quests[i] != null)
                 {
                     slot.SetReceivableQuest(quests[i], false, isDaily);

@@ -39,6 +39,11 @@ public class GameManager : MonoBehaviour
     void Awake()
     {
         Instance = this;
+
+        foreach (var quest in WelbeVel.Quests.QuestManager.Quests)
+        {
+            quest?.QuestData.EnterBattleMap();
+        }
     }
 
     void OnDestroy()

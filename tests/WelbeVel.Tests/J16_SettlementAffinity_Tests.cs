@@ -67,9 +67,45 @@ namespace WelbeVel.Tests
             var quest = ScriptableObject.CreateInstance<SettlementSimpleKillQuest>();
             quest.name = "KillPirates";
             ResourcesFolder.Put("Settlements/Havana/KillPirates", quest); // as Unity's build packs the Resources folder
+
+            var shown = Assert.Single(GovernorPage("Settlements/Havana/KillPirates").GetComponentsInChildren<GovernorQuestItem>());
+            Assert.Equal(quest.Title, shown.TitleText.text);
+        }
+
+        [Fact]
+        public void TwoSpanishKillsInALoadedBattle_CompleteTheGovernorsKillQuest_WhichItsPageOffersToClaim()
+        {
+            ShipsWorld.Database(ShipsWorld.GlobalStats()).SettlementData = ScriptableObject.CreateInstance<SettlementGlobalData>();
+            QuestManager.Initialise();
+            var kill = ScriptableObject.CreateInstance<SettlementSimpleKillQuest>();
+            kill.EnemyFaction = Factions.Spanish;
+            kill.Amount = 2;
+            ResourcesFolder.Put("Settlements/Havana/KillSpanish", kill);
+            GovernorPage("Settlements/Havana/KillSpanish").GetComponentInChildren<GovernorQuestItem>().QuestButton.onClick.Invoke();
+
+            Account.Instance.CurrentPlayerShipData = ShipsWorld.Ship("Sloop");
+            PlayerData.CurrentEnemy = (MissionMap.EnemyShipData)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(MissionMap.EnemyShipData));
+            LoadInScenes.Instance.LoadGameplay();
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetSceneByName("Essentials").isLoaded, 300));
+            new GameObject("GameManager").AddComponent<GameManager>(); // the battle scene's manager
+            for (int i = 0; i < 2; i++)
+            {
+                var ship = new GameObject("Spanish");
+                ship.SetActive(false);
+                ship.AddComponent<CharacterShip>().Faction = Factions.Spanish;
+                EventManager.EnemyKilled(ship.transform);
+            }
+            PlayerData.CurrentEnemy = null;
+
+            var row = GovernorPage("Settlements/Havana/KillSpanish").GetComponentInChildren<GovernorQuestItem>();
+            Assert.Equal(GovernorQuestItem.GovernorQuestState.Claim, row.CurrentState);
+        }
+
+        private static SettlementQuestsUI GovernorPage(string questPath)
+        {
             var governor = ScriptableObject.CreateInstance<MenuBaseData>();
             var tab = ScriptableObject.CreateInstance<SettlementQuestsTab>();
-            tab.SettlementQuestData = new[] { new ResourceSettlementQuest { Path = "Settlements/Havana/KillPirates" } };
+            tab.SettlementQuestData = new[] { new ResourceSettlementQuest { Path = questPath } };
             tab.MenuBaseData = governor;
             var upgrade = ScriptableObject.CreateInstance<ShopUpgrade>();
             upgrade.MenuTabs.Add(tab);
@@ -89,9 +125,7 @@ namespace WelbeVel.Tests
             page.ComingSoonObject = new GameObject("ComingSoon");
             page.MenuData = governor;
             pageObject.SetActive(true);
-
-            var shown = Assert.Single(pageObject.GetComponentsInChildren<GovernorQuestItem>());
-            Assert.Equal(quest.Title, shown.TitleText.text);
+            return page;
         }
     }
 }

@@ -84,16 +84,15 @@ public class GroundEnemy : CharacterShip
         if(!health.IsAlive())
         {
             StopCoroutine("RepeatingFireCommand");
-        }
 
-        // Runs on any hit, not only a fatal one. All fireables are disabled and their guns hidden.
-        for(int i = 0, c = fireables.Length; i < c; i++)
-        {
-            fireables[i].enabled = false;
-
-            for(int gi = 0, gc = fireables[i].Guns.Count; gi < gc; gi++)
+            for(int i = 0, c = fireables.Length; i < c; i++)
             {
-                fireables[i].Guns[gi].gameObject.SetActive(false);
+                fireables[i].enabled = false;
+
+                for(int gi = 0, gc = fireables[i].Guns.Count; gi < gc; gi++)
+                {
+                    fireables[i].Guns[gi].gameObject.SetActive(false);
+                }
             }
         }
     }

@@ -138,5 +138,35 @@ namespace WelbeVel.Tests
             Assert.All(guns, gun => Assert.False(gun.enabled));
             Assert.Null(tree.OnShipAttack);
         }
+
+        [Fact]
+        public void ShoreBatteryHitOnce_KeepsItsGunsShown_AndHidesThemOnlyWhenSunk()
+        {
+            var cannon = new GameObject("DeckCannon");
+            cannon.AddComponent<Gun>();
+            Database.Instance.Guns = new List<Database.Gun> { new Database.Gun { ID = "DeckCannon", Prefab = cannon } };
+            var data = ScriptableObject.CreateInstance<PlayerShipData>();
+            data.GunSlots = new List<PlayerShipData.GunSlot>
+            {
+                new PlayerShipData.GunSlot { SlotType = SlotType.Left, Locations = { Vector3.zero, Vector3.forward }, YRotation = { 0f, 0f } }
+            };
+            var battery = new GameObject("ShoreBattery");
+            battery.SetActive(false);
+            battery.AddComponent<ShipInfo>().SailAnim = new[] { battery.AddComponent<Animator>(), battery.AddComponent<Animator>() };
+            Health health = battery.AddComponent<Health>();
+            battery.AddComponent<GroundEnemy>().shipData = battery.AddComponent<ShipObject>();
+            battery.GetComponent<ShipObject>().ShipData = data;
+            battery.SetActive(true);
+            FrameLoop.Step();
+            Gun[] guns = battery.GetComponentsInChildren<Gun>(true);
+            Assert.Equal(2, guns.Length);
+
+            health.TakeDamage(10f, ProjectileType.Cannonball, Vector3.zero, null);
+            Assert.True(health.IsAlive());
+            Assert.All(guns, gun => Assert.True(gun.gameObject.activeSelf));
+
+            health.TakeDamage(1000f, ProjectileType.Cannonball, Vector3.zero, null);
+            Assert.All(guns, gun => Assert.False(gun.gameObject.activeSelf));
+        }
     }
 }

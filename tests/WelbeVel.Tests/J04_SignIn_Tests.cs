@@ -102,5 +102,26 @@ namespace WelbeVel.Tests
             Assert.Equal(new[] { "OpenURL: https://play.google.com/store/apps/details?id=com.example.ships",
                 "OpenURL: market://search?q=pub:Example Studio" }, opened);
         }
+
+        [Fact]
+        public void FacebookAuthButton_PaysOnce_AlsoAsTheNewButtonOfAReloadedScene()
+        {
+            int gold = Account.Instance.HardCurrencyProperty.Property;
+            SocialButton Button()
+            {
+                var go = new GameObject("FacebookAuth");
+                go.SetActive(false);
+                go.AddComponent<UIButton>();
+                SocialButton button = go.AddComponent<SocialButton>();
+                button.socialType = SocialButton.SocalType.FacebookAuth;
+                go.SetActive(true);
+                return button;
+            }
+
+            Button().OnPointerClick(null);
+            Assert.Equal(gold + 2000, Account.Instance.HardCurrencyProperty.Property);
+            Button().OnPointerClick(null);
+            Assert.Equal(gold + 2000, Account.Instance.HardCurrencyProperty.Property);
+        }
     }
 }

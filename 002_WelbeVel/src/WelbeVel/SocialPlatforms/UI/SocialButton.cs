@@ -40,18 +40,12 @@ namespace WelbeVel.SocialPlatforms.UI
 
 		protected void OnEnable()
 		{
-			if (socialType != SocalType.FacebookAuth)
+			// Any nonzero stored value counts as already rewarded, and the coin icon is hidden
+			// at once.
+			rewarded = SecurePlayerPrefs.GetInt(socialType.ToString()) != 0;
+			if (rewarded)
 			{
-				// Any nonzero stored value counts as already rewarded, and the coin icon is hidden
-				// at once.
-				rewarded = SecurePlayerPrefs.GetInt(socialType.ToString()) != 0;
-				if (rewarded)
-				{
-					SetInactiveCoin();
-				}
-			}
-			else
-			{
+				SetInactiveCoin();
 			}
 			
 			if (socialType == SocalType.SignOut || socialType == SocalType.SignIn)

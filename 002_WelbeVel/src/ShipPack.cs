@@ -18,6 +18,9 @@ public class ShipPack : IAPButtonDefault
 
     protected ShipProduct shipProduct;
 
+    // Bought on this device, or unlocked in the save (which the cloud save brings to a new device).
+    protected bool IsOwned { get { return IAPProduct.IsPurchased || ShipStats.LoadStats(shipProduct.ShipName).Unlocked; } }
+
     public override void SetProduct(string id)
     {
         // Disable the button for the outgoing product before switching.
@@ -36,7 +39,7 @@ public class ShipPack : IAPButtonDefault
         if (IAPProduct != null)
         {
             SetButtonInfo();
-            SetButtonState(IAPProduct != null && !IAPProduct.IsPurchased);
+            SetButtonState(IAPProduct != null && !IsOwned);
         }
     }
 
@@ -52,7 +55,7 @@ public class ShipPack : IAPButtonDefault
         if (IAPProduct != null)
         {
             SetButtonInfo();
-            SetButtonState(IAPProduct != null && !IAPProduct.IsPurchased);
+            SetButtonState(IAPProduct != null && !IsOwned);
         }
     }
 
@@ -64,7 +67,7 @@ public class ShipPack : IAPButtonDefault
 
     public void Purchase()
     {
-        if(IAPProduct != null && IAPProduct.IsPurchased == true)
+        if(IAPProduct != null && IsOwned)
         { return; }
 
         Transform fxPosition = GoldFxOffset != null ? GoldFxOffset : transform;
@@ -75,7 +78,7 @@ public class ShipPack : IAPButtonDefault
             shipProduct.OnProductPurchase();
             // Re-evaluated after granting, so the button disables once the product reports
             // purchased.
-            SetButtonState(IAPProduct != null && !IAPProduct.IsPurchased);
+            SetButtonState(IAPProduct != null && !IsOwned);
 
             // Analytics are sent only on device and outside IAPManager test mode.
             if (!Application.isEditor && !IAPManager.Instance.TestMode)

@@ -122,6 +122,28 @@ namespace WelbeVel.Tests
             Assert.Equal(3, ShipStats.LoadStats("Frigate").GetUpgrade(UpgradeSlotType.Damage).Level);
         }
 
+        [Fact]
+        public void ShipUnlockedInTheCloudSave_CannotBeBoughtAgainOnANewDevice()
+        {
+            ShipStats.UnlockShip("Frigate"); // the cloud save's ship; this device's PlayerPrefs hold no purchase
+            var stats = ShipStats.LoadStats("Frigate");
+            stats.GetUpgrade(UpgradeSlotType.Damage).Level = 3;
+            ShipStats.SaveStats("Frigate", stats);
+            Account.Instance.IapCurrencyProperty.AddCurrency(30);
+            int gems = Account.Instance.IAPCurrency;
+            var go = new GameObject("ShipPack");
+            go.SetActive(false);
+            go.AddComponent<UIButton>();
+            var pack = go.AddComponent<ShipPack>();
+            pack.ProductId = "frigate";
+            go.SetActive(true);
+
+            pack.Purchase();
+
+            Assert.Equal(gems, Account.Instance.IAPCurrency);
+            Assert.Equal(3, ShipStats.LoadStats("Frigate").GetUpgrade(UpgradeSlotType.Damage).Level);
+        }
+
         [Theory]
         [InlineData("unknown id", "Unrecognized product name")]
         [InlineData("negative index", "Unrecognized product index")]

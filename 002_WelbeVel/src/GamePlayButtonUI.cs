@@ -111,7 +111,7 @@ public class GamePlayButtonUI : MonoBehaviour
                 EventManager.DifficultyCompleted();
                 break;
             case ButtonType.NextWave:
-                MenuManager.Instance.CloseMenu("WaveComplete");
+                MenuManager.Instance.CloseMenu("EndlessComplete");
                 // Requires an EndlessManager instance in the scene.
                 EndlessManager.Instance.LoadNextWave();
                 break;

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace WelbeVel.Tests
 {
-    public class J21_Endless_Tests : GameTest
+    public class J21_Endless_Tests : ShipsGameTest
     {
         [Theory]
         [InlineData(3, 0.3f)]
@@ -113,6 +113,73 @@ namespace WelbeVel.Tests
             FrameLoop.Run(150);
             Assert.Equal(5, SecurePlayerPrefs.GetInt("CurrentEndlessCheckpoint", 0));
             Assert.Equal(5, new GameObject("Endless").AddComponent<EndlessManager>().CurrentWave);
+        }
+
+        /// <summary>The battle's player on the Database's only ship, a sloop whose ShipInfo carries the firing cones.</summary>
+        private static void EndlessPlayer()
+        {
+            Database db = ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("Sloop"));
+            Account.Instance.CurrentShipId.Property = "Sloop";
+            var info = new GameObject("ShipInfo");
+            info.transform.SetParent(db.Ships[0].Prefab.transform);
+            ShipInfo shipInfo = info.AddComponent<ShipInfo>();
+            var cones = new GameObject("FiringCones");
+            cones.transform.SetParent(info.transform);
+            FiringConeFx fx = shipInfo.FiringConeFx = cones.AddComponent<FiringConeFx>();
+            fx.ConeMaterial = new Material((Shader)null);
+            GameObject Cone(string side, out TriggerEvents trigger)
+            {
+                var cone = new GameObject(side);
+                cone.transform.SetParent(cones.transform);
+                cone.AddComponent<MeshRenderer>();
+                trigger = cone.AddComponent<TriggerEvents>();
+                return cone;
+            }
+            fx.FrontCone = Cone("Front", out fx.FrontTrigger);
+            fx.BackCone = Cone("Back", out fx.BackTrigger);
+            fx.LeftCone = Cone("Left", out fx.LeftTrigger);
+            fx.RightCone = Cone("Right", out fx.RightTrigger);
+            new GameObject("PlayerSpawner").AddComponent<PlayerSpawner>();
+            new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            var go = new GameObject("Player");
+            go.SetActive(false);
+            go.AddComponent<PlayerHealth>();
+            var mortar = new GameObject("Mortar");
+            mortar.SetActive(false);
+            mortar.AddComponent<Mortar>();
+            go.AddComponent<MortarFireable>()._mortar = mortar;
+            Player player = go.AddComponent<Player>();
+            player.ShipObject = new GameObject("Hull").transform;
+            player.BankCurve = new AnimationCurve();
+            go.SetActive(true);
+        }
+
+        [Fact]
+        public void NextWaveButton_ClosesTheResultsScreenAndPlaysTheNextWave()
+        {
+            GameObject screen = J20_Missions_Tests.BattleEndScenes("EndlessComplete");
+            RewardTrack(screen);
+            var go = new GameObject("Endless");
+            go.SetActive(false);
+            EndlessManager manager = go.AddComponent<EndlessManager>();
+            manager.BossSpawnInterval = 5;
+            go.SetActive(true);
+            EndlessPlayer();
+            FrameLoop.Step();
+            manager.WaveFinished();
+            FrameLoop.Run(100);
+            Assert.True(screen.activeSelf);
+
+            var next = new GameObject("NextWave");
+            next.SetActive(false);
+            next.AddComponent<WelbeVel.UI.UIButton>().onClick = new UnityEngine.Events.UnityEvent(); // serialized in the scene
+            next.AddComponent<GamePlayButtonUI>().Type = GamePlayButtonUI.ButtonType.NextWave;
+            next.SetActive(true);
+            next.GetComponent<WelbeVel.UI.UIButton>().onClick.Invoke();
+            FrameLoop.Run(100);
+
+            Assert.Equal(1, manager.CurrentWave);
+            Assert.False(screen.activeSelf);
         }
     }
 }

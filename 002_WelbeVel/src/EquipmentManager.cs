@@ -537,13 +537,13 @@ public class EquipmentManager : ItemManager
 
     protected override void Combine()
     {
-        if (curEquipment == null || curInventory == null)
+        if (curEquipment == null || curInventory == null || curEquipment.IsEmpty || curEquipment.Type != curInventory.Type)
         {
             return;
         }
 
-        // Merging requires both selections and a successful hard-currency payment for the selected
-        // inventory item.
+        // Merging requires a non-empty equipped item, an inventory item of its type and a successful
+        // hard-currency payment for the selected inventory item.
         if (PurchaseItem(curInventoryItem))
         {
             base.Combine();

@@ -49,14 +49,13 @@ namespace WelbeVel.Tests
             return new ItemManager.Category { Type = type, Slots = slots, InventoryList = list };
         }
 
-        [Fact]
-        public void EquipmentScreen_EquipUnequipAndMergeThroughTheListAndButtons_StatsAndSaveFollow()
+        private static EquipmentManager EquipmentScreen(params string[] owned)
         {
             var db = ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
             db.ShipEquipment.Add(new Database.Equipment { Type = EquipmentType.Cannon, Tier = 1 });
-            var account = Account.Instance;
-            account.OwnedEquipment.Property = new List<string> { "a%1%1%0%1%0%True", "b%1%1%0%1%0%True" };
-            account.HardCurrencyProperty.Property = 150;
+            db.ShipEquipment.Add(new Database.Equipment { Type = EquipmentType.Sail, Tier = 1 });
+            Account.Instance.OwnedEquipment.Property = new List<string>(owned);
+            Account.Instance.HardCurrencyProperty.Property = 150;
             PlayerPrefs.SetInt("ShipyardTutorial", 1);
             Child<MenuManager>("Menus").IgnoreStartupMenu = true;
 
@@ -77,7 +76,14 @@ namespace WelbeVel.Tests
             manager.ProceedCombineButton = Button("ProceedCombine");
             screen.SetActive(true);
             FrameLoop.Step();
+            return manager;
+        }
 
+        [Fact]
+        public void EquipmentScreen_EquipUnequipAndMergeThroughTheListAndButtons_StatsAndSaveFollow()
+        {
+            var manager = EquipmentScreen("a%1%1%0%1%0%True", "b%1%1%0%1%0%True");
+            var account = Account.Instance;
             var cannons = manager.Categories[0];
             var tiles = cannons.InventoryList.GetComponentsInChildren<PartScrollItem>();
             Assert.Equal(2, tiles.Length);
@@ -112,6 +118,28 @@ namespace WelbeVel.Tests
 #pragma warning restore CS0618
             account.UpdateStats();
             Assert.Equal(40 + kept.Damage, account.CalcUpgrade(UpgradeSlotType.Damage));
+        }
+
+        [Fact]
+        public void EquipmentScreen_MergeWithAnEmptySlotOrAnotherType_TakesNoGoldAndMergesNothing()
+        {
+            var manager = EquipmentScreen("a%1%1%0%1%0%True", "s%2%1%0%1%0%True");
+            var cannon = manager.Categories[0].InventoryList.GetComponentInChildren<PartScrollItem>();
+            var sail = manager.Categories[1].InventoryList.GetComponentInChildren<PartScrollItem>();
+            var kept = cannon.CurPart;
+
+            cannon.OnPointerUp(); // the cannon with its empty slot
+            manager.CombineButton.OnPointerClick(null);
+            manager.ProceedCombineButton.OnPointerClick(null);
+            Assert.Equal(150, Account.Instance.HardCurrencyProperty.Property);
+            manager.EquipButton.OnPointerClick(null);
+            sail.OnPointerUp(); // the sail with the equipped cannon
+            manager.CombineButton.OnPointerClick(null);
+            manager.ProceedCombineButton.OnPointerClick(null);
+            Assert.Equal(150, Account.Instance.HardCurrencyProperty.Property);
+            Assert.Equal(0, kept.Level);
+            Assert.Same(kept, manager.Categories[0].Equipped[0]);
+            Assert.Single(manager.Categories[1].Inventory);
         }
 
         [Fact]

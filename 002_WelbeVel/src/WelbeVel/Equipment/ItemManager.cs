@@ -322,14 +322,14 @@ namespace WelbeVel.Equipment
         }
 
         /// <summary>
-        /// Merges the selected inventory item into the selected equipped item: the equipped one
+        /// Merges the selected inventory item into the selected equipped item of its type: the equipped one
         /// gains the other's value as upgrade, and the other is used up.
         /// </summary>
         protected virtual void Combine()
         {
             ItemData source = curInventoryItem;
             ItemData target = curEquipmentItem;
-            if (source == null || target == null || source.IsEmpty || target.IsEmpty || source == target)
+            if (source == null || target == null || source.IsEmpty || target.IsEmpty || source == target || source.Type != target.Type)
                 return;
 
             target.Upgrade(source.GetValue());

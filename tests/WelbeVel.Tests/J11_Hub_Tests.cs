@@ -122,6 +122,29 @@ namespace WelbeVel.Tests
         }
 
         [Fact]
+        public void ClosingTheShopOpenedOverABuildingsUpgradePage_ShowsThePageAgain()
+        {
+            ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
+            var menusGo = new GameObject("Menus");
+            menusGo.SetActive(false);
+            var menus = menusGo.AddComponent<MenuManager>();
+            menus.Menus = new List<MenuInfo> { new MenuInfo { Id = "Global/IAP", Name = "IAP", MenuRect = new GameObject("IAP").transform, SiblingIndex = new SiblingIndexInfo(), CanvasSorting = new CanvasSorting() } };
+            menus.IgnoreStartupMenu = true;
+            menusGo.SetActive(true);
+            var ui = Make<ShopMenuUI>("ShopMenu");
+            ui.HubMenuUpgrade = Make<HubMenuUpgrade>("UpgradePage");
+            ui.MenuData = Tavern();
+            ui.SetUpgradePageActive(true);
+            Account.Instance.HardCurrencyProperty.PurchaseItem(100); // no gold: the shop opens
+            Assert.Equal("Global/IAP", menus.CurrentMenu.Id);
+
+            InputSimulation.PressKey(KeyCode.Escape);
+            FrameLoop.Step();
+            Assert.True(ui.HubMenuUpgrade.gameObject.activeSelf);
+            Assert.Equal(MenuState.Open, menus.CurrentMenu.MenuState);
+        }
+
+        [Fact]
         public void FlagsPage_ReopenedAfterAChestWonAFlag_OffersIt()
         {
             var db = ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));

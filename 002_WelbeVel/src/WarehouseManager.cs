@@ -5,20 +5,62 @@ using UnityEngine;
 /// Listens to WarehouseEvents and moves goods between the account's inventories: Transfer All at
 /// a port moves the ship hold into the warehouse, and Take All on a boarded ship moves its cargo
 /// (PlayerData.CurrentEnemy) into the hold. Only what fits is moved (Account.InventoryHasSpace);
-/// the rest stays where it was.
+/// the rest stays where it was. The registered ship and warehouse panels show the account's hold
+/// and warehouse when registered and after Transfer All.
 /// </summary>
 public class WarehouseManager : MonoBehaviour
 {
+    Inventory shipInventory;
+    Inventory warehouseInventory;
+
     void OnEnable()
     {
         WarehouseEvents.OnTransferAllToWarehouse += TransferAllToWarehouse;
         WarehouseEvents.OnBoardingTakeAll += BoardingTakeAll;
+        WarehouseEvents.OnRegisterShipInventory += RegisterShipInventory;
+        WarehouseEvents.OnRegisterWarehouseInventory += RegisterWarehouseInventory;
+        WarehouseEvents.OnUnregisterShipInventory += UnregisterShipInventory;
+        WarehouseEvents.OnUnregisterWarehouseInventory += UnregisterWarehouseInventory;
     }
 
     void OnDisable()
     {
         WarehouseEvents.OnTransferAllToWarehouse -= TransferAllToWarehouse;
         WarehouseEvents.OnBoardingTakeAll -= BoardingTakeAll;
+        WarehouseEvents.OnRegisterShipInventory -= RegisterShipInventory;
+        WarehouseEvents.OnRegisterWarehouseInventory -= RegisterWarehouseInventory;
+        WarehouseEvents.OnUnregisterShipInventory -= UnregisterShipInventory;
+        WarehouseEvents.OnUnregisterWarehouseInventory -= UnregisterWarehouseInventory;
+    }
+
+    void RegisterShipInventory(Inventory inventory)
+    {
+        shipInventory = inventory;
+        ShowInventories();
+    }
+
+    void RegisterWarehouseInventory(Inventory inventory)
+    {
+        warehouseInventory = inventory;
+        ShowInventories();
+    }
+
+    void UnregisterShipInventory(Inventory inventory)
+    {
+        shipInventory = null;
+    }
+
+    void UnregisterWarehouseInventory(Inventory inventory)
+    {
+        warehouseInventory = null;
+    }
+
+    void ShowInventories()
+    {
+        if (shipInventory != null)
+            shipInventory.Initialize(Account.Instance.ShipInventory.Property.ToArray());
+        if (warehouseInventory != null)
+            warehouseInventory.Initialize(Account.Instance.HubInventory.Property.ToArray());
     }
 
     void TransferAllToWarehouse()
@@ -30,6 +72,7 @@ public class WarehouseManager : MonoBehaviour
             int moved = AddWhatFits(InventoryType.HubInventory, type, account.GetItemCount(InventoryType.ShipInventory, type));
             account.RemoveInventoryItem(InventoryType.ShipInventory, new InventoryItem(type, moved));
         }
+        ShowInventories();
     }
 
     void BoardingTakeAll()

@@ -12,7 +12,7 @@ namespace WelbeVel.Tests
     public class J12_Inventory_Tests : ShipsGameTest
     {
         [Fact]
-        public void PortTransferAllAndBoardingTakeAll_MoveWhatFitsAndLeaveTheRest()
+        public void PortTransferAllAndBoardingTakeAll_MoveWhatFitsAndLeaveTheRest_ThePortsPanelsShowTheHoldAndWarehouse()
         {
             // Hold: 2 slots of 50; warehouse: 100 per type.
             ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante", inventorySpace: 0f));
@@ -26,10 +26,16 @@ namespace WelbeVel.Tests
             var port = portGo.AddComponent<MissionMap.PortUI>();
             port.ButtonTransferAll = new GameObject("TransferAll").AddComponent<UIButton>();
             port.ButtonTransferAll.onClick = new UnityEvent(); // serialized in the scene
+            port.ShipInventory = new GameObject("Hold").AddComponent<Inventory>();
+            port.WarehouseInventory = new GameObject("Stock").AddComponent<Inventory>();
             portGo.SetActive(true);
+            Assert.Equal(90f, InventoryBehaviour.GetInventoryAmount(port.ShipInventory.GetItems, ItemType.Lumber));
+            Assert.Equal(40f, InventoryBehaviour.GetInventoryAmount(port.WarehouseInventory.GetItems, ItemType.Lumber));
             port.ButtonTransferAll.OnPointerClick(null);
             Assert.Equal(100, account.GetItemCount(InventoryType.HubInventory, ItemType.Lumber));
             Assert.Equal(30, account.GetItemCount(InventoryType.ShipInventory, ItemType.Lumber));
+            Assert.Equal(30f, InventoryBehaviour.GetInventoryAmount(port.ShipInventory.GetItems, ItemType.Lumber));
+            Assert.Equal(100f, InventoryBehaviour.GetInventoryAmount(port.WarehouseInventory.GetItems, ItemType.Lumber));
 
             PlayerData.CurrentEnemy = new MissionMap.EnemyShipData(10);
             PlayerData.CurrentEnemy.SetTutorial(); // 5 lumber

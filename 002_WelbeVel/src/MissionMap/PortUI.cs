@@ -1,8 +1,8 @@
 namespace MissionMap
 {
     /// <summary>
-    /// Answers MissionMapEvents requests with this port's ship and warehouse inventories and wires
-    /// up the transfer-all button.
+    /// Answers MissionMapEvents requests with this port's ship and warehouse inventories, registers
+    /// them with WarehouseEvents while shown, and wires up the transfer-all button.
     /// </summary>
     public class PortUI : UnityEngine.MonoBehaviour
     {
@@ -23,6 +23,18 @@ namespace MissionMap
     
             MissionMapEvents.OnRequestShipInventory += OnRequestShipInventory;
             MissionMapEvents.OnRequestWarehouseInventory += OnRequestWarehouseInventory;
+        }
+
+        private void OnEnable()
+        {
+            WarehouseEvents.RegisterShipInventory(ShipInventory);
+            WarehouseEvents.RegisterWarehouseInventory(WarehouseInventory);
+        }
+
+        private void OnDisable()
+        {
+            WarehouseEvents.UnregisterShipInventory(ShipInventory);
+            WarehouseEvents.UnregisterWarehouseInventory(WarehouseInventory);
         }
 
         private void OnDestroy()

@@ -76,6 +76,20 @@ namespace WelbeVel.Tests
             return new GameObject(name).AddComponent<T>();
         }
 
+        /// <summary>A menu manager holding a menu of each id, as the scene and GlobalMenuData give them.</summary>
+        private static MenuManager Menus(params string[] ids)
+        {
+            var go = new GameObject("Menus");
+            go.SetActive(false);
+            var menus = go.AddComponent<MenuManager>();
+            menus.Menus = new List<MenuInfo>();
+            foreach (string id in ids)
+                menus.Menus.Add(new MenuInfo { Id = id, Name = id, MenuRect = new GameObject(id).transform, SiblingIndex = new SiblingIndexInfo(), CanvasSorting = new CanvasSorting() });
+            menus.IgnoreStartupMenu = true;
+            go.SetActive(true);
+            return menus;
+        }
+
         [Fact]
         public void UpgradePage_ShowsTheNextLevelsGoods_RefusesWithoutThem_TakesThemAndStartsTheBuild()
         {
@@ -125,12 +139,7 @@ namespace WelbeVel.Tests
         public void ClosingTheShopOpenedOverABuildingsUpgradePage_ShowsThePageAgain()
         {
             ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
-            var menusGo = new GameObject("Menus");
-            menusGo.SetActive(false);
-            var menus = menusGo.AddComponent<MenuManager>();
-            menus.Menus = new List<MenuInfo> { new MenuInfo { Id = "Global/IAP", Name = "IAP", MenuRect = new GameObject("IAP").transform, SiblingIndex = new SiblingIndexInfo(), CanvasSorting = new CanvasSorting() } };
-            menus.IgnoreStartupMenu = true;
-            menusGo.SetActive(true);
+            var menus = Menus("Global/IAP");
             var ui = Make<ShopMenuUI>("ShopMenu");
             ui.HubMenuUpgrade = Make<HubMenuUpgrade>("UpgradePage");
             ui.MenuData = Tavern();
@@ -181,21 +190,15 @@ namespace WelbeVel.Tests
         }
 
         [Fact]
-        public void BuildingButton_OpensItsMenuWithTheBuildingsMusic_ClosingFadesBackToTheSceneMusic()
+        public void BuildingButton_OpensItsMenuWithTheBuildingsMusic_BackFromTheShopItPlaysAgain_ClosingFadesBackToTheSceneMusic()
         {
             ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
             var hubMusic = new AudioClip();
             var tavernMusic = new AudioClip();
             var audio = WelbeVel.Singleton<WelbeVel.Audio.AudioManager>.Instance;
             audio.PlayMusic(hubMusic, 0f);
-            var menu = new GameObject("TavernMenu");
-            menu.SetActive(false);
-            var menusGo = new GameObject("Menus");
-            menusGo.SetActive(false);
-            var menus = menusGo.AddComponent<MenuManager>();
-            menus.Menus = new List<MenuInfo> { new MenuInfo { Id = "Tavern", Name = "Tavern", MenuRect = menu.transform, SiblingIndex = new SiblingIndexInfo(), CanvasSorting = new CanvasSorting() } };
-            menus.IgnoreStartupMenu = true;
-            menusGo.SetActive(true);
+            var menus = Menus("Tavern", "Global/IAP");
+            var menu = menus.Menus[0].MenuRect.gameObject;
             var tavern = Tavern();
             var music = ScriptableObject.CreateInstance<MusicAddon>();
             music.Music = tavernMusic;
@@ -213,6 +216,14 @@ namespace WelbeVel.Tests
             building.Button.OnPointerClick(null);
             FrameLoop.Run(30); // the half-second cross-fade
             Assert.True(menu.activeSelf);
+            Assert.Contains(audio.GetComponents<AudioSource>(), s => s.clip == tavernMusic && s.volume == 1f);
+
+            Account.Instance.HardCurrencyProperty.PurchaseItem(100); // no gold: the shop opens over the Tavern
+            FrameLoop.Run(30);
+            Assert.Contains(audio.GetComponents<AudioSource>(), s => s.clip == hubMusic && s.volume == 1f);
+            InputSimulation.PressKey(KeyCode.Escape);
+            FrameLoop.Run(30);
+            Assert.Equal("Tavern", menus.CurrentMenu.Id);
             Assert.Contains(audio.GetComponents<AudioSource>(), s => s.clip == tavernMusic && s.volume == 1f);
 
             menus.CloseMenu("Tavern");

@@ -6,6 +6,18 @@ namespace WelbeVel.Hub
     public class MusicAddonComponent : MonoBehaviour, IMenuAddon
     {
         protected bool _hasMusic;
+        protected MusicAddon _musicAddon;
+
+        /// <summary>
+        /// The menu back on screen (from history) cross-fades to the applied addon's music again.
+        /// </summary>
+        protected void OnEnable()
+        {
+            if (_musicAddon != null)
+            {
+                UpdateAddon(_musicAddon);
+            }
+        }
 
         /// <summary>
         /// The first disable only sets the flag. Later disables cross-fade back to the manager's
@@ -28,6 +40,7 @@ namespace WelbeVel.Hub
             MusicAddon addonComponent = addon as MusicAddon;
             if (addonComponent != null)
             {
+                _musicAddon = addonComponent;
                 Singleton<AudioManager>.Instance.CrossFadeMusic(addonComponent.Music, 0.5f);
                 _hasMusic = true;
             }

@@ -8,6 +8,17 @@ namespace WelbeVel.Hub
         protected SoundFadeAddon _soundFadeAddon;
 
         /// <summary>
+        /// The menu back on screen (from history) fades the mixer to EnableVolume again.
+        /// </summary>
+        private void OnEnable()
+        {
+            if (_soundFadeAddon != null)
+            {
+                UpdateAddon(_soundFadeAddon);
+            }
+        }
+
+        /// <summary>
         /// Fades the mixer to DisableVolume over one second, but only after an addon of this type
         /// has been applied.
         /// </summary>

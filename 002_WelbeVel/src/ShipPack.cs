@@ -21,6 +21,14 @@ public class ShipPack : IAPButtonDefault
     // Bought on this device, or unlocked in the save (which the cloud save brings to a new device).
     protected bool IsOwned { get { return IAPProduct.IsPurchased || ShipStats.LoadStats(shipProduct.ShipName).Unlocked; } }
 
+    // The base shows the button buyable on enable unless bought on this device.
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        if (IAPProduct != null)
+        { SetButtonState(!IsOwned); }
+    }
+
     public override void SetProduct(string id)
     {
         // Disable the button for the outgoing product before switching.

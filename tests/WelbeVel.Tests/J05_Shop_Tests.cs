@@ -136,7 +136,9 @@ namespace WelbeVel.Tests
             go.AddComponent<UIButton>();
             var pack = go.AddComponent<ShipPack>();
             pack.ProductId = "frigate";
+            pack.PriceFrame = new GameObject("Price");
             go.SetActive(true);
+            Assert.False(pack.PriceFrame.activeSelf); // shown as owned, not on sale
 
             pack.Purchase();
 

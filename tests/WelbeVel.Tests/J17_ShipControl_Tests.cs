@@ -83,7 +83,7 @@ namespace WelbeVel.Tests
         /// The battle's player as the scene and the Database hold it: a sloop with guns on both broadsides whose
         /// ShipInfo carries the firing cones, zoom 80.
         /// </summary>
-        private static Player BattlePlayer()
+        internal static Player BattlePlayer()
         {
             PlayerShipData data = ShipsWorld.Ship("Sloop");
             data.GunSlots = new List<PlayerShipData.GunSlot>

@@ -115,45 +115,6 @@ namespace WelbeVel.Tests
             Assert.Equal(5, new GameObject("Endless").AddComponent<EndlessManager>().CurrentWave);
         }
 
-        /// <summary>The battle's player on the Database's only ship, a sloop whose ShipInfo carries the firing cones.</summary>
-        private static void EndlessPlayer()
-        {
-            Database db = ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("Sloop"));
-            Account.Instance.CurrentShipId.Property = "Sloop";
-            var info = new GameObject("ShipInfo");
-            info.transform.SetParent(db.Ships[0].Prefab.transform);
-            ShipInfo shipInfo = info.AddComponent<ShipInfo>();
-            var cones = new GameObject("FiringCones");
-            cones.transform.SetParent(info.transform);
-            FiringConeFx fx = shipInfo.FiringConeFx = cones.AddComponent<FiringConeFx>();
-            fx.ConeMaterial = new Material((Shader)null);
-            GameObject Cone(string side, out TriggerEvents trigger)
-            {
-                var cone = new GameObject(side);
-                cone.transform.SetParent(cones.transform);
-                cone.AddComponent<MeshRenderer>();
-                trigger = cone.AddComponent<TriggerEvents>();
-                return cone;
-            }
-            fx.FrontCone = Cone("Front", out fx.FrontTrigger);
-            fx.BackCone = Cone("Back", out fx.BackTrigger);
-            fx.LeftCone = Cone("Left", out fx.LeftTrigger);
-            fx.RightCone = Cone("Right", out fx.RightTrigger);
-            new GameObject("PlayerSpawner").AddComponent<PlayerSpawner>();
-            new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-            var go = new GameObject("Player");
-            go.SetActive(false);
-            go.AddComponent<PlayerHealth>();
-            var mortar = new GameObject("Mortar");
-            mortar.SetActive(false);
-            mortar.AddComponent<Mortar>();
-            go.AddComponent<MortarFireable>()._mortar = mortar;
-            Player player = go.AddComponent<Player>();
-            player.ShipObject = new GameObject("Hull").transform;
-            player.BankCurve = new AnimationCurve();
-            go.SetActive(true);
-        }
-
         [Fact]
         public void NextWaveButton_ClosesTheResultsScreenAndPlaysTheNextWave()
         {
@@ -164,7 +125,9 @@ namespace WelbeVel.Tests
             EndlessManager manager = go.AddComponent<EndlessManager>();
             manager.BossSpawnInterval = 5;
             go.SetActive(true);
-            EndlessPlayer();
+            new GameObject("PlayerSpawner").AddComponent<PlayerSpawner>();
+            new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            J17_ShipControl_Tests.BattlePlayer();
             FrameLoop.Step();
             manager.WaveFinished();
             FrameLoop.Run(100);

@@ -34,7 +34,7 @@ namespace DaldeRio.Networking
         {
             GameSparksRTUnity.Instance.Connect();
             // The local player's SelectedShip is the ship its account has equipped as the match opens.
-            ((GameSparksNetworkPlayer)GetSelf()).ScriptData = new GSRequestData().AddObject("Stats", new GSData()).AddNumber("SelectedShip", NetworkAccount.Instance.CurrentShip);
+            ((GSRequestData)((GameSparksNetworkPlayer)GetSelf()).ScriptData).AddNumber("SelectedShip", NetworkAccount.Instance.CurrentShip);
             base.OpenSession();
         }
     }

@@ -588,6 +588,7 @@ public class EquipmentManager : ItemManager
     protected override void OnUnequip(ItemData item)
     {
         AddDeltaToStats(item, null);
+        curEquipment = (EquipmentData)curEquipmentItem;
         AudioManager.Instance.PlayOneShot(UnequipDeselectSlot, 1f, SoundType.FX);
     }
 

@@ -143,6 +143,24 @@ namespace WelbeVel.Tests
         }
 
         [Fact]
+        public void EquipmentScreen_MergeIntoTheSlotJustUnequipped_TakesNoGoldAndPreviewsAgainstTheEmptySlot()
+        {
+            var manager = EquipmentScreen("a%1%1%0%1%0%True", "b%1%1%0%1%0%True");
+            var list = manager.Categories[0].InventoryList;
+            list.GetComponentInChildren<PartScrollItem>().OnPointerUp(); // picks a cannon (and its slot)
+            manager.EquipButton.OnPointerClick(null);
+            manager.UnequipButton.OnPointerClick(null); // the slot stays selected
+
+            var other = list.GetComponentsInChildren<PartScrollItem>()[0]; // the cannon never equipped
+            other.OnPointerUp();
+            Assert.True(manager.Stats.Damage.Preview.gameObject.activeSelf); // against the unequipped cannon (same damage) it would show nothing
+            Assert.Equal(" +" + ((EquipmentData)other.CurPart).Damage, manager.Stats.Damage.Preview.text);
+            manager.CombineButton.OnPointerClick(null);
+            manager.ProceedCombineButton.OnPointerClick(null);
+            Assert.Equal(150, Account.Instance.HardCurrencyProperty.Property);
+        }
+
+        [Fact]
         public void ShopCard_EnabledBeforeItHoldsAnItem_ShowsTheOneItIsGivenAndRedrawsOnALanguageChange()
         {
             var go = new GameObject("ShopCard");

@@ -96,15 +96,7 @@ namespace WelbeVel.Tests
         [Fact]
         public void HubQuestPage_AcceptedQuestIsNotOfferedAgain_AndTheDailyPageKeepsOneHandlerASlot()
         {
-            Database.Instance.Items.Add(new Database.Item { Type = ItemType.GoldCoins });
-            Database.Instance.Factions.Add(new Database.Faction { Type = Factions.Spanish });
-            Database.Instance.QuestIcons.Add(new Database.QuestIcon { QuestType = QuestType.Kill });
-            QuestGenerator.GeneratedQuestData.Clear(); // the offers the generator keeps for the plain and the daily page
-            foreach (bool daily in new[] { false, true })
-            {
-                var data = new QuestData { QuestType = QuestType.Kill, FactionType = Factions.Spanish, Amount = 2, Reward = 10, RewardType = ItemType.GoldCoins };
-                QuestGenerator.GeneratedQuestData.Add(new QuestGenerator.GeneratedQuestsInfo { NoCollect = true, IsDaily = daily, MaxQuests = 1, Quests = new List<Quest> { new Quest(data) } });
-            }
+            OfferKillQuests(1, false, true);
             var offered = QuestGenerator.GeneratedQuestData[0].Quests[0];
             var page = Page<WelbeVel.Hub.QuestGiver>();
             var slot = page.QuestSlots[0];
@@ -120,7 +112,52 @@ namespace WelbeVel.Tests
             Assert.Single(Page<WelbeVel.Hub.DailyQuestPage>().QuestSlots[0].OnAccept.GetInvocationList());
         }
 
-        private static T Page<T>() where T : WelbeVel.Hub.QuestGiver
+        [Fact]
+        public void HubQuestPage_ASlotLeftWithoutAnOffer_OffersNothing()
+        {
+            OfferKillQuests(3, false);
+            var slots = Page<WelbeVel.Hub.QuestGiver>(3).QuestSlots;
+
+            slots[0].AcceptQuest(); // the accept panel's confirm button; the offers shift down a slot
+            slots[1].AcceptQuest();
+            Assert.False(slots[2].gameObject.activeSelf);
+            slots[2].AcceptQuest(); // it offered the quest just accepted from slot 1
+            Assert.Equal(2, QuestManager.Quests.Count);
+        }
+
+        /// <summary>
+        /// count Kill quests offered to the plain page and, if asked, to the daily page, as the
+        /// generator keeps them.
+        /// </summary>
+        private static void OfferKillQuests(int count, params bool[] dailies)
+        {
+            Database.Instance.Items.Add(new Database.Item { Type = ItemType.GoldCoins });
+            Database.Instance.Factions.Add(new Database.Faction { Type = Factions.Spanish });
+            Database.Instance.QuestIcons.Add(new Database.QuestIcon { QuestType = QuestType.Kill });
+            QuestGenerator.GeneratedQuestData.Clear();
+            foreach (bool daily in dailies)
+            {
+                var quests = new List<Quest>();
+                for (int i = 0; i < count; i++)
+                    quests.Add(new Quest(new QuestData { QuestType = QuestType.Kill, FactionType = Factions.Spanish, Amount = 2, Reward = 10, RewardType = ItemType.GoldCoins }));
+                QuestGenerator.GeneratedQuestData.Add(new QuestGenerator.GeneratedQuestsInfo { NoCollect = true, IsDaily = daily, MaxQuests = count, Quests = quests });
+            }
+        }
+
+        private static T Page<T>(int slots = 1) where T : WelbeVel.Hub.QuestGiver
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            var page = go.AddComponent<T>();
+            page.QuestSlots = new QuestObjectiveUI[slots];
+            for (int i = 0; i < slots; i++)
+                page.QuestSlots[i] = Slot();
+            page.MenuData = ScriptableObject.CreateInstance<WelbeVel.Hub.MenuBaseData>();
+            go.SetActive(true);
+            return page;
+        }
+
+        private static QuestObjectiveUI Slot()
         {
             var slotObject = new GameObject("QuestSlot");
             slotObject.SetActive(false);
@@ -139,13 +176,7 @@ namespace WelbeVel.Tests
                 if (field.GetValue(slot) is WelbeVel.UI.UIButton button)
                     button.onClick = new UnityEvent();
             }
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            var page = go.AddComponent<T>();
-            page.QuestSlots = new[] { slot };
-            page.MenuData = ScriptableObject.CreateInstance<WelbeVel.Hub.MenuBaseData>();
-            go.SetActive(true);
-            return page;
+            return slot;
         }
     }
 }

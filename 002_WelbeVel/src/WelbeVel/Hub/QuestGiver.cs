@@ -19,7 +19,7 @@ namespace WelbeVel.Hub
 
         /// <summary>
         /// The handler is removed before it is added, so updating again never stacks it. Each slot
-        /// then shows the quest offered for its index.
+        /// then shows the quest offered for its index; a slot with no offer is emptied and hidden.
         /// </summary>
         protected override void MenuUpdate()
         {
@@ -39,6 +39,11 @@ namespace WelbeVel.Hub
                 if (i < quests.Length && quests[i] != null)
                 {
                     slot.SetReceivableQuest(quests[i], false, isDaily);
+                }
+                else
+                {
+                    slot.ResetQuest();
+                    slot.gameObject.SetActive(false);
                 }
             }
         }

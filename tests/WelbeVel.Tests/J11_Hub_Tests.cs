@@ -135,22 +135,50 @@ namespace WelbeVel.Tests
             Assert.Equal("30/30", row.AmountText.text);
         }
 
-        [Fact]
-        public void ClosingTheShopOpenedOverABuildingsUpgradePage_ShowsThePageAgain()
+        /// <summary>The Tavern's upgrade page with the shop opened over it for want of gold.</summary>
+        private static ShopMenuUI UpgradePageUnderTheShop()
         {
-            ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
-            var menus = Menus("Global/IAP");
             var ui = Make<ShopMenuUI>("ShopMenu");
             ui.HubMenuUpgrade = Make<HubMenuUpgrade>("UpgradePage");
             ui.MenuData = Tavern();
             ui.SetUpgradePageActive(true);
             Account.Instance.HardCurrencyProperty.PurchaseItem(100); // no gold: the shop opens
+            return ui;
+        }
+
+        [Fact]
+        public void ClosingTheShopOpenedOverABuildingsUpgradePage_ShowsThePageAgain()
+        {
+            ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
+            var menus = Menus("Global/IAP");
+            var ui = UpgradePageUnderTheShop();
             Assert.Equal("Global/IAP", menus.CurrentMenu.Id);
 
             InputSimulation.PressKey(KeyCode.Escape);
             FrameLoop.Step();
             Assert.True(ui.HubMenuUpgrade.gameObject.activeSelf);
             Assert.Equal(MenuState.Open, menus.CurrentMenu.MenuState);
+        }
+
+        [Fact]
+        public void ClosingTheShopOverABuildingsUpgradePage_LogsThePagesScreenByName()
+        {
+            ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
+            var menus = Menus("Global/IAP");
+            UpgradePageUnderTheShop();
+            var log = new System.IO.StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                menus.CloseMenu("Global/IAP");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            Assert.Contains("FirebaseAnalytics: screen  (Menu name:UpgradeMenu)", log.ToString());
         }
 
         [Fact]

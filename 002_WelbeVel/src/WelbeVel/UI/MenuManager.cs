@@ -591,7 +591,7 @@ namespace WelbeVel.UI
         /// <param name="id"></param>
         public void AddMenusToHistory(Transform menu, string id)
         {
-            MenuInfo menuInfo = new MenuInfo() { Id = id, MenuRect = menu, SiblingIndex = new SiblingIndexInfo(), CanvasSorting = new CanvasSorting() };
+            MenuInfo menuInfo = new MenuInfo() { Id = id, Name = id, MenuRect = menu, SiblingIndex = new SiblingIndexInfo(), CanvasSorting = new CanvasSorting() };
             AddMenusToHistory(menuInfo);
         }
 

@@ -217,6 +217,20 @@ namespace WelbeVel.Tests
             Assert.True(shown.SelectButton.gameObject.activeSelf);
         }
 
+        /// <summary>A hub building's button that opens menuId with the building's data.</summary>
+        private static HubMenuButton Building(string menuId, MenuBaseData data)
+        {
+            var buttonGo = new GameObject(menuId + "Button");
+            buttonGo.SetActive(false);
+            var building = buttonGo.AddComponent<HubMenuButton>();
+            building.MenuId = menuId;
+            building.MenuData = data;
+            building.Button = Make<UIButton>("Button");
+            building.Button.onClick = new UnityEvent(); // serialized in the scene
+            buttonGo.SetActive(true);
+            return building;
+        }
+
         [Fact]
         public void BuildingButton_OpensItsMenuWithTheBuildingsMusic_BackFromTheShopItPlaysAgain_ClosingFadesBackToTheSceneMusic()
         {
@@ -232,14 +246,7 @@ namespace WelbeVel.Tests
             music.Music = tavernMusic;
             tavern.Addons = new MenuAddon[] { music };
 
-            var buttonGo = new GameObject("TavernButton");
-            buttonGo.SetActive(false);
-            var building = buttonGo.AddComponent<HubMenuButton>();
-            building.MenuId = "Tavern";
-            building.MenuData = tavern;
-            building.Button = Make<UIButton>("Button");
-            building.Button.onClick = new UnityEvent(); // serialized in the scene
-            buttonGo.SetActive(true);
+            var building = Building("Tavern", tavern);
 
             building.Button.OnPointerClick(null);
             FrameLoop.Run(30); // the half-second cross-fade
@@ -257,6 +264,38 @@ namespace WelbeVel.Tests
             menus.CloseMenu("Tavern");
             FrameLoop.Run(30);
             Assert.Contains(audio.GetComponents<AudioSource>(), s => s.clip == hubMusic && s.volume == 1f);
+        }
+
+        [Fact]
+        public void MarketOnTheMenuSharedWithTheTavernAndTheShipyard_PlaysTheHubsMusicAtFullVolume()
+        {
+            ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
+            var hubMusic = new AudioClip();
+            var audio = WelbeVel.Singleton<WelbeVel.Audio.AudioManager>.Instance;
+            audio.PlayMusic(hubMusic, 0f);
+            var menus = Menus("ShopMenu");
+            var music = ScriptableObject.CreateInstance<MusicAddon>();
+            music.Music = new AudioClip();
+            var fade = ScriptableObject.CreateInstance<SoundFadeAddon>();
+            fade.MixerName = "Music";
+            fade.EnableVolume = 0.2f;
+            fade.DisableVolume = 1f;
+            var tavern = Tavern();
+            tavern.Addons = new MenuAddon[] { music };
+            var shipyard = Tavern();
+            shipyard.Addons = new MenuAddon[] { fade };
+            var market = Building("ShopMenu", Tavern());
+
+            foreach (var building in new[] { Building("ShopMenu", tavern), Building("ShopMenu", shipyard) })
+            {
+                building.Button.OnPointerClick(null);
+                FrameLoop.Run(90); // the one-second sound fade
+                menus.CloseMenu("ShopMenu");
+                FrameLoop.Run(90);
+            }
+            market.Button.OnPointerClick(null);
+            FrameLoop.Run(90);
+            Assert.All(audio.GetComponents<AudioSource>(), s => Assert.Equal(s.clip == hubMusic ? 1f : 0f, s.volume));
         }
 
         [Fact]

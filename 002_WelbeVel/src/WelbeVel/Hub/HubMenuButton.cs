@@ -260,7 +260,13 @@ namespace WelbeVel.Hub
                 }
 
                 // Each addon of the building (music, sound fade) is handed to its component on the
-                // menu, which is added the first time.
+                // menu, which is added the first time. The menu's addon components are cleared
+                // first, so an addon another building left on this menu is not applied again here.
+                foreach (var component in menuInfo.MenuRect.GetComponents<IMenuAddon>())
+                {
+                    component.UpdateAddon(null);
+                }
+
                 foreach (var addon in MenuData.Addons ?? new MenuAddon[0])
                 {
                     if (addon == null || addon.AddonComponentType == null) continue;

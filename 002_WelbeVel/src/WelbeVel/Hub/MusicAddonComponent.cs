@@ -33,14 +33,15 @@ namespace WelbeVel.Hub
         }
 
         /// <summary>
-        /// Addons of any other type are ignored and leave the flag unchanged.
+        /// Addons of any other type (or none) clear the stored addon, so the next enable plays
+        /// nothing, and leave the flag unchanged.
         /// </summary>
         public void UpdateAddon(MenuAddon addon)
         {
             MusicAddon addonComponent = addon as MusicAddon;
+            _musicAddon = addonComponent;
             if (addonComponent != null)
             {
-                _musicAddon = addonComponent;
                 Singleton<AudioManager>.Instance.CrossFadeMusic(addonComponent.Music, 0.5f);
                 _hasMusic = true;
             }

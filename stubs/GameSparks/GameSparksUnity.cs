@@ -1,4 +1,4 @@
-// Stand-in for the GameSparks SDK's global GameSparksUnity, GameSparksSettings and GameSparksRTUnity: configuration holders; there is no server to connect to.
+// Stand-in for the GameSparks SDK's global GameSparksUnity and GameSparksSettings: configuration holders; there is no server to connect to.
 using UnityEngine;
 
 /// <summary>The component that would connect to the GameSparks service with its settings.</summary>
@@ -33,32 +33,5 @@ public partial class GameSparksSettings : ScriptableObject
             }
             return instance;
         }
-    }
-}
-
-/// <summary>
-/// The real-time session. A session here holds only the local player: sends go nowhere and nothing
-/// arrives from peers.
-/// </summary>
-public partial class GameSparksRTUnity
-{
-    private static GameSparksRTUnity instance;
-
-    public static GameSparksRTUnity Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                instance = new GameSparksRTUnity();
-            }
-            return instance;
-        }
-    }
-
-    /// <summary>No server to join: the session stays with the local player alone.</summary>
-    public void Connect()
-    {
-        Debug.Log("GameSparksRT: no game server; the session holds only the local player.");
     }
 }

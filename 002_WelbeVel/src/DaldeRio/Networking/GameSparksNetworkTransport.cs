@@ -1,12 +1,17 @@
+using System;
+using System.IO;
 using GameSparks.Api.Messages;
 using GameSparks.Core;
+using GameSparks.RT;
 using WelbeVel.NetworkHub;
 
 namespace DaldeRio.Networking
 {
     /// <summary>
-    /// The transport over a GameSparks real-time session. Opening a match connects the session;
-    /// script messages pushed by the server go to NetworkEvents.
+    /// The transport over a GameSparks real-time session. Opening a match joins the session as the
+    /// local player; messages to all go through it, and what it receives goes to the listener (values
+    /// as an RTPacket, bytes as a NetworkReader). Script messages pushed by the server go to
+    /// NetworkEvents.
     /// </summary>
     public class GameSparksNetworkTransport : LocalSessionTransport
     {
@@ -30,12 +35,29 @@ namespace DaldeRio.Networking
             return new GameSparksNetworkPlayer(peerId, isOurself, name, globalUserId, new GSRequestData().AddObject("Stats", new GSData()));
         }
 
+        /// <summary>
+        /// The first byte, the command code, is the op code of the session's message.
+        /// </summary>
+        public override void SendMessageToAll(bool isReliable, byte[] data)
+        {
+            GameSparksRTUnity.Instance.SendBytes(data[0], isReliable ? GameSparksRT.DeliveryIntent.RELIABLE : GameSparksRT.DeliveryIntent.UNRELIABLE, new ArraySegment<byte>(data));
+        }
+
         protected override void OpenSession()
         {
+            GameSparksRTUnity.Instance.Configure(int.Parse(GetSelf().PeerId), GetSelf().GlobalUserId, OnPacket);
             GameSparksRTUnity.Instance.Connect();
             // The local player's SelectedShip is the ship its account has equipped as the match opens.
             ((GSRequestData)((GameSparksNetworkPlayer)GetSelf()).ScriptData).AddNumber("SelectedShip", NetworkAccount.Instance.CurrentShip);
             base.OpenSession();
+        }
+
+        private void OnPacket(RTPacket packet)
+        {
+            if (packet.Data != null)
+                listener.OnRealTimeMessageReceived(true, packet.Sender.ToString(), packet);
+            else
+                listener.OnRealTimeMessageReceived(true, packet.Sender.ToString(), new NetworkReader(new BinaryReader(packet.Stream).ReadBytes(packet.StreamLength)));
         }
     }
 }

@@ -178,7 +178,7 @@ namespace DaldeRio.Networking
         /// <summary>
         /// No peer receives anything and the sender does not receive its own messages.
         /// </summary>
-        public void SendMessageToAll(bool isReliable, byte[] data)
+        public virtual void SendMessageToAll(bool isReliable, byte[] data)
         {
         }
 

@@ -112,6 +112,7 @@ public class NetworkPlayerShip : NetworkSyncTransform, INetworkShipController
             MessageHandler.SubscribeToPlayerMessages(MessageHandler.MessageType.PLAYER_ADD_STATUS_EFFECT, GetPlayerID, InflictStatusEffect);
             MessageHandler.SubscribeToPlayerMessages(MessageHandler.MessageType.PLAYER_REMOVE_STATUS_EFFECT, GetPlayerID, ClearStatusEffect);
             MessageHandler.SubscribeToPlayerMessages(MessageHandler.MessageType.SPECIAL_ABILITY_ACTIVATED, GetPlayerID, UpdateSpecialAbility);
+            MessageHandler.SubscribeToPlayerMessages(MessageConstants.RECEIVEDPAWNPOSITION, GetPlayerID, ReceiveSpawnPosition);
             NetworkEventManager.OnPlayerDamagedLocally.Subscribe(GetPlayerID, OnLocalDamage);
 
             Initialize(_networkGameObject.ID);
@@ -135,6 +136,7 @@ public class NetworkPlayerShip : NetworkSyncTransform, INetworkShipController
             MessageHandler.UnsubscribeFromPlayerMessages(MessageHandler.MessageType.PLAYER_ADD_STATUS_EFFECT, GetPlayerID, InflictStatusEffect);
             MessageHandler.UnsubscribeFromPlayerMessages(MessageHandler.MessageType.PLAYER_REMOVE_STATUS_EFFECT, GetPlayerID, ClearStatusEffect);
             MessageHandler.UnsubscribeFromPlayerMessages(MessageHandler.MessageType.SPECIAL_ABILITY_ACTIVATED, GetPlayerID, UpdateSpecialAbility);
+            MessageHandler.UnsubscribeFromPlayerMessages(MessageConstants.RECEIVEDPAWNPOSITION, GetPlayerID, ReceiveSpawnPosition);
             NetworkEventManager.OnPlayerDamagedLocally.Unsubscribe(GetPlayerID);
         }
 
@@ -524,6 +526,12 @@ public class NetworkPlayerShip : NetworkSyncTransform, INetworkShipController
         {
             _playerState = PlayerState.Alive;
         }
+    }
+
+    public void ReceiveSpawnPosition(GameSparks.RT.RTData data)
+    {
+        // The server's spawn pose for this player, read and packed as OnSync does.
+        OnSpawn(new Vector3(data.GetFloat(5).Value, data.GetFloat(7).Value, data.GetFloat(6).Value));
     }
 
     public void ReceiveFireCommand(GameSparks.RT.RTData data)

@@ -41,6 +41,8 @@ public class NetworkSyncTransform : PlayerController
     {
         base.Awake();
         baseSpeed = Speed;
+        // The ship navigates in FixedUpdate, with the physics, not in the Update of Ship.
+        disableInput = false;
     }
 
     /// <summary>
@@ -140,6 +142,12 @@ public class NetworkSyncTransform : PlayerController
             Vector3 euler = _transform.localEulerAngles;
             _transform.localEulerAngles = new Vector3(euler.x, LerpDegrees(euler.y, targetYaw, t), euler.z);
         }
+    }
+
+    protected override void FixedUpdate()
+    {
+        Navigation();
+        base.FixedUpdate();
     }
 
     private void SendPose()

@@ -3,21 +3,22 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using DaldeRio.Networking;
+using GameSparks.RT;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace WelbeVel.Tests
 {
-    public class J33_Multiplayer_Tests : GameTest
+    public class J33_Multiplayer_Tests : ShipsGameTest
     {
-        private static NetworkGameHandler Handler()
+        private static NetworkGameHandler Handler(NetworkGameHandler.TransportType transport = NetworkGameHandler.TransportType.UNet)
         {
             Social.localUser.Authenticate(ok => { });
             var go = new GameObject("NetworkGameHandler");
             go.SetActive(false);
             var handler = go.AddComponent<NetworkGameHandler>();
-            handler.transportType = NetworkGameHandler.TransportType.UNet;
+            handler.transportType = transport;
             go.SetActive(true);
             FrameLoop.Step();
             return handler;
@@ -190,6 +191,50 @@ namespace WelbeVel.Tests
             void ITransport.SendMessageToAll(bool isReliable, byte[] data) { Sent.Add(data[0]); }
         }
 
+        /// <summary>
+        /// The arena scene's objects, made as the scenes of the match load: NetworkGameObjects and the
+        /// NetworkArena with its player prefab, a network ship with its inspector settings.
+        /// </summary>
+        private static void ArenaLoadsWithTheMatch()
+        {
+            SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                if (scene.name != "NetworkEssentials") return;
+                var prefab = new GameObject("NetworkPlayer");
+                prefab.SetActive(false);
+                prefab.AddComponent<Rigidbody>();
+                prefab.AddComponent<NetworkHealth>();
+                var ship = prefab.AddComponent<NetworkPlayerShip>();
+                ship.FireYell = new AudioClip[1];
+                ship.Speed = 20f;
+                ship.Acceleration = 10f;
+                ship.RotationSpeed = 30f;
+                ship.BankCurve = new AnimationCurve();
+                ship.ShipObject = new GameObject("Hull").transform;
+                ship.ShipObject.SetParent(prefab.transform);
+                var cones = new GameObject("NetworkFiringCone");
+                cones.SetActive(false);
+                var fx = ship.NetworkFiringConePrefab = cones.AddComponent<NetworkFiringCone>();
+                fx.ConeMaterial = new Material((Shader)null);
+                TriggerEvents Cone(string side)
+                {
+                    var cone = new GameObject(side);
+                    cone.transform.SetParent(cones.transform);
+                    cone.AddComponent<MeshRenderer>();
+                    return cone.AddComponent<TriggerEvents>();
+                }
+                fx.LeftTrigger = Cone("Left");
+                fx.RightTrigger = Cone("Right");
+                fx.LeftCone = fx.LeftTrigger.gameObject;
+                fx.RightCone = fx.RightTrigger.gameObject;
+                var go = new GameObject("NetworkArena");
+                go.SetActive(false);
+                go.AddComponent<NetworkGameObjects>().networkPrefabs = new List<GameObject> { prefab };
+                typeof(NetworkArena).GetField("_playerPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(go.AddComponent<NetworkArena>(), prefab);
+                go.SetActive(true);
+            };
+        }
+
         [Fact]
         public void TheArenaLoadedForTheStartedMatchJoinsItAndSpawnsThePlayersShip()
         {
@@ -200,20 +245,7 @@ namespace WelbeVel.Tests
             var maker = new GameObject("MatchMaker").AddComponent<WelbeVel.NetworkHub.MatchMakerUI>();
             FrameLoop.Step();
 
-            // The arena scene's objects, made as the scenes of the match load.
-            SceneManager.sceneLoaded += (scene, mode) =>
-            {
-                if (scene.name != "NetworkEssentials") return;
-                var prefab = new GameObject("NetworkPlayer");
-                prefab.SetActive(false);
-                prefab.AddComponent<NetworkHealth>();
-                prefab.AddComponent<NetworkPlayerShip>();
-                var go = new GameObject("NetworkArena");
-                go.SetActive(false);
-                go.AddComponent<NetworkGameObjects>().networkPrefabs = new List<GameObject> { prefab };
-                typeof(NetworkArena).GetField("_playerPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(go.AddComponent<NetworkArena>(), prefab);
-                go.SetActive(true);
-            };
+            ArenaLoadsWithTheMatch();
 
             LocalSessionTransport.AddPeerToNextRoomForTest("kidd-id", "Kidd");
             maker.StartMatchMaking();
@@ -225,6 +257,75 @@ namespace WelbeVel.Tests
             Assert.True(ship.IsMaster);
             Assert.Equal(handler.GetSelf().GlobalUserId, ship.GetPlayerID);
             Assert.Equal(43f, ship.ShipSize.z);
+        }
+
+        [Fact]
+        public void InTheArenaTheShipSpawnsWhereTheServerSaysAndItsSailingAndFiringAndTheOtherPlayersMessagesGoThroughTheSession()
+        {
+            // The ship's model, with its ShipInfo on top; a prefab is an asset: it outlives the loads of the match's scenes.
+            GameObject model = ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("Sloop")).Ships[0].Prefab;
+            UnityEngine.Object.DontDestroyOnLoad(model);
+            var info = model.AddComponent<ShipInfo>();
+            info.MeshRenderer = model.AddComponent<MeshRenderer>();
+            info.SailAnim = new[] { model.AddComponent<Animator>(), model.AddComponent<Animator>() };
+            var handler = Handler(NetworkGameHandler.TransportType.GameSparks);
+            var maker = new GameObject("MatchMaker").AddComponent<WelbeVel.NetworkHub.MatchMakerUI>();
+            FrameLoop.Step();
+            ArenaLoadsWithTheMatch();
+
+            // Kidd's client, joined to the match's session as peer 2, hears what the server passes on.
+            var kidd = new GameSparksRTUnity();
+            var toKidd = new List<RTPacket>();
+            kidd.Configure(2, "kidd-id", toKidd.Add);
+            kidd.Connect();
+            string self = handler.GetSelf().GlobalUserId;
+            RTData spawn = null, kiddFired = null;
+            EventManager.GenericDelegate<RTData> onSpawn = d => spawn = d, onKiddFired = d => kiddFired = d;
+            MessageHandler.SubscribeToPlayerMessages(MessageConstants.RECEIVEDPAWNPOSITION, self, onSpawn);
+            MessageHandler.SubscribeToPlayerMessages(MessageHandler.MessageType.FIRE_DIRECTIONAL, "kidd-id", onKiddFired);
+            try
+            {
+                LocalSessionTransport.AddPeerToNextRoomForTest("kidd-id", "Kidd");
+                maker.StartMatchMaking();
+                NetworkPlayerShip ship = null;
+                FrameLoop.RunUntil(() => (ship = UnityEngine.Object.FindObjectOfType<NetworkPlayerShip>()) != null && spawn != null, 100);
+                Assert.Equal(NetworkPlayerShip.PlayerState.Alive, ship.GetPlayerState);
+                var spawnAt = new Vector3(spawn.GetFloat(5).Value, 0f, spawn.GetFloat(6).Value);
+                Assert.Equal(spawnAt, ship.transform.position);
+                Assert.Equal(spawn.GetFloat(7).Value, ship.transform.eulerAngles.y, 3);
+
+                // The arena's controls.
+                var hud = new GameObject("NetworkInput");
+                hud.SetActive(false);
+                var input = hud.AddComponent<NetworkInputManager>();
+                input.SpecialButtons = new CooldownButton[0];
+                input.FiringButtons = new[] { hud.AddComponent<CooldownButton>(), hud.AddComponent<CooldownButton>() };
+                hud.SetActive(true);
+                input.Sail1Toggle(true);
+                input.ToggleRight(true);
+                FrameLoop.Run(90);
+                Assert.True(Vector3.Distance(spawnAt, ship.transform.position) > 10f);
+                Assert.True(ship.CurrentRotation > 0f);
+                RTData pose = toKidd.Last(p => p.OpCode == MessageConstants.SYNCTRANSFORM).Data;
+                Assert.Equal(ship.GetNetworkID, pose.GetString(1));
+                Assert.True(Vector3.Distance(new Vector3(pose.GetFloat(5).Value, 0f, pose.GetFloat(6).Value), ship.transform.position) < 2f);
+                Assert.Equal(ship.transform.eulerAngles.y, pose.GetFloat(7).Value, 3);
+
+                input.PressFire(1);
+                FrameLoop.Step();
+                RTData fired = toKidd.Last(p => p.OpCode == MessageHandler.MessageType.FIRE_DIRECTIONAL).Data;
+                Assert.Equal(new object[] { self, ship.GetNetworkID, 1 }, new object[] { fired.GetString(1), fired.GetString(2), fired.GetInt(3) });
+
+                // Kidd's broadside, as his client sends it, reaches the subscribers to his messages.
+                kidd.SendData(MessageHandler.MessageType.FIRE_DIRECTIONAL, GameSparksRT.DeliveryIntent.RELIABLE, new RTData().SetString(1, "2_1").SetInt(2, 3));
+                FrameLoop.Step();
+                Assert.Equal(new object[] { "kidd-id", "2_1", 3 }, new object[] { kiddFired.GetString(1), kiddFired.GetString(2), kiddFired.GetInt(3) });
+            }
+            finally
+            {
+                MessageHandler.UnsubscribeFromPlayerMessages(MessageConstants.RECEIVEDPAWNPOSITION, self, onSpawn);
+                MessageHandler.UnsubscribeFromPlayerMessages(MessageHandler.MessageType.FIRE_DIRECTIONAL, "kidd-id", onKiddFired);
+            }
         }
 
         [Theory]

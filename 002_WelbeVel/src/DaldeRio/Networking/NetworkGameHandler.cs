@@ -232,6 +232,14 @@ namespace DaldeRio.Networking
 
         public virtual void SendMessageToServer(int opCode, bool isReliable, params object[] data)
         {
+            RTData rtData = new RTData();
+            for (int i = 0; i < data.Length; i++)
+            {
+                if (data[i] is string) rtData.SetString((uint)i + 1, (string)data[i]);
+                else if (data[i] is float) rtData.SetFloat((uint)i + 1, (float)data[i]);
+                else rtData.SetInt((uint)i + 1, Convert.ToInt64(data[i]));
+            }
+            GameSparksRTUnity.Instance.SendData(opCode, isReliable ? GameSparksRT.DeliveryIntent.RELIABLE : GameSparksRT.DeliveryIntent.UNRELIABLE, rtData);
         }
 
         public virtual long GetTimeStamp()
@@ -292,6 +300,12 @@ namespace DaldeRio.Networking
 
         public virtual void OnRealTimeMessageReceived(bool isReliable, string senderId, RTPacket data)
         {
+            // A player's message holds at index 1 the id its receivers subscribed under; a server message holds no id there.
+            string playerId = data.Data.GetString(1);
+            if (playerId != null)
+                MessageHandler.BroadcastPlayerMessage(data.OpCode, playerId, data.Data);
+            else
+                MessageHandler.BroadcastServerMessage(data.OpCode, data.Data);
         }
 
         public void OnGlobalChatMessageReceived(string sender, string message)

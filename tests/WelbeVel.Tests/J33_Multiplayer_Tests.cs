@@ -305,7 +305,7 @@ namespace WelbeVel.Tests
                 input.ToggleRight(true);
                 FrameLoop.Run(90);
                 Assert.True(Vector3.Distance(spawnAt, ship.transform.position) > 10f);
-                Assert.True(ship.CurrentRotation > 0f);
+                Assert.True(Vector3.Angle(Quaternion.Euler(0f, spawn.GetFloat(7).Value, 0f) * Vector3.forward, ship.transform.forward) > 5f); // steered off its spawn heading
                 RTData pose = toKidd.Last(p => p.OpCode == MessageConstants.SYNCTRANSFORM).Data;
                 Assert.Equal(ship.GetNetworkID, pose.GetString(1));
                 Assert.True(Vector3.Distance(new Vector3(pose.GetFloat(5).Value, 0f, pose.GetFloat(6).Value), ship.transform.position) < 2f);

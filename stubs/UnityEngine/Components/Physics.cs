@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics (Rigidbody, ForceMode, RigidbodyConstraints, Collider and its shapes, Collision, ContactPoint, Joint, ConfigurableJoint, Cloth, Physics, RaycastHit): components hold their settings, a force changes a body's velocity and each fixed step moves a non-kinematic body by its velocity; there are no colliding shapes, so queries find nothing and nothing collides.
+// Stand-in for Unity's physics (Rigidbody, ForceMode, RigidbodyConstraints, Collider and its shapes, Collision, ContactPoint, Joint, ConfigurableJoint, Cloth, Physics, RaycastHit): components hold their settings, a force changes a body's velocity and each fixed step moves and turns a non-kinematic body by its velocity and angular velocity; there are no colliding shapes, so queries find nothing and nothing collides.
 using System;
 
 namespace UnityEngine
@@ -148,13 +148,16 @@ namespace UnityEngine
     {
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
-        /// <summary>The physics step the frame loop runs after FixedUpdate: each non-kinematic body of an active object moves by its velocity.</summary>
+        /// <summary>The physics step the frame loop runs after FixedUpdate: each non-kinematic body of an active object moves by its velocity and turns by its angular velocity (radians a second).</summary>
         internal static void Simulate(float step)
         {
             foreach (Object o in FrameLoop.FindObjects(typeof(Rigidbody), false))
             {
                 Rigidbody body = (Rigidbody)o;
-                if (!body.isKinematic) body.transform.position += body.velocity * step;
+                if (body.isKinematic) continue;
+                body.transform.position += body.velocity * step;
+                float turn = body.angularVelocity.magnitude * step * Mathf.Rad2Deg;
+                if (turn > 0f) body.transform.rotation = Quaternion.AngleAxis(turn, body.angularVelocity.normalized) * body.transform.rotation;
             }
         }
 

@@ -104,17 +104,10 @@ namespace WelbeVel.Tests
             cones.transform.SetParent(info.transform);
             FiringConeFx fx = shipInfo.FiringConeFx = cones.AddComponent<FiringConeFx>();
             fx.ConeMaterial = new Material((Shader)null);
-            TriggerEvents Cone(string side)
-            {
-                var cone = new GameObject(side);
-                cone.transform.SetParent(cones.transform);
-                cone.AddComponent<MeshRenderer>();
-                return cone.AddComponent<TriggerEvents>();
-            }
-            fx.FrontTrigger = Cone("Front");
-            fx.BackTrigger = Cone("Back");
-            fx.LeftTrigger = Cone("Left");
-            fx.RightTrigger = Cone("Right");
+            fx.FrontTrigger = ShipsWorld.Cone(cones, "Front");
+            fx.BackTrigger = ShipsWorld.Cone(cones, "Back");
+            fx.LeftTrigger = ShipsWorld.Cone(cones, "Left");
+            fx.RightTrigger = ShipsWorld.Cone(cones, "Right");
             fx.FrontCone = fx.FrontTrigger.gameObject;
             fx.BackCone = fx.BackTrigger.gameObject;
             fx.LeftCone = fx.LeftTrigger.gameObject;

@@ -216,15 +216,8 @@ namespace WelbeVel.Tests
                 cones.SetActive(false);
                 var fx = ship.NetworkFiringConePrefab = cones.AddComponent<NetworkFiringCone>();
                 fx.ConeMaterial = new Material((Shader)null);
-                TriggerEvents Cone(string side)
-                {
-                    var cone = new GameObject(side);
-                    cone.transform.SetParent(cones.transform);
-                    cone.AddComponent<MeshRenderer>();
-                    return cone.AddComponent<TriggerEvents>();
-                }
-                fx.LeftTrigger = Cone("Left");
-                fx.RightTrigger = Cone("Right");
+                fx.LeftTrigger = ShipsWorld.Cone(cones, "Left");
+                fx.RightTrigger = ShipsWorld.Cone(cones, "Right");
                 fx.LeftCone = fx.LeftTrigger.gameObject;
                 fx.RightCone = fx.RightTrigger.gameObject;
                 var go = new GameObject("NetworkArena");

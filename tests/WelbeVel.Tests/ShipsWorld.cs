@@ -75,6 +75,15 @@ namespace WelbeVel.Tests
             SecurePlayerPrefs.DeleteAll();
             return db;
         }
+
+        /// <summary>A firing cone's side under cones: its trigger, shown by a renderer.</summary>
+        public static TriggerEvents Cone(GameObject cones, string side)
+        {
+            var cone = new GameObject(side);
+            cone.transform.SetParent(cones.transform);
+            cone.AddComponent<MeshRenderer>();
+            return cone.AddComponent<TriggerEvents>();
+        }
     }
 }
 

@@ -70,6 +70,7 @@ namespace WelbeVel.Tests
             manager.ShipSelectStats = StatsPanel();
             manager.Inspector = Child<ItemInspector>("Inspector");
             manager.Inspector.Preview = new GameObject("CombinePreview");
+            manager.Inspector.EquipmentSelection = Child<ItemSlot>("EquippedSide", manager.Inspector.transform);
             manager.EquipButton = Button("Equip");
             manager.UnequipButton = Button("Unequip");
             manager.CombineButton = Button("Combine");
@@ -158,6 +159,26 @@ namespace WelbeVel.Tests
             manager.CombineButton.OnPointerClick(null);
             manager.ProceedCombineButton.OnPointerClick(null);
             Assert.Equal(150, Account.Instance.HardCurrencyProperty.Property);
+        }
+
+        [Fact]
+        public void EquipmentScreen_UnequipThenEquip_TheInspectorsEquippedSideShowsWhatTheSlotNowHolds()
+        {
+            var manager = EquipmentScreen("a%1%1%0%1%0%True", "b%1%1%0%1%0%True");
+            var list = manager.Categories[0].InventoryList;
+            var equippedSide = manager.Inspector.EquipmentSelection;
+            var first = list.GetComponentInChildren<PartScrollItem>().CurPart;
+            list.GetComponentInChildren<PartScrollItem>().OnPointerUp(); // picks a cannon (and its slot)
+            manager.EquipButton.OnPointerClick(null);
+            Assert.Same(first, equippedSide.CurItem);
+            manager.Categories[0].Slots.Slots[0].OnPointerClick(null);
+            manager.UnequipButton.OnPointerClick(null);
+            Assert.True(equippedSide.CurItem.IsEmpty);
+
+            var other = list.GetComponentsInChildren<PartScrollItem>()[0]; // the cannon never equipped
+            other.OnPointerUp();
+            manager.CombineButton.OnPointerClick(null);
+            Assert.True(equippedSide.CurItem.IsEmpty); // no item to merge into
         }
 
         [Fact]

@@ -296,6 +296,8 @@ namespace WelbeVel.Equipment
                 data.Add(previous);
 
             curEquipmentItem = current;
+            if (Inspector != null)
+                Inspector.SetEquipmentSelection(curEquipmentItem);
             UpdateInventory();
             OnEquip(previous, current);
             InventoryDeselected();
@@ -317,6 +319,8 @@ namespace WelbeVel.Equipment
             category.Equipped[curEquipmentIndex] = NullableItemData(null, category.Type);
             data.Add(item);
             curEquipmentItem = category.Equipped[curEquipmentIndex];
+            if (Inspector != null)
+                Inspector.SetEquipmentSelection(curEquipmentItem);
             UpdateInventory();
             OnUnequip(item);
         }

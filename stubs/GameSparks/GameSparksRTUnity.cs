@@ -59,21 +59,22 @@ public partial class GameSparksRTUnity
 
     public void SendData(int opCode, GameSparksRT.DeliveryIntent intent, RTData data)
     {
-        Serve(opCode, data, null);
+        Serve(opCode, data, null, new int[0]);
     }
 
-    public void SendBytes(int opCode, GameSparksRT.DeliveryIntent intent, ArraySegment<byte> payload)
+    /// <summary>Sends to the peers in targetPlayers, or to all the others when none are given.</summary>
+    public void SendBytes(int opCode, GameSparksRT.DeliveryIntent intent, ArraySegment<byte> payload, params int[] targetPlayers)
     {
-        Serve(opCode, null, payload.ToArray());
+        Serve(opCode, null, payload.ToArray(), targetPlayers);
     }
 
     /// <summary>
-    /// The server's part. A joining player gets its spawn pose: its account id at 1, x, z and yaw at 5, 6
-    /// and 7. Every message goes on to the other players: bytes as they are; a pose (object id, x, z,
-    /// yaw, ...) with the object id at 1 and x, z and yaw at 5, 6 and 7; any other values after the
-    /// sender's account id at 1.
+    /// The server's part. A joining player gets its spawn pose (sent as peer 0): its account id at 1, x, z
+    /// and yaw at 5, 6 and 7. Every message goes on to the other players, or to the targets alone: bytes
+    /// as they are; a pose (object id, x, z, yaw, ...) with the object id at 1 and x, z and yaw at 5, 6
+    /// and 7; any other values after the sender's account id at 1.
     /// </summary>
-    private void Serve(int opCode, RTData data, byte[] bytes)
+    private void Serve(int opCode, RTData data, byte[] bytes, int[] targets)
     {
         GameSparksRTUnity joined;
         if (!match.TryGetValue(peerId, out joined) || joined != this)
@@ -85,7 +86,7 @@ public partial class GameSparksRTUnity
         RTData passed = data != null ? Passed(opCode, data) : null;
         foreach (GameSparksRTUnity other in match.Values)
         {
-            if (other != this)
+            if (other != this && (targets.Length == 0 || Array.IndexOf(targets, other.peerId) >= 0))
                 inFlight.Add(new KeyValuePair<GameSparksRTUnity, RTPacket>(other, new RTPacket(opCode, peerId, passed, bytes)));
         }
     }

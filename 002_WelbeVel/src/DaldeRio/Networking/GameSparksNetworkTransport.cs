@@ -9,7 +9,7 @@ namespace DaldeRio.Networking
 {
     /// <summary>
     /// The transport over a GameSparks real-time session. Opening a match joins the session as the
-    /// local player; messages to all go through it, and what it receives goes to the listener (values
+    /// local player; messages to all and to a peer go through it, and what it receives goes to the listener (values
     /// as an RTPacket, bytes as a NetworkReader). Script messages pushed by the server go to
     /// NetworkEvents.
     /// </summary>
@@ -41,6 +41,11 @@ namespace DaldeRio.Networking
         public override void SendMessageToAll(bool isReliable, byte[] data)
         {
             GameSparksRTUnity.Instance.SendBytes(data[0], isReliable ? GameSparksRT.DeliveryIntent.RELIABLE : GameSparksRT.DeliveryIntent.UNRELIABLE, new ArraySegment<byte>(data));
+        }
+
+        public override void SendMessageToPeer(int peerId, bool isReliable, byte[] data)
+        {
+            GameSparksRTUnity.Instance.SendBytes(data[0], isReliable ? GameSparksRT.DeliveryIntent.RELIABLE : GameSparksRT.DeliveryIntent.UNRELIABLE, new ArraySegment<byte>(data), peerId);
         }
 
         protected override void OpenSession()

@@ -182,7 +182,7 @@ namespace DaldeRio.Networking
         {
         }
 
-        public void SendMessageToPeer(int peerId, bool isReliable, byte[] data)
+        public virtual void SendMessageToPeer(int peerId, bool isReliable, byte[] data)
         {
         }
 

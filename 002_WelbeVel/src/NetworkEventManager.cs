@@ -183,7 +183,21 @@ public static class NetworkEventManager
     #region Scores
 
     public static event Action<NetworkScores> OnAddNetworkScore;
+    public static void AddNetworkScore(NetworkScores score)
+    {
+        cachedScores.Add(score);
+        if (OnAddNetworkScore != null)
+            OnAddNetworkScore(score);
+    }
+
     public static event Action<string> OnRemoveNetworkScore;
+    public static void RemoveNetworkScore(string playerID)
+    {
+        cachedScores.RemoveAll(x => x.PlayerID == playerID);
+        if (OnRemoveNetworkScore != null)
+            OnRemoveNetworkScore(playerID);
+    }
+
     public static event Action<string, Action<NetworkScores>> OnRequestNetworkScore;
 
     /// <summary>

@@ -530,8 +530,9 @@ public class NetworkPlayerShip : NetworkSyncTransform, INetworkShipController
 
     public void ReceiveSpawnPosition(GameSparks.RT.RTData data)
     {
-        // The server's spawn pose for this player, read and packed as OnSync does.
-        OnSpawn(new Vector3(data.GetFloat(5).Value, data.GetFloat(7).Value, data.GetFloat(6).Value));
+        // The server's spawn pose for the player it names, read and packed as OnSync does.
+        if (data.GetString(1) == GetPlayerID)
+            OnSpawn(new Vector3(data.GetFloat(5).Value, data.GetFloat(7).Value, data.GetFloat(6).Value));
     }
 
     public void ReceiveFireCommand(GameSparks.RT.RTData data)

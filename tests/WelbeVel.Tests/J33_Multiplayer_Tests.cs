@@ -252,8 +252,11 @@ namespace WelbeVel.Tests
             Assert.Equal(43f, ship.ShipSize.z);
         }
 
-        [Fact]
-        public void InTheArenaTheShipSpawnsWhereTheServerSaysAndItsSailingAndFiringAndTheOtherPlayersMessagesGoThroughTheSession()
+        /// <summary>
+        /// Quick Match over the GameSparks session with Kidd in the room; Kidd's client, joined to the
+        /// session as peer 2, hears what the server passes on. No frame has run yet.
+        /// </summary>
+        private static NetworkGameHandler ArenaMatchWithKidd(GameSparksRTUnity kidd, List<RTPacket> toKidd)
         {
             // The ship's model, with its ShipInfo on top; a prefab is an asset: it outlives the loads of the match's scenes.
             GameObject model = ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("Sloop")).Ships[0].Prefab;
@@ -265,12 +268,33 @@ namespace WelbeVel.Tests
             var maker = new GameObject("MatchMaker").AddComponent<WelbeVel.NetworkHub.MatchMakerUI>();
             FrameLoop.Step();
             ArenaLoadsWithTheMatch();
-
-            // Kidd's client, joined to the match's session as peer 2, hears what the server passes on.
-            var kidd = new GameSparksRTUnity();
-            var toKidd = new List<RTPacket>();
             kidd.Configure(2, "kidd-id", toKidd.Add);
             kidd.Connect();
+            LocalSessionTransport.AddPeerToNextRoomForTest("kidd-id", "Kidd");
+            maker.StartMatchMaking();
+            return handler;
+        }
+
+        /// <summary>
+        /// The arena's controls.
+        /// </summary>
+        private static NetworkInputManager FiringHud()
+        {
+            var hud = new GameObject("NetworkInput");
+            hud.SetActive(false);
+            var input = hud.AddComponent<NetworkInputManager>();
+            input.SpecialButtons = new CooldownButton[0];
+            input.FiringButtons = new[] { hud.AddComponent<CooldownButton>(), hud.AddComponent<CooldownButton>() };
+            hud.SetActive(true);
+            return input;
+        }
+
+        [Fact]
+        public void InTheArenaTheShipSpawnsWhereTheServerSaysAndItsSailingAndFiringAndTheOtherPlayersMessagesGoThroughTheSession()
+        {
+            var kidd = new GameSparksRTUnity();
+            var toKidd = new List<RTPacket>();
+            var handler = ArenaMatchWithKidd(kidd, toKidd);
             string self = handler.GetSelf().GlobalUserId;
             RTData spawn = null, kiddFired = null;
             EventManager.GenericDelegate<RTData> onSpawn = d => spawn = d, onKiddFired = d => kiddFired = d;
@@ -278,8 +302,6 @@ namespace WelbeVel.Tests
             MessageHandler.SubscribeToPlayerMessages(MessageHandler.MessageType.FIRE_DIRECTIONAL, "kidd-id", onKiddFired);
             try
             {
-                LocalSessionTransport.AddPeerToNextRoomForTest("kidd-id", "Kidd");
-                maker.StartMatchMaking();
                 NetworkPlayerShip ship = null;
                 FrameLoop.RunUntil(() => (ship = UnityEngine.Object.FindObjectOfType<NetworkPlayerShip>()) != null && spawn != null, 100);
                 Assert.Equal(NetworkPlayerShip.PlayerState.Alive, ship.GetPlayerState);
@@ -287,13 +309,7 @@ namespace WelbeVel.Tests
                 Assert.Equal(spawnAt, ship.transform.position);
                 Assert.Equal(spawn.GetFloat(7).Value, ship.transform.eulerAngles.y, 3);
 
-                // The arena's controls.
-                var hud = new GameObject("NetworkInput");
-                hud.SetActive(false);
-                var input = hud.AddComponent<NetworkInputManager>();
-                input.SpecialButtons = new CooldownButton[0];
-                input.FiringButtons = new[] { hud.AddComponent<CooldownButton>(), hud.AddComponent<CooldownButton>() };
-                hud.SetActive(true);
+                var input = FiringHud();
                 input.Sail1Toggle(true);
                 input.ToggleRight(true);
                 FrameLoop.Run(90);
@@ -319,6 +335,84 @@ namespace WelbeVel.Tests
                 MessageHandler.UnsubscribeFromPlayerMessages(MessageConstants.RECEIVEDPAWNPOSITION, self, onSpawn);
                 MessageHandler.UnsubscribeFromPlayerMessages(MessageHandler.MessageType.FIRE_DIRECTIONAL, "kidd-id", onKiddFired);
             }
+        }
+
+        /// <summary>
+        /// The server's own message (sender 0), laid out as the game's readers read it.
+        /// </summary>
+        private static void ServerSends(NetworkGameHandler handler, int opCode, RTData data)
+        {
+            var packet = (RTPacket)Activator.CreateInstance(typeof(RTPacket), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { opCode, 0, data, null }, null);
+            handler.OnRealTimeMessageReceived(true, "0", packet);
+        }
+
+        [Fact]
+        public void InAMatchASideReloadsTheServersMessagesReachTheShipsTheyNameTheBoardListsThePlayersAndALateJoinerGetsOurShip()
+        {
+            var kidd = new GameSparksRTUnity();
+            var toKidd = new List<RTPacket>();
+            var handler = ArenaMatchWithKidd(kidd, toKidd);
+            NetworkPlayerShip ship = null;
+            FrameLoop.RunUntil(() => (ship = UnityEngine.Object.FindObjectOfType<NetworkPlayerShip>()) != null && ship.GetPlayerState == NetworkPlayerShip.PlayerState.Alive, 100);
+            string self = handler.GetSelf().GlobalUserId;
+            Func<int, int> reaching = op => toKidd.Count(p => p.OpCode == op);
+
+            // A side fires again once its 5 s reload has passed, and not before.
+            var input = FiringHud();
+            input.PressFire(1);
+            FrameLoop.Step();
+            FrameLoop.Run(60); // 2 s
+            input.PressFire(1);
+            FrameLoop.Step();
+            Assert.Equal(1, reaching(MessageHandler.MessageType.FIRE_DIRECTIONAL));
+            FrameLoop.Run(120); // 6 s after the first shot
+            input.PressFire(1);
+            FrameLoop.Step();
+            Assert.Equal(2, reaching(MessageHandler.MessageType.FIRE_DIRECTIONAL));
+
+            // Kidd, joining after our ship spawned, gets it from us alone; his own ship spawns here.
+            int spawnsToKidd = reaching(MessageConstants.SPAWNOBJECT);
+            kidd.SendBytes(MessageConstants.CONNECTEDTOGAME, GameSparksRT.DeliveryIntent.RELIABLE, new ArraySegment<byte>(new[] { MessageConstants.CONNECTEDTOGAME }));
+            kidd.SendBytes(MessageConstants.SPAWNOBJECT, GameSparksRT.DeliveryIntent.RELIABLE, new ArraySegment<byte>(NetworkGameObjects.GetSpawnMessage(NetworkGameObjects.Instance.networkPrefabs[0], "2_1", Vector3.zero, Quaternion.identity)));
+            FrameLoop.Step();
+            FrameLoop.Step();
+            Assert.Equal(spawnsToKidd + 1, reaching(MessageConstants.SPAWNOBJECT));
+            var kiddsShip = UnityEngine.Object.FindObjectsOfType<NetworkPlayerShip>().Single(s => s.GetPlayerID == "kidd-id");
+
+            // The server's spawn pose places only the ship it names; its damage lowers only the health of ours.
+            Vector3 ours = ship.transform.position;
+            ServerSends(handler, MessageConstants.RECEIVEDPAWNPOSITION, new RTData().SetString(1, "kidd-id").SetFloat(5, 10f).SetFloat(6, 20f).SetFloat(7, 90f));
+            Assert.Equal(new Vector3(10f, 0f, 20f), kiddsShip.transform.position);
+            Assert.Equal(ours, ship.transform.position);
+            float kiddsHealth = kiddsShip.GetComponent<Health>().CurrentHealth;
+            ServerSends(handler, MessageConstants.DAMAGEDBYFIRING, new RTData().SetString(1, "kidd-id").SetInt(4, 1).SetString(5, self).SetInt(6, 0).SetInt(7, 6));
+            Assert.Equal(6f, ship.GetComponent<Health>().CurrentHealth);
+            ServerSends(handler, MessageConstants.PLAYERVALUESUPDATE, new RTData().SetInt(1, 1).SetString(2, "kidd-id").SetString(3, self).SetInt(4, 0).SetInt(5, 4));
+            Assert.Equal(4f, ship.GetComponent<Health>().CurrentHealth);
+            Assert.Equal(kiddsHealth, kiddsShip.GetComponent<Health>().CurrentHealth);
+
+            // The arena's scoreboard has a row per player; the server's scores set their kills.
+            var row = new GameObject("ScoreRow");
+            row.SetActive(false);
+            var entry = row.AddComponent<ScoreEntry>();
+            entry.DisplayName = row.AddComponent<UnityEngine.UI.Text>();
+            entry.Kills = row.AddComponent<UnityEngine.UI.Text>();
+            entry.Assists = row.AddComponent<UnityEngine.UI.Text>();
+            entry.Deaths = row.AddComponent<UnityEngine.UI.Text>();
+            var board = new GameObject("ScoreScreen", typeof(RectTransform));
+            board.SetActive(false);
+            board.AddComponent<WelbeVel.UI.UISwitchMenu>();
+            var screen = board.AddComponent<ScoreScreen>();
+            screen.Prefab = entry;
+            screen.Container = (RectTransform)board.transform;
+            board.SetActive(true);
+            ServerSends(handler, MessageHandler.MessageType.PLAYER_KILLED, new RTData().SetInt(1, 1).SetString(2, "kidd-id").SetInt(3, 2));
+            var rows = board.GetComponentsInChildren<ScoreEntry>(true);
+            Assert.Equal(new[] { "Kidd", handler.GetSelf().DisplayName }, rows.Select(r => r.DisplayName.text).OrderBy(n => n == "Kidd" ? 0 : 1));
+            Assert.Equal("2", rows.Single(r => r.DisplayName.text == "Kidd").Kills.text);
+            handler.Quit(); // the players leave the board with the match
+            FrameLoop.Step();
+            Assert.Empty(board.GetComponentsInChildren<ScoreEntry>(true));
         }
 
         [Theory]

@@ -108,6 +108,12 @@ namespace DaldeRio.Networking
         
         private List<string> gamePlayers = new List<string>();
 
+        /// <summary>
+        /// GetTimeStamp as the match started: the match's players start it together, so the time since
+        /// then is the clock they share.
+        /// </summary>
+        private long matchStartTimeStamp;
+
         public uint MinOpponentsForMatch => minOpponents;
 
         /// <summary>
@@ -168,11 +174,14 @@ namespace DaldeRio.Networking
         public virtual void OnLeftRoom()
         {
             isConnected = false;
+            // Leaving the match leaves the scores of all its players behind.
+            NetworkEventManager.RequestNetworkScores(scores => scores.ForEach(score => NetworkEventManager.RemoveNetworkScore(score.PlayerID)), false);
             NetworkEvents.PlayerLeftTheMatch();
         }
 
         public virtual void OnParticipantLeft(NetworkPlayer participant)
         {
+            NetworkEventManager.RemoveNetworkScore(participant.GlobalUserId);
             Debug.Log("Participant left: " + participant.PeerId + " participant left: " +
                       multiplayerClient.GetConnectedParticipants().Count);
 
@@ -242,14 +251,20 @@ namespace DaldeRio.Networking
             GameSparksRTUnity.Instance.SendData(opCode, isReliable ? GameSparksRT.DeliveryIntent.RELIABLE : GameSparksRT.DeliveryIntent.UNRELIABLE, rtData);
         }
 
+        /// <summary>
+        /// Milliseconds this device has run.
+        /// </summary>
         public virtual long GetTimeStamp()
         {
-            return 0;
+            return (long)(Time.realtimeSinceStartup * 1000f);
         }
 
+        /// <summary>
+        /// Milliseconds since the match started, the clock its players share.
+        /// </summary>
         public virtual long GetUniversalTimeStamp()
         {
-            return 0;
+            return GetTimeStamp() - matchStartTimeStamp;
         }
 
         /// <summary>
@@ -300,12 +315,17 @@ namespace DaldeRio.Networking
 
         public virtual void OnRealTimeMessageReceived(bool isReliable, string senderId, RTPacket data)
         {
-            // A player's message holds at index 1 the id its receivers subscribed under; a server message holds no id there.
-            string playerId = data.Data.GetString(1);
-            if (playerId != null)
-                MessageHandler.BroadcastPlayerMessage(data.OpCode, playerId, data.Data);
-            else
-                MessageHandler.BroadcastServerMessage(data.OpCode, data.Data);
+            // A player's message, passed on by the server, holds at index 1 the id its receivers subscribed under.
+            if (data.Sender != 0)
+            {
+                MessageHandler.BroadcastPlayerMessage(data.OpCode, data.Data.GetString(1), data.Data);
+                return;
+            }
+
+            // The server's own message (sender 0) goes to every reader of its op code; each picks out its own entry.
+            MessageHandler.BroadcastServerMessage(data.OpCode, data.Data);
+            foreach (NetworkPlayer player in GetPlayers())
+                MessageHandler.BroadcastPlayerMessage(data.OpCode, player.GlobalUserId, data.Data);
         }
 
         public void OnGlobalChatMessageReceived(string sender, string message)
@@ -382,6 +402,10 @@ namespace DaldeRio.Networking
         /// </summary>
         protected virtual void OnRoomConnectedSuccess()
         {
+            matchStartTimeStamp = GetTimeStamp();
+            foreach (NetworkPlayer player in GetPlayers())
+                NetworkEventManager.AddNetworkScore(new NetworkScores(player.GlobalUserId, player.DisplayName, 0));
+
             NetworkEvents.MatchStarted(GetSelf());
 
             SwitchGameState(GameState.Spectator);

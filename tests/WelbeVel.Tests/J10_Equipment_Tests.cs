@@ -162,7 +162,7 @@ namespace WelbeVel.Tests
         }
 
         [Fact]
-        public void EquipmentScreen_UnequipThenEquip_TheInspectorsEquippedSideShowsWhatTheSlotNowHolds()
+        public void EquipmentScreen_EquipThenUnequip_TheInspectorsEquippedSideShowsWhatTheSlotNowHolds()
         {
             var manager = EquipmentScreen("a%1%1%0%1%0%True", "b%1%1%0%1%0%True");
             var list = manager.Categories[0].InventoryList;

@@ -370,7 +370,7 @@ namespace WelbeVel.Tests
             FrameLoop.Step();
             Assert.Equal(2, reaching(MessageHandler.MessageType.FIRE_DIRECTIONAL));
 
-            // Kidd, joining after our ship spawned, gets it from us alone; his own ship spawns here.
+            // Kidd, joining after our ship spawned, gets it in a message to him alone; his own ship spawns here.
             int spawnsToKidd = reaching(MessageConstants.SPAWNOBJECT);
             kidd.SendBytes(MessageConstants.CONNECTEDTOGAME, GameSparksRT.DeliveryIntent.RELIABLE, new ArraySegment<byte>(new[] { MessageConstants.CONNECTEDTOGAME }));
             kidd.SendBytes(MessageConstants.SPAWNOBJECT, GameSparksRT.DeliveryIntent.RELIABLE, new ArraySegment<byte>(NetworkGameObjects.GetSpawnMessage(NetworkGameObjects.Instance.networkPrefabs[0], "2_1", Vector3.zero, Quaternion.identity)));

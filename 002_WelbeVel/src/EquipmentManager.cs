@@ -546,7 +546,11 @@ public class EquipmentManager : ItemManager
         // hard-currency payment for the selected inventory item.
         if (PurchaseItem(curInventoryItem))
         {
+            // The merge raises the equipped item in place, so its old stat leaves the panels before
+            // and its new one joins them after.
+            AddDeltaToStats(curEquipment, null);
             base.Combine();
+            AddDeltaToStats(null, curEquipment);
         }
     }
 

@@ -111,6 +111,8 @@ namespace WelbeVel.Tests
             Assert.Equal(1, kept.Level);
             Assert.Equal(150 - price, account.HardCurrencyProperty.Property);
             Assert.False(manager.Inspector.Preview.activeSelf);
+            Assert.Equal((40 + kept.Damage).ToString(), damage.text); // the merged item's new damage
+            Assert.Equal(damage.text, manager.ShipSelectStats.Damage.MainText.text);
 
             manager.Back();
             Assert.Equal(new List<string> { kept.Save() }, account.OwnedEquipment.Property);
@@ -119,6 +121,9 @@ namespace WelbeVel.Tests
 #pragma warning restore CS0618
             account.UpdateStats();
             Assert.Equal(40 + kept.Damage, account.CalcUpgrade(UpgradeSlotType.Damage));
+            manager.UnequipButton.OnPointerClick(null); // back to the bare ship on both panels
+            Assert.Equal("40", damage.text);
+            Assert.Equal("40", manager.ShipSelectStats.Damage.MainText.text);
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the GameSparks SDK's GameSparksRTUnity (a player's real-time session) and for the game's real-time server its sessions join, which is not rebuilt. The server does only what the game's code needs to run a match: it answers a player's joining (op 201) with that player's spawn pose (op 28) and passes each player's message on to the other players; it has no damage or scoring rules, so no hit, health, score or end of match comes from it.
+// Stand-in for the GameSparks SDK's GameSparksRTUnity (a player's real-time session) and for the game's real-time server its sessions join, which is not rebuilt. The server does only what the game's code needs to run a match: it answers a player's joining (op 201) with that player's spawn pose (op 28), passes each player's message on to the other players and tells them of a player who leaves; it has no damage or scoring rules, so no hit, health, score or end of match comes from it.
 using System;
 using System.Collections.Generic;
 using GameSparks.RT;
@@ -6,7 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// A player's real-time session. The sessions joined with Connect make up the match; the packets the
-/// server sends a session reach its onPacket after the frame's updates, as if over the network.
+/// server sends a session reach its onPacket after the frame's updates, as if over the network. A
+/// session that leaves with Disconnect is named to the others' onPlayerDisconnect by its peer id.
 /// </summary>
 public partial class GameSparksRTUnity
 {
@@ -23,6 +24,7 @@ public partial class GameSparksRTUnity
     private int peerId;
     private string playerId;
     private Action<RTPacket> onPacket;
+    private Action<int> onPlayerDisconnect;
 
     static GameSparksRTUnity()
     {
@@ -43,11 +45,12 @@ public partial class GameSparksRTUnity
     }
 
     /// <summary>Sets the session up for the match's player with this peer id and account id.</summary>
-    public void Configure(int peerId, string playerId, Action<RTPacket> onPacket)
+    public void Configure(int peerId, string playerId, Action<RTPacket> onPacket, Action<int> onPlayerDisconnect)
     {
         this.peerId = peerId;
         this.playerId = playerId;
         this.onPacket = onPacket;
+        this.onPlayerDisconnect = onPlayerDisconnect;
     }
 
     /// <summary>Joins the match, in place of any session joined before with the same peer id.</summary>
@@ -55,6 +58,22 @@ public partial class GameSparksRTUnity
     {
         match[peerId] = this;
         Debug.Log("GameSparksRT: peer " + peerId + " (" + playerId + ") joined the match.");
+    }
+
+    /// <summary>Leaves the match, if this session is in it, and tells each session still in it this peer id.</summary>
+    public void Disconnect()
+    {
+        GameSparksRTUnity joined;
+        if (!match.TryGetValue(peerId, out joined) || joined != this)
+            return;
+
+        match.Remove(peerId);
+        Debug.Log("GameSparksRT: peer " + peerId + " (" + playerId + ") left the match.");
+        foreach (GameSparksRTUnity other in new List<GameSparksRTUnity>(match.Values))
+        {
+            if (other.onPlayerDisconnect != null)
+                other.onPlayerDisconnect(peerId);
+        }
     }
 
     public void SendData(int opCode, GameSparksRT.DeliveryIntent intent, RTData data)

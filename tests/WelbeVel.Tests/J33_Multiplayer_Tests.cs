@@ -15,6 +15,8 @@ namespace WelbeVel.Tests
         private static NetworkGameHandler Handler(NetworkGameHandler.TransportType transport = NetworkGameHandler.TransportType.UNet)
         {
             Social.localUser.Authenticate(ok => { });
+            // The scores kept by the game are static: an earlier test's match not left keeps its players' scores there.
+            NetworkEventManager.RequestNetworkScores(scores => scores.ForEach(score => NetworkEventManager.RemoveNetworkScore(score.PlayerID)), false);
             var go = new GameObject("NetworkGameHandler");
             go.SetActive(false);
             var handler = go.AddComponent<NetworkGameHandler>();
@@ -253,10 +255,10 @@ namespace WelbeVel.Tests
         }
 
         /// <summary>
-        /// Quick Match over the GameSparks session with Kidd in the room; Kidd's client, joined to the
-        /// session as peer 2, hears what the server passes on. No frame has run yet.
+        /// Quick Match over the GameSparks session with Kidd and Anne in the room; Kidd's client, joined to the
+        /// session as peer 2, hears what the server passes on and who leaves; Anne's joins as peer 3. No frame has run yet.
         /// </summary>
-        private static NetworkGameHandler ArenaMatchWithKidd(GameSparksRTUnity kidd, List<RTPacket> toKidd)
+        private static NetworkGameHandler ArenaMatchWithKiddAndAnne(GameSparksRTUnity kidd, List<RTPacket> toKidd, List<int> leftKiddsMatch, GameSparksRTUnity anne)
         {
             // The ship's model, with its ShipInfo on top; a prefab is an asset: it outlives the loads of the match's scenes.
             GameObject model = ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("Sloop")).Ships[0].Prefab;
@@ -268,9 +270,12 @@ namespace WelbeVel.Tests
             var maker = new GameObject("MatchMaker").AddComponent<WelbeVel.NetworkHub.MatchMakerUI>();
             FrameLoop.Step();
             ArenaLoadsWithTheMatch();
-            kidd.Configure(2, "kidd-id", toKidd.Add);
+            kidd.Configure(2, "kidd-id", toKidd.Add, leftKiddsMatch.Add);
             kidd.Connect();
             LocalSessionTransport.AddPeerToNextRoomForTest("kidd-id", "Kidd");
+            anne.Configure(3, "anne-id", null, null);
+            anne.Connect();
+            LocalSessionTransport.AddPeerToNextRoomForTest("anne-id", "Anne");
             maker.StartMatchMaking();
             return handler;
         }
@@ -290,11 +295,12 @@ namespace WelbeVel.Tests
         }
 
         [Fact]
-        public void InTheArenaTheShipSpawnsWhereTheServerSaysAndItsSailingAndFiringAndTheOtherPlayersMessagesGoThroughTheSession()
+        public void InTheArenaTheShipSpawnsWhereTheServerSaysAndItsSailingAndFiringAndTheOtherPlayersMessagesAndOurLeavingGoThroughTheSession()
         {
             var kidd = new GameSparksRTUnity();
             var toKidd = new List<RTPacket>();
-            var handler = ArenaMatchWithKidd(kidd, toKidd);
+            var leftKiddsMatch = new List<int>();
+            var handler = ArenaMatchWithKiddAndAnne(kidd, toKidd, leftKiddsMatch, new GameSparksRTUnity());
             string self = handler.GetSelf().GlobalUserId;
             RTData spawn = null, kiddFired = null;
             EventManager.GenericDelegate<RTData> onSpawn = d => spawn = d, onKiddFired = d => kiddFired = d;
@@ -329,6 +335,10 @@ namespace WelbeVel.Tests
                 kidd.SendData(MessageHandler.MessageType.FIRE_DIRECTIONAL, GameSparksRT.DeliveryIntent.RELIABLE, new RTData().SetString(1, "2_1").SetInt(2, 3));
                 FrameLoop.Step();
                 Assert.Equal(new object[] { "kidd-id", "2_1", 3 }, new object[] { kiddFired.GetString(1), kiddFired.GetString(2), kiddFired.GetInt(3) });
+
+                // Our Quit takes our session out of the match, and Kidd is told that we (peer 1) left.
+                handler.Quit();
+                Assert.Equal(new[] { 1 }, leftKiddsMatch);
             }
             finally
             {
@@ -347,11 +357,13 @@ namespace WelbeVel.Tests
         }
 
         [Fact]
-        public void InAMatchASideReloadsTheServersMessagesReachTheShipsTheyNameTheBoardListsThePlayersAndALateJoinerGetsOurShip()
+        public void InAMatchASideReloadsTheServersMessagesReachTheShipsTheyNameTheBoardListsThePlayersUntilTheyLeaveAndALateJoinerGetsOurShip()
         {
             var kidd = new GameSparksRTUnity();
             var toKidd = new List<RTPacket>();
-            var handler = ArenaMatchWithKidd(kidd, toKidd);
+            var leftKiddsMatch = new List<int>();
+            var anne = new GameSparksRTUnity();
+            var handler = ArenaMatchWithKiddAndAnne(kidd, toKidd, leftKiddsMatch, anne);
             NetworkPlayerShip ship = null;
             FrameLoop.RunUntil(() => (ship = UnityEngine.Object.FindObjectOfType<NetworkPlayerShip>()) != null && ship.GetPlayerState == NetworkPlayerShip.PlayerState.Alive, 100);
             string self = handler.GetSelf().GlobalUserId;
@@ -407,10 +419,24 @@ namespace WelbeVel.Tests
             screen.Container = (RectTransform)board.transform;
             board.SetActive(true);
             ServerSends(handler, MessageHandler.MessageType.PLAYER_KILLED, new RTData().SetInt(1, 1).SetString(2, "kidd-id").SetInt(3, 2));
-            var rows = board.GetComponentsInChildren<ScoreEntry>(true);
-            Assert.Equal(new[] { "Kidd", handler.GetSelf().DisplayName }, rows.Select(r => r.DisplayName.text).OrderBy(n => n == "Kidd" ? 0 : 1));
-            Assert.Equal("2", rows.Single(r => r.DisplayName.text == "Kidd").Kills.text);
-            handler.Quit(); // the players leave the board with the match
+            Func<IEnumerable<string>> rows = () => board.GetComponentsInChildren<ScoreEntry>(true).Select(r => r.DisplayName.text + " " + r.Kills.text).OrderBy(n => n);
+            string us = handler.GetSelf().DisplayName + " 0";
+            Assert.Equal(new[] { "Anne 0", "Kidd 2", us }.OrderBy(n => n), rows());
+
+            // Kidd leaves the session: his row and his place among the players go, Anne's stay; once she leaves too, all have left.
+            int allLeft = 0;
+            Action onAllLeft = () => allLeft++;
+            NetworkEvents.OnAllLeft += onAllLeft;
+            kidd.Disconnect();
+            FrameLoop.Step();
+            Assert.Null(handler.GetPlayer("kidd-id"));
+            Assert.Equal(new[] { "Anne 0", us }.OrderBy(n => n), rows());
+            Assert.Equal(0, allLeft);
+            anne.Disconnect();
+            NetworkEvents.OnAllLeft -= onAllLeft;
+            Assert.Equal(1, allLeft);
+
+            handler.Quit(); // we leave the board with the match
             FrameLoop.Step();
             Assert.Empty(board.GetComponentsInChildren<ScoreEntry>(true));
         }

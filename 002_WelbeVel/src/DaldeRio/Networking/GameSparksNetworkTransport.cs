@@ -10,7 +10,8 @@ namespace DaldeRio.Networking
     /// <summary>
     /// The transport over a GameSparks real-time session. Opening a match joins the session as the
     /// local player; messages to all and to a peer go through it, and what it receives goes to the listener (values
-    /// as an RTPacket, bytes as a NetworkReader). Script messages pushed by the server go to
+    /// as an RTPacket, bytes as a NetworkReader). A peer that leaves the session leaves the match's
+    /// participants, and leaving the room leaves the session. Script messages pushed by the server go to
     /// NetworkEvents.
     /// </summary>
     public class GameSparksNetworkTransport : LocalSessionTransport
@@ -50,11 +51,24 @@ namespace DaldeRio.Networking
 
         protected override void OpenSession()
         {
-            GameSparksRTUnity.Instance.Configure(int.Parse(GetSelf().PeerId), GetSelf().GlobalUserId, OnPacket);
+            GameSparksRTUnity.Instance.Configure(int.Parse(GetSelf().PeerId), GetSelf().GlobalUserId, OnPacket, OnPlayerDisconnect);
             GameSparksRTUnity.Instance.Connect();
             // The local player's SelectedShip is the ship its account has equipped as the match opens.
             ((GSRequestData)((GameSparksNetworkPlayer)GetSelf()).ScriptData).AddNumber("SelectedShip", NetworkAccount.Instance.CurrentShip);
             base.OpenSession();
+        }
+
+        public override void LeaveRoom()
+        {
+            GameSparksRTUnity.Instance.Disconnect();
+            base.LeaveRoom();
+        }
+
+        private void OnPlayerDisconnect(int peerId)
+        {
+            NetworkPlayer player = GetParticipant(peerId.ToString());
+            if (peers.Remove(player))
+                listener.OnParticipantLeft(player);
         }
 
         private void OnPacket(RTPacket packet)

@@ -26,7 +26,7 @@ namespace DaldeRio.Networking
         /// </summary>
         private static readonly List<string[]> peersForNextRoom = new List<string[]>();
 
-        private readonly List<NetworkPlayer> peers = new List<NetworkPlayer>();
+        protected readonly List<NetworkPlayer> peers = new List<NetworkPlayer>();
         private readonly List<string[]> globalChat = new List<string[]>();
         private readonly List<string[]> clanChat = new List<string[]>();
 
@@ -164,7 +164,7 @@ namespace DaldeRio.Networking
                 listener.OnRoomConnected(true);
         }
 
-        public void LeaveRoom()
+        public virtual void LeaveRoom()
         {
             if (!inRoom)
                 return;

@@ -63,8 +63,7 @@ public partial class GameSparksRTUnity
     /// <summary>Leaves the match, if this session is in it, and tells each session still in it this peer id.</summary>
     public void Disconnect()
     {
-        GameSparksRTUnity joined;
-        if (!match.TryGetValue(peerId, out joined) || joined != this)
+        if (!InMatch())
             return;
 
         match.Remove(peerId);
@@ -95,8 +94,7 @@ public partial class GameSparksRTUnity
     /// </summary>
     private void Serve(int opCode, RTData data, byte[] bytes, int[] targets)
     {
-        GameSparksRTUnity joined;
-        if (!match.TryGetValue(peerId, out joined) || joined != this)
+        if (!InMatch())
             return;
 
         if (opCode == JoinedOpCode)
@@ -108,6 +106,12 @@ public partial class GameSparksRTUnity
             if (other != this && (targets.Length == 0 || Array.IndexOf(targets, other.peerId) >= 0))
                 inFlight.Add(new KeyValuePair<GameSparksRTUnity, RTPacket>(other, new RTPacket(opCode, peerId, passed, bytes)));
         }
+    }
+
+    private bool InMatch()
+    {
+        GameSparksRTUnity joined;
+        return match.TryGetValue(peerId, out joined) && joined == this;
     }
 
     private RTData Passed(int opCode, RTData data)

@@ -15,14 +15,13 @@ namespace WelbeVel.Tests
         private static NetworkGameHandler Handler(NetworkGameHandler.TransportType transport = NetworkGameHandler.TransportType.UNet)
         {
             Social.localUser.Authenticate(ok => { });
-            // The scores kept by the game are static: an earlier test's match not left keeps its players' scores there.
-            NetworkEventManager.RequestNetworkScores(scores => scores.ForEach(score => NetworkEventManager.RemoveNetworkScore(score.PlayerID)), false);
             var go = new GameObject("NetworkGameHandler");
             go.SetActive(false);
             var handler = go.AddComponent<NetworkGameHandler>();
             handler.transportType = transport;
             go.SetActive(true);
             FrameLoop.Step();
+            handler.OnLeftRoom(); // the game's scores are static: an earlier test's match not left kept its players' there
             return handler;
         }
 

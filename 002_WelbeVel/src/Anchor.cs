@@ -59,7 +59,7 @@ public class Anchor : MonoBehaviour {
 		{
 			CreateRope ();
 		}
-		if(Input.GetKeyDown(KeyCode.P))
+		if(Input.GetKeyDown(KeyCode.P) && ropeIsCreated)
 		{
 			testbool = true;
 		}
@@ -80,6 +80,7 @@ public class Anchor : MonoBehaviour {
 	void CreateRope()
 	{
 
+		if (ropeIsCreated) return;
 		Vector3 centertransorm = anchor.transform.position;
 		for (int i = 0; i < RopePartAmount; i++)
 		{
@@ -97,8 +98,8 @@ public class Anchor : MonoBehaviour {
 				if (i == 0) o.GetComponent<Rigidbody> ().isKinematic = true;
 			}
 				
-			// Calling this twice adds a second chain on top of the lists, while positionCount
-			// still covers only the first RopePartAmount pieces.
+			// A second call returns early, so the lists hold one chain and positionCount
+			// covers all of its RopePartAmount pieces.
 			o.layer = 16;
 			ConfigurableJoint cj = o.GetComponent<ConfigurableJoint> ();
 			RopeParts.Add (cj);
@@ -166,7 +167,7 @@ public class Anchor : MonoBehaviour {
 
 		for (int j = 0; j < RopePartAmount; j++)
 		{
-			RopeParts [j].anchor = new Vector3 (RopeTransforms[j].position.x, RopeTransforms[j].position.y - MaxRopeSize, RopeTransforms[j].position.z);
+			RopeParts [j].anchor = RopeTransforms[j].InverseTransformPoint (new Vector3 (RopeTransforms[j].position.x, RopeTransforms[j].position.y - MaxRopeSize, RopeTransforms[j].position.z));
 		}
 		testbool = false;
 	}

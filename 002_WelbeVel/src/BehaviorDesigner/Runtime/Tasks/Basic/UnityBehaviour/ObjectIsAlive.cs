@@ -46,8 +46,8 @@ namespace BehaviorDesigner.Runtime.Tasks.Basic.UnityBehaviour
                 return;
             }
             BaseSpeed.Value= tempValue.Speed;
-            BaseAcceleration = tempValue.Acceleration;
-            BaseRotationSpeed = tempValue.RotationSpeed;
+            BaseAcceleration.Value = tempValue.Acceleration;
+            BaseRotationSpeed.Value = tempValue.RotationSpeed;
         }
         public override TaskStatus OnUpdate()
         {
@@ -57,6 +57,10 @@ namespace BehaviorDesigner.Runtime.Tasks.Basic.UnityBehaviour
                 if (TargetSelf)
                 {
                     targetSelfObj.Value = gameObject;
+                }
+                else
+                {
+                    targetSelfObj.Value = Target.Value;
                 }
                 if (targetSelfObj == null || targetSelfObj.Value == null)
                 {

@@ -95,7 +95,7 @@ namespace BehaviorDesigner.Runtime.Tasks.Basic.UnityBehaviour
 
            
 
-            if(Target.Value == null)
+            if(Target.Value == null && lastTarget == null)
             {
 
                 Target.Value = player;

@@ -39,6 +39,8 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement
 
         private int level;
 
+        private int droppedThisRound;
+
         /// <summary>
         /// Guards RunOnce, so the pool and the level-based amount are set up on the first start
         /// only and kept across restarts.
@@ -48,6 +50,7 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement
         public override void OnStart()
         {
             base.OnStart();
+            droppedThisRound = 0;
             if (!runOnce)
             {
                 RunOnce();
@@ -110,6 +113,7 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement
                     gO.SetActive(true);
                 }
             }
+            droppedThisRound++;
         }
 
         /// <summary>
@@ -153,7 +157,7 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement
 
             // The pool never grows past amountDropped, so this holds only when all of them are
             // inactive. With amountDropped 0 it succeeds on the first update.
-            if (count == amountDropped)
+            if (droppedThisRound >= amountDropped && count == amountDropped)
             {
                 return TaskStatus.Success;
             }

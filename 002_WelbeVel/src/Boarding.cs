@@ -85,6 +85,7 @@ public class Boarding : MonoBehaviour
 		}
 		else
 		{
+			active = false;
 			ToggleWindow(false);
 		}
 	}

@@ -572,7 +572,8 @@ public class CharacterShip : Ship
                     comp = _companions[i];
             }
             else
-                _companions.Add(null);
+                while (_companions.Count <= i)
+                    _companions.Add(null);
 
             if (comp == null)
             {

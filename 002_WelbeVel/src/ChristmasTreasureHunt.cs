@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using MissionMap;
 using UnityEngine;
 using WelbeVel;
@@ -23,6 +24,14 @@ public class ChristmasTreasureHunt : MonoBehaviour
     private int TriggerRange = 150;
     public TreasureHuntType HuntType;
     private int curTreasureIndex = -1;
+    private readonly List<Component> addedComponents = new List<Component>();
+
+    void OnDisable()
+    {
+        foreach (Component c in addedComponents)
+            if (c != null) Destroy(c);
+        addedComponents.Clear();
+    }
 
     void OnEnable()
     {
@@ -46,7 +55,8 @@ public class ChristmasTreasureHunt : MonoBehaviour
             Array.Resize(ref data.saveData, TreasureLocations.Length);
             for (int i = 0; i < TreasureLocations.Length; i++)
             {
-                SetLocation(TreasureLocations[i], i);
+                if (TreasureLocations[i] != null)
+                    SetLocation(TreasureLocations[i], i);
             }
         }
     }
@@ -58,6 +68,8 @@ public class ChristmasTreasureHunt : MonoBehaviour
         collider.gameObject.layer = LayerMask.NameToLayer("EnemyPersuit");
         collider.radius = TriggerRange;
         TriggerEvents tE = collider.gameObject.AddComponent<TriggerEvents>();
+        addedComponents.Add(collider);
+        addedComponents.Add(tE);
         tE.OnTriggerEnterEvent.AddListener(() => OnLocationEnter(location, index));
         tE.OnTriggerExitEvent.AddListener(() => OnLocationExit(location));
     }
@@ -80,11 +92,10 @@ public class ChristmasTreasureHunt : MonoBehaviour
     {
         switch (HuntType)
         {
-            // None opens the Christmas menu; Christmas opens nothing.
+            // None (an unset field) and Christmas open the Christmas menu.
             case TreasureHuntType.None:
-                MenuManager.Instance.OpenMenu("ChristmasTreasureFound", true, true);
-                break;
             case TreasureHuntType.Christmas:
+                MenuManager.Instance.OpenMenu("ChristmasTreasureFound", true, true);
                 break;
             case TreasureHuntType.Easter:
                 MenuManager.Instance.OpenMenu("EasterTreasureFound", true, true);

@@ -174,7 +174,8 @@ public class ChristmasTreePage : MonoBehaviour
 
         adCount = SecurePlayerPrefs.GetInt(SaveID + "AdCount", 0);
         // The button stays usable only while views remain for the current ad day.
-        AdSkipTimerButton.Interactable = adCount < maxAdsPerDay;
+        if (AdSkipTimerButton != null)
+            AdSkipTimerButton.Interactable = adCount < maxAdsPerDay;
     }
 
     protected void SetNewAdLimitDay()
@@ -184,7 +185,8 @@ public class ChristmasTreePage : MonoBehaviour
 
         SecurePlayerPrefs.SetString(SaveID + "AdDate", lastAdLimitDate.ToBinary().ToString());
         SecurePlayerPrefs.SetInt(SaveID + "AdCount", 0);
-        AdSkipTimerButton.Interactable = adCount < maxAdsPerDay;
+        if (AdSkipTimerButton != null)
+            AdSkipTimerButton.Interactable = adCount < maxAdsPerDay;
     }
 
     protected void SaveAdLimitCount()

@@ -14,7 +14,7 @@ public class CompanionShip : Enemy
     {
         base.OnEnable();
         EventManager.OnEnemyKilled += EventManager_OnEnemyKilled;
-        EventManager.OnRegisterEnemy -= EventManager_OnRegisterEnemy;
+        EventManager.OnRegisterEnemy += EventManager_OnRegisterEnemy;
     }
 
     protected override void OnDisable()

@@ -438,6 +438,8 @@ namespace DaldeRio.Networking
 
             OnMessageReceived = null;
 
+            gamePlayers.Clear();
+
             SwitchGameState(GameState.Aborted);
         }
 

@@ -215,7 +215,7 @@ namespace DaldeRio.Networking
         /// <param name="rotation">Initial Rotation</param>
         public static string SendSpawnObjectMessage(NetworkPlayer owner, GameObject prefab, Vector3 position, Quaternion rotation)
         {
-            string objectId = owner.PeerId + nextObjectId;
+            string objectId = owner.PeerId + "_" + nextObjectId;
             if (NetworkGameHandler.debug > 0) Debug.Log("Created an object with ID: " + objectId);
             nextObjectId++;
             byte[] data = GetSpawnMessage(prefab, objectId, position, rotation);

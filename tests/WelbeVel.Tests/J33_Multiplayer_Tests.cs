@@ -32,6 +32,12 @@ namespace WelbeVel.Tests
             var menu = new GameObject("Menu").AddComponent<NetworkMenuHandler>();
             FrameLoop.Step();
             Assert.Same(handler, NetworkGameHandler.Instance);
+            // Signed out, the first search only asks for sign-in; once signed in, the search below starts.
+            GooglePlayGames.PlayGamesPlatform.Activate();
+            WelbeVel.SocialPlatforms.SocialManager.SignOut();
+            menu.StartMatchMaking(1, 0);
+            Assert.False(NetworkGameHandler.IsConnected);
+            FrameLoop.Step();
 
             NetworkPlayer found = null;
             int allLeft = 0, left = 0;

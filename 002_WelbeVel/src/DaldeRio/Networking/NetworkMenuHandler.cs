@@ -66,6 +66,7 @@ namespace DaldeRio.Networking
             {
                 NetworkGameHandler.Instance.CreateQuickGame(maxOponents, skillLevel, variant);
             }
+            else processing = false;
         }
         public void StartMatchMaking(string match, uint skillLevel)
         {
@@ -75,6 +76,7 @@ namespace DaldeRio.Networking
             {
                 NetworkGameHandler.Instance.CreateQuickGame(match, skillLevel);
             }
+            else processing = false;
         }
 
 

@@ -575,6 +575,7 @@ public partial class Database : Singleton<Database> {
 
         if (obj == null) {
             Debug.LogError("No QuestIcon found!");
+            return null;
         }
 
         InitQuestIcon(obj);

@@ -115,7 +115,7 @@ public class DialogueData : ScriptableObject
                     if (Dialogues[i].RichText == true)
                     {                        
                         dialogue.RichTextElement = elements;
-                        dialogue.NoRichText = Regex.Replace(String, @"<.*?>", String.Empty);
+                        dialogue.NoRichText = Regex.Replace(wordsReplaced, @"<.*?>", String.Empty);
                     }
                     dialogues.Add(dialogue);
                 }
@@ -132,7 +132,7 @@ public class DialogueData : ScriptableObject
                 if (Dialogues[i].RichText == true)
                 {
                     dialogue.RichTextElement = elements;
-                    dialogue.NoRichText = Regex.Replace(String, @"<.*?>", String.Empty);
+                    dialogue.NoRichText = Regex.Replace(wordsReplaced, @"<.*?>", String.Empty);
                 }
                 dialogues.Add(dialogue);
             }

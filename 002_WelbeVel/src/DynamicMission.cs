@@ -251,13 +251,13 @@ public class DynamicMission : Mission {
         // Item level 0 gives factor 1, and 200 or more gives 0. With item level 100 the factor is
         // 0.5, so 12 becomes round(12 * 0.575) = 7. The Level field keeps the value set above.
         var starterGearFactor = 1f - Mathf.Clamp01(playerDurability / 200f);
-        addLevel = Mathf.RoundToInt( addLevel * (1f - starterGearFactor * 0.85f));
-        var difficulty = GetDynamicDifficulty( addLevel);
+        var scaledLevel = Mathf.RoundToInt( addLevel * (1f - starterGearFactor * 0.85f));
+        var difficulty = GetDynamicDifficulty( scaledLevel);
 
-        // With addLevel 7 and difficulty 7: damage 6 * 7 + 3 = 45, health 24 + 7.7 * 7 = 77.9,
+        // With scaled level 7 and difficulty 7: damage 6 * 7 + 3 = 45, health 24 + 7.7 * 7 = 77.9,
         // speed 21.4.
         float damage = 3 * (difficulty + 1) + 3 * difficulty;
-        float maxHealth = 3 * (difficulty + 1) + (7f + 0.1f * addLevel) * addLevel;
+        float maxHealth = 3 * (difficulty + 1) + (7f + 0.1f * scaledLevel) * scaledLevel;
         float speed = Mathf.Min(20f + 0.2f * difficulty, 50f);
 
         enemy.Damage = damage;

@@ -85,7 +85,7 @@ public class EnemyStatusFollow : EnemyStatus {
         // For points behind the camera, the vector is flipped so the marker lands on the side
         // facing the target.
         if (viewportPos.z <0)
-            viewportPos *= -1;
+            viewportPos = new Vector3(1f - viewportPos.x, 1f - viewportPos.y, -viewportPos.z);
 
         // Recentered so 0 is the screen middle and ±0.5 is the edge.
         viewportPos = new Vector2(viewportPos.x - 0.5f, viewportPos.y - 0.5f);

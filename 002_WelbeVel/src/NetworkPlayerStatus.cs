@@ -297,7 +297,7 @@ public class NetworkPlayerStatus : Status
 
 		if (pos.z < 0)
 		{
-			pos *= -1;
+			pos = new Vector3(1f - pos.x, 1f - pos.y, -pos.z);
 		}
 		// Recentre so the screen spans -0.5 to 0.5 on each axis.
 		pos = new Vector3(pos.x - 0.5f, pos.y - 0.5f);

@@ -179,7 +179,7 @@ public class EquipmentManager : ItemManager
                     // A slot position the hull no longer allows is emptied. The item was never
                     // removed from data, so it stays in the inventory. dataChanged forces the
                     // refresh below.
-                    if (i - prevIndex >= baseSlots)
+                    if (item2.Type != EquipmentType.Hull && i - prevIndex >= baseSlots)
                     {
                         dataChanged = true;
                         _equipmentSaveData[i] = NullableItemData(new ItemData(), item2.Type);
@@ -460,10 +460,11 @@ public class EquipmentManager : ItemManager
         }
         else
         {
+            curInventory = null;
             Stats.ResetPreview();
         }
 
-        if (curEquipment != null && curEquipment.Type == curInventory.Type)
+        if (curEquipment != null && curInventory != null && curEquipment.Type == curInventory.Type)
         {
             var delta = GetDeltaStats(curEquipment, curInventory);
             Stats.SetPreview(delta[0], delta[1], delta[2]);

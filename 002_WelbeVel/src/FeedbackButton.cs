@@ -30,7 +30,7 @@ public class FeedbackButton : MonoBehaviour
 
         string subject = "Feedback " + Application.productName;
         // Subject and body are passed as mailto query parameters to pre-fill the draft.
-        Application.OpenURL("mailto:" + Email + "?subject=" + subject + "&body=" + message);
+        Application.OpenURL("mailto:" + Email + "?subject=" + Uri.EscapeDataString(subject) + "&body=" + Uri.EscapeDataString(message));
 
     }
 }

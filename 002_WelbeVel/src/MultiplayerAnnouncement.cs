@@ -40,8 +40,7 @@ public class MultiplayerAnnouncement : MonoBehaviour
         string title = "E-mail registration";
         string email = "contact@harborstudio.example";
 
-        // The subject and body are appended without URL encoding, so their spaces go into the
-        // mailto link as they are.
-        Application.OpenURL("mailto:" + email + "?subject=" + title + "&body=" + content);
+        // The subject and body are URL-encoded as mailto query parameters.
+        Application.OpenURL("mailto:" + email + "?subject=" + System.Uri.EscapeDataString(title) + "&body=" + System.Uri.EscapeDataString(content));
     }
 }

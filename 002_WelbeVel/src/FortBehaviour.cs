@@ -25,7 +25,7 @@ public class FortBehaviour : MonoBehaviour
 
 	protected void Start()	
 	{
-		iskilled = true;
+		iskilled = false;
 		MissionMap.EnemyShipData data = MissionMap.MissionMapShipData.GenerateShip();
 		var enemy = GetComponent<GroundEnemy>();
 

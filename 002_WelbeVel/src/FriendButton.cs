@@ -31,8 +31,9 @@ public class FriendButton : MonoBehaviour
         _name.text = profile.userName;
         if (profile.image != null)
         {
-            // Sets the texture on the shared material, so every Image using that material shows
-            // it.
+            // Sets the texture on this button's own copy of the material, so other Images keep
+            // theirs.
+            _profileImage.material = new Material(_profileImage.material);
             _profileImage.material.mainTexture = profile.image;
         }
 

@@ -193,6 +193,7 @@ public class FullScreenOfferHandler : Singleton<FullScreenOfferHandler>
         if (currentOffer != -1)
         {
             Offers[currentOffer].SetActive(false);
+            offerActive = false;
         }
     }
 
@@ -259,6 +260,7 @@ public class FullScreenOfferHandler : Singleton<FullScreenOfferHandler>
                 }
                 Offers[offerIndex].SetActive(true);
                 currentOffer = offerIndex;
+                offerActive = true;
             }
             else
             {
@@ -266,7 +268,6 @@ public class FullScreenOfferHandler : Singleton<FullScreenOfferHandler>
             }
             // Cooldown will also start if no offer is shown (more secure in case of future offer settings alterations with remote config)
             UpdateOfferCooldown();
-            offerActive = true;
         }
     }
 

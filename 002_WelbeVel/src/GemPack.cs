@@ -27,7 +27,7 @@ public class GemPack : IAPButtonSpecialOffer
     {
         base.OnEnable();
 
-        if (DiscountGameObject != null)
+        if (DiscountGameObject != null && product != null)
         { DiscountGameObject.SetActive(!String.IsNullOrEmpty(product.DiscountUIText)); }
     }
 

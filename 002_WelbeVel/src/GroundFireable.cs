@@ -21,6 +21,15 @@ public class GroundFireable : Fireable
         EnemyDetection detection = detectionCollider.AddComponent<EnemyDetection>();
         detection.FireOnEnemy.AddListener(AutomaticFireOnTarget);
     }
+    void OnEnable()
+    {
+        EnemyDetection detection = GetComponentInChildren<EnemyDetection>();
+        // This is null on the first enable, before Start has created the detection child.
+        if (detection == null)
+            return;
+        detection.FireOnEnemy.RemoveListener(AutomaticFireOnTarget);
+        detection.FireOnEnemy.AddListener(AutomaticFireOnTarget);
+    }
     void OnDisable()
     {
         EnemyDetection detection = GetComponentInChildren<EnemyDetection>();

@@ -45,13 +45,13 @@ public class Gun : MonoBehaviour
 	public void Fire(Transform muzzleFlash)
 	{
 		_flash = EventManager.RequestSpawnProjectile(muzzleFlash);
+		Transform flash = _flash;
 		_flash.localPosition = GetFirePosition;
 		_flash.localEulerAngles = _transform.eulerAngles; 
 
 
-		// Only the latest flash is despawned; a second Fire within 4.5s overwrites _flash before
-		// the first delayed call runs.
-		DOVirtual.DelayedCall (4.5f, DespawnFlash); 
+		// Each delayed call despawns the flash spawned by its own Fire call.
+		DOVirtual.DelayedCall (4.5f, () => EventManager.DespawnProjectile (flash)); 
 	}
 
 	void DespawnFlash()

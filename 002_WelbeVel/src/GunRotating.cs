@@ -36,10 +36,19 @@ public class GunRotating : Gun
     {
         localLimits = limit;
         startY = transform.localEulerAngles.y;
-        // A start yaw near 0 stores the lower bound as 360 + limit.x, so the arc wraps past 0.
+        // A bound that falls outside 0..360 is wrapped back into that range, so the arc wraps past 0.
         // Example: startY 0, limit (-30, 30) gives (330, 30), and inverted becomes true.
-        float x = (startY > -0.01f && startY < 0.01f) ? (360f + limit.x) : (startY + limit.x);
-        RotationLimit = new Vector2(x, startY + limit.y);
+        float x = startY + limit.x;
+        if (x < 0f)
+        {
+            x += 360f;
+        }
+        float y = startY + limit.y;
+        if (y > 360f)
+        {
+            y -= 360f;
+        }
+        RotationLimit = new Vector2(x, y);
         inverted = RotationLimit.x > RotationLimit.y;
     }
 

@@ -269,7 +269,10 @@ public class HeaderUI : MonoBehaviour {
         // this tween on a quick reopen skips OnComplete, so the content stays active.
         tween = HeaderTween.DOAnchorPos3D(CloseLocation, Duration).SetEase(Ease).SetUpdate(true).OnComplete(() =>
         {
-            HeaderContent.SetActive(false);
+            if (HeaderContent != null)
+            {
+                HeaderContent.SetActive(false);
+            }
         });
         ClosePanel.SetActive(false);
         headerOpen = false;

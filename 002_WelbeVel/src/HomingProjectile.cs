@@ -94,7 +94,12 @@ public class HomingProjectile : Projectile {
 				SelfDestruct ();
 			}
 		} else {
-			SetTarget (FindObjectOfType<Enemy> ().transform);
+			Enemy enemy = FindObjectOfType<Enemy> ();
+			if (enemy != null) {
+				SetTarget (enemy.transform);
+			} else {
+				SelfDestruct ();
+			}
 		}
 	}
 

@@ -115,8 +115,8 @@ public class InputManagerBase : MonoBehaviour {
         float steer = 0;
         if( _PressedThrottle ) {
             // throttleInput holds the sail level (0, 0.5 or 1) written back at the end of each
-            // frame.
-            throttle = throttleInput;
+            // frame; with no sail raised the held throttle button gives full throttle.
+            throttle = throttleInput > 0 ? throttleInput : 1;
         } else if( Application.isEditor ) {
             throttle = Mathf.Clamp( Input.GetAxis( "Vertical" ), 0, 1 );
         }

@@ -44,6 +44,13 @@ namespace WelbeVel.Tests
                 input.Sail2Toggle(false);
                 FrameLoop.Step();
                 Assert.Equal(0f, throttle);
+                // The throttle button with no sail raised gives full throttle while it is held.
+                input.ToggleThrottle(true);
+                FrameLoop.Step();
+                Assert.Equal(1f, throttle);
+                input.ToggleThrottle(false);
+                FrameLoop.Step();
+                Assert.Equal(0f, throttle);
 
                 input.ToggleRight(true);
                 FrameLoop.Step();

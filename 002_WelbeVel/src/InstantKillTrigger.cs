@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class InstantKillTrigger : MonoBehaviour
 {
-	float damage;
+	float damage = Mathf.Infinity;
 
 	void Start ()
 	{

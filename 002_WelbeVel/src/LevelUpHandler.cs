@@ -64,7 +64,7 @@ public class LevelUpHandler : MonoBehaviour
     {
         levelImage.gameObject.SetActive(true);
         levelImage.alpha = 0;
-        levelImage.DOFade(1, 0.2f);
+        levelImage.DOFade(1, 0.2f).SetUpdate(true);
         LevelUpSound.Play();
         UpgradeFX.Play();
         var _scale = currentLevel.transform.DOScale(1.5f, 0.5f).OnComplete(DoScale).SetUpdate(true);
@@ -93,11 +93,11 @@ public class LevelUpHandler : MonoBehaviour
         if(!shownReward && (account.Level + 1) % 5 == 0)
         {
             shownReward = true;
-            Container.DOFade(0, 0.3f);
+            Container.DOFade(0, 0.3f).SetUpdate(true);
             GemReward.localScale = Vector3.zero;
             GemReward.gameObject.SetActive(true);
             // Starts just after the 0.3s container fade.
-            DOVirtual.DelayedCall(0.35f, () => GemReward.DOScale(1, 0.3f));
+            DOVirtual.DelayedCall(0.35f, () => GemReward.DOScale(1, 0.3f).SetUpdate(true));
             WelbeVel.Singleton<Account>.Instance.IAPCurrency++;
         }
         else

@@ -112,7 +112,7 @@ public class Looting : MonoBehaviour
         {
             // Closes a menu on top of Loot first, then Loot once it is current.
             if (MenuManager.Instance.CurrentMenu.Name != "Loot") MenuManager.Instance.CloseCurrentMenu(false);
-            if (MenuManager.Instance.CurrentMenu.Name == "Loot") MenuManager.Instance.CloseCurrentMenu(false);
+            if (MenuManager.Instance.CurrentMenu != null && MenuManager.Instance.CurrentMenu.Name == "Loot") MenuManager.Instance.CloseCurrentMenu(false);
         }
 
         Close();

@@ -55,7 +55,7 @@ public class MapIconUI : MonoBehaviour {
             if (matchedQuests.Find(x => x.QuestCategory == questCategory[i]) == null) {
                 QuestIcon newQuestIcon = new QuestIcon();
                 newQuestIcon.QuestCategory = questCategory[i];
-                GameObject go = Instantiate(QuestIconPrefab, transform);
+                GameObject go = Instantiate(QuestIconPrefab, QuestRect != null ? QuestRect : transform);
                 newQuestIcon.Icon = go.GetComponent<Image>();
                 _questIcons.Add(newQuestIcon);
                 matchedQuests.Add(newQuestIcon);

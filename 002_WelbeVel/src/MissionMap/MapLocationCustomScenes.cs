@@ -50,7 +50,9 @@ namespace MissionMap {
         public void SetUIInfo(CustomQuestUIInfo UIInfo) {
             _UIInfo = UIInfo;
             _UIInfo.OnAcceptMission -= LoadCustomScenes;
-            _UIInfo.OnAcceptMission += LoadCustomScenes;
+            if (isActiveAndEnabled) {
+                _UIInfo.OnAcceptMission += LoadCustomScenes;
+            }
         }
 
         protected void LoadCustomScenes() {

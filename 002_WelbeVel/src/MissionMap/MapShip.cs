@@ -362,6 +362,7 @@ namespace MissionMap
                 persueTrigger.OnTriggerEnterEvent = null;
                 persueTrigger.OnTriggerEmptyEvent = null;
                 canPersue = false;
+                shipIdle = false;
             }
 
             // Reset each spawn so a ship that broke off last round can pursue again.
@@ -383,6 +384,7 @@ namespace MissionMap
         {
             // Stops the pending despawn so a ship being scaled is not sent back to the pool.
             StopCoroutine("DelayPathComplete");
+            pathCoroutineStarted = false;
             // Scales to 2.5 over 0.5 s. Passing true makes the tween run on unscaled time, so it
             // finishes while Time.timeScale is 0.
             scaleTween = MeshParent.DOScale(2.5f, 0.50f).SetUpdate(updateIndipendant).SetLoops(1).OnComplete(ScaleTweenComplete);

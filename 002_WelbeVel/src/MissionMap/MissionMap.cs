@@ -600,6 +600,7 @@ namespace MissionMap {
             allyShip.GetComponent<MapShip>().ForceDespawn();
             allyShip.SetActive(false);
             MissionMapEvents.DespawnAlly(allyShip.transform);
+            convoyQuest = null;
 
             DespawnConvoyAttackers();
             if (attackingShipsSpawner != null)

@@ -45,6 +45,7 @@ namespace MissionMap
         private float scaledZoom;
         private bool mainQuestAvailable;
         private bool constantQuestRequirement;
+        private HashSet<MapIconUI> constantQuestIcons = new HashSet<MapIconUI>();
         private Transform playerTransform;
 
         /// <summary>
@@ -125,7 +126,7 @@ namespace MissionMap
                 MapIconUI mapIcon = mapIcons[curIndex];
                 if (mapIcon == null) continue;
                 bool questAvailable = QuestManager.IsLocationRequiredByQuest(mapIcon.LocationID);
-                if (constantQuestRequirement == false)
+                if (!constantQuestIcons.Contains(mapIcon))
                 {
                     mapIcon.SetQuestActive(questAvailable);
                 }
@@ -253,9 +254,10 @@ namespace MissionMap
             mapIconScript.LocationID = location.LocationID;
             mapIconScript.ShopData = location.ShopData;
 
-            // This single flag is shared by all icons and overwritten by every registration. It
-            // gates quest marker refreshes for every icon, not just this location.
+            // This single flag is shared by all icons and overwritten by every registration. Quest
+            // marker refreshes are gated per icon by constantQuestIcons.
             constantQuestRequirement = location.ConstantQuestRequirement;
+            if (constantQuestRequirement) constantQuestIcons.Add(mapIconScript);
 
             //Add a quest icon if it has none
             if (mapIconScript.QuestRect == null)
@@ -356,10 +358,10 @@ namespace MissionMap
         }
         void OnCameraZoom(float zoom)
         {
-            if (mapIcons.Count <= 0)
-                return;
             currentZoom = zoom;
             scaledZoom = 1 - ZOOM_SCALE * zoom;
+            if (mapIcons.Count <= 0)
+                return;
             for (int i = 0; i < mapIcons.Count; i++)
             {
                 OnCameraZoom(zoom, mapIcons[i]);
@@ -381,12 +383,10 @@ namespace MissionMap
 
         void OnInventoryUpated()
         {
-            // While the shared flag is set, markers keep the state registration gave them.
-            if (constantQuestRequirement)
-                return;
-
+            // Markers of constant-requirement locations keep the state registration gave them.
             for (int i = 0; i < mapIcons.Count; i++)
             {
+                if (constantQuestIcons.Contains(mapIcons[i])) continue;
                 mapIcons[i].QuestRect.gameObject.SetActive(QuestManager.IsLocationRequiredByQuest(mapIcons[i].LocationID));
             }
         }

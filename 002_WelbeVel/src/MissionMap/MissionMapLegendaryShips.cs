@@ -78,7 +78,7 @@ namespace MissionMap
 
     protected Transform GetStaticLocation(string name)
     {
-      if (LegendaryRandomShipsSpawns.childCount == 0)
+      if (LegendaryStaticSpawns.childCount == 0)
       {
         return LegendaryStaticSpawns;
       }

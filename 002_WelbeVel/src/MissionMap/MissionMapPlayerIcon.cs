@@ -105,10 +105,10 @@ namespace MissionMap
                 Vector3 playerPos = mainCam.WorldToViewportPoint(playerTransform.position);
 
                 // Negative z means the point is behind the camera, where the projected x,y come
-                // out mirrored. Negating flips them around the viewport origin.
+                // out mirrored. Flip them back around the viewport centre.
                 if (playerPos.z < 0)
                 {
-                    playerPos *= -1;
+                    playerPos = new Vector3(1f - playerPos.x, 1f - playerPos.y, -playerPos.z);
                 }
 
                 // Map so 0,0 is in the center.
@@ -169,7 +169,7 @@ namespace MissionMap
 
                 if (portPos.z < 0)
                 {
-                    portPos *= -1;
+                    portPos = new Vector3(1f - portPos.x, 1f - portPos.y, -portPos.z);
                 }
 
                 // Map so 0,0 is in the center.
@@ -231,7 +231,7 @@ namespace MissionMap
 
                 if (convoyPos.z < 0)
                 {
-                    convoyPos *= -1;
+                    convoyPos = new Vector3(1f - convoyPos.x, 1f - convoyPos.y, -convoyPos.z);
                 }
 
                 // Map so 0,0 is in the center.
@@ -293,7 +293,7 @@ namespace MissionMap
 
                 if (allyPos.z < 0)
                 {
-                    allyPos *= -1;
+                    allyPos = new Vector3(1f - allyPos.x, 1f - allyPos.y, -allyPos.z);
                 }
 
                 // Map so 0,0 is in the center.

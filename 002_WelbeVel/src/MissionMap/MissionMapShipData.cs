@@ -343,7 +343,7 @@ namespace MissionMap
 
         public bool HasQuestItem()
         {
-            for (int i = 1; i < Cargo.Length; i++)
+            for (int i = 0; i < Cargo.Length; i++)
             {
                 if (WelbeVel.Quests.QuestManager.IsItemRequiredByQuest(Cargo[i].Type))
                 {

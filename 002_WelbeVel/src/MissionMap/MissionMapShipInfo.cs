@@ -149,14 +149,14 @@ namespace MissionMap
             // width 1920 and viewport x 0.75 gives 0.75*1920 - 960 = 480.
             Vector2 enemyScreenPosition = new Vector2(((enemyViewportToScreen.x * _canvasRect.sizeDelta.x) - (_canvasRect.sizeDelta.x * 0.5f)), ((enemyViewportToScreen.y * _canvasRect.sizeDelta.y) - (_canvasRect.sizeDelta.y * 0.5f)));
 
-            Vector2 playerViewportToScreen = mainCam.WorldToViewportPoint(player.position);
-            Vector2 playerScreenPosition = new Vector2(((playerViewportToScreen.x * _canvasRect.sizeDelta.x) - (_canvasRect.sizeDelta.x * 0.5f)), ((playerViewportToScreen.y * _canvasRect.sizeDelta.y) - (_canvasRect.sizeDelta.y * 0.5f)));
-
             RectTransform rectTransform = shipInfoUI.transform as RectTransform;
             rectTransform.anchoredPosition = enemyScreenPosition;
 
-            if (shipInfoUI.CanRotate)
+            if (shipInfoUI.CanRotate && player != null)
             {
+                Vector2 playerViewportToScreen = mainCam.WorldToViewportPoint(player.position);
+                Vector2 playerScreenPosition = new Vector2(((playerViewportToScreen.x * _canvasRect.sizeDelta.x) - (_canvasRect.sizeDelta.x * 0.5f)), ((playerViewportToScreen.y * _canvasRect.sizeDelta.y) - (_canvasRect.sizeDelta.y * 0.5f)));
+
                 // Atan2(dx, dy) measures the angle clockwise from screen up toward the player.
                 // Setting z to 180 - angle points the badge's local down axis at the player. The
                 // counter rotation of angle + 180 brings the child groups to 360 + base, so they

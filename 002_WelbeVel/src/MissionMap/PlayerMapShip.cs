@@ -319,8 +319,8 @@ namespace MissionMap {
 			}
 
 			// Second, check if it is close to an enemy ship
-			if (Physics.Raycast(ray, out hit, 1000F, EnemyLayer)) {
-				SetEnemyTarget(hit.transform);
+			if (Physics.Raycast(ray, out RaycastHit enemyHit, 1000F, EnemyLayer)) {
+				SetEnemyTarget(enemyHit.transform);
 				return;
 			}
 

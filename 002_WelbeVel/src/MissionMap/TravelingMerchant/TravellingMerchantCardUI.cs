@@ -190,7 +190,7 @@ namespace MissionMap.TravelingMerchant
         public Sequence PlayRemoveEffect()
         {
             RectTransform rect = (RectTransform)transform;
-            Sequence sequence = PlayGlowEffect();
+            Sequence sequence = PlayGlowEffect() ?? DOTween.Sequence().SetUpdate(true);
             sequence.OnStepComplete(() =>
             {
                 rect.DOAnchorPos3D(new Vector3(0, -100, 0), 0.6f).SetUpdate(true);

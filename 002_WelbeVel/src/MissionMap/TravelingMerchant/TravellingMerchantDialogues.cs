@@ -118,6 +118,7 @@ namespace MissionMap.TravelingMerchant
         {
             ShowCard(card, premium, paymentInfo);
             SubscriptionDialogue.gameObject.SetActive(true);
+            OnCancel += onComplete;
         }
 
         public void ShowBuyDialogue(TravellingMerchantCardUI card, bool premium, PaymentInfo paymentInfo, Action onBuy)

@@ -51,9 +51,9 @@ public class MissionObjectiveUI : MonoBehaviour
             text = defaultText;
         }
 
-        // Forced text always replaces the first objective's text, so at least one objective must
-        // have been listed by OnObjectiveBegin.
-        Objective obj = objectives[0];
+        // Forced text replaces the first objective's text, or ObjectiveText when OnObjectiveBegin
+        // listed no objective.
+        Objective obj = objectives.Count > 0 ? objectives[0] : new Objective { text = ObjectiveText };
 
         // The prefab shows only for text longer than one character. Null, empty and
         // single-character text hide it.

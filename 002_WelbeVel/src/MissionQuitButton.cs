@@ -146,6 +146,8 @@ public class MissionQuitButton : MonoBehaviour
     protected virtual void EventManager_OnPreMissionComplete()
     {
         _state = MissionState.MissionComplete;
+        _missionComplete = true;
+        SetLocalizationText();
     }
 
     protected void PlayPulseFx()

@@ -260,7 +260,8 @@ public class MortarFireable : Fireable
 
     private void OnUseSpecialWeapon(ProjectileType item)
     {
-        // Activates without showing the marker, which appears on the next touch.
-        this.isActive = true;
+        // Activates only for the mortar, without showing the marker, which appears on the next touch.
+        if (item == ProjectileType.MortarBall)
+            this.isActive = true;
     }
 }

@@ -336,7 +336,8 @@ public class MortarPathFireable : Fireable
 
     void OnUseSpecialWeapon(ProjectileType item)
     {
-        IsActive = true;
+        if (item == ProjectileType.MortarBall)
+            IsActive = true;
     }
 }
 

@@ -104,7 +104,7 @@ public class MortarPathFireable : Fireable
 
         // A locked ship is followed every frame, and the new target makes the next frame redraw
         // the path.
-        if (hasShipTarget)
+        if (hasShipTarget && targetedShip != null)
         {
             target = new Vector3(targetedShip.transform.position.x, .5f, targetedShip.transform.position.z);
 

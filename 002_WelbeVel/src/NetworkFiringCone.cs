@@ -251,8 +251,8 @@ public class NetworkFiringCone : FiringConeFx
 	}
 
 	/// <summary>
-	/// Drops the record and reports an exit for the left side if one exists, otherwise for the
-	/// right.
+	/// Drops the record on each side and reports an exit for every side whose record still holds
+	/// colliders.
 	/// </summary>
 	void NetworkEventManager_OnNetworkPlayerDestroyed (Transform item)
 	{
@@ -261,11 +261,13 @@ public class NetworkFiringCone : FiringConeFx
 		PlayerObject po;
 		if (leftPlayerObjects.TryGetValue (id, out po)) {
 			leftPlayerObjects.Remove (id);
-			OnPlayerExited (player, (int)SlotType.Left);
+			if (po.Colliders.Count > 0)
+				OnPlayerExited (player, (int)SlotType.Left);
 		}
-		else if (rightPlayerObjects.TryGetValue (id, out po)) {
+		if (rightPlayerObjects.TryGetValue (id, out po)) {
 			rightPlayerObjects.Remove (id);
-			OnPlayerExited (player, (int)SlotType.Right);
+			if (po.Colliders.Count > 0)
+				OnPlayerExited (player, (int)SlotType.Right);
 		}
 	}
 

@@ -337,7 +337,7 @@ public class NetworkPlayerShip : NetworkSyncTransform, INetworkShipController
                 }
                 break;
             case StatusEffectType.SniperShot_Updated:
-                if (!_isMaster)
+                if (!_isMaster && networkFiringCone != null)
                 {
                     networkFiringCone.ActivateSpecial(SpecialAbility.SniperShot, (int)(data.GetInt(3) ?? 0));
                     StartCoroutine("ChargeSniperShot");
@@ -359,7 +359,7 @@ public class NetworkPlayerShip : NetworkSyncTransform, INetworkShipController
                 damageModifier = 1f;
                 break;
             case StatusEffectType.SniperShot_Loaded:
-                if (!_isMaster)
+                if (!_isMaster && networkFiringCone != null)
                 {
                     StopCoroutine("ChargeSniperShot");
                     networkFiringCone.EndSpecial(SpecialAbility.SniperShot, false);
@@ -507,8 +507,6 @@ public class NetworkPlayerShip : NetworkSyncTransform, INetworkShipController
         _transform.position = new Vector3(data.x, 0f, data.z);
         _transform.localEulerAngles = new Vector3(0f, data.y, 0f);
 
-        UpdateSailsAndSteering(0f, 0);
-
         // Stats are set before the state becomes Alive, because Update and FixedUpdate do nothing
         // until then.
         if (_playerState == PlayerState.Spectator)
@@ -526,6 +524,8 @@ public class NetworkPlayerShip : NetworkSyncTransform, INetworkShipController
         {
             _playerState = PlayerState.Alive;
         }
+
+        UpdateSailsAndSteering(0f, 0);
     }
 
     public void ReceiveSpawnPosition(GameSparks.RT.RTData data)

@@ -66,7 +66,7 @@ public class NotificationItem : MonoBehaviour
         NotificationInfo.IconScale = 1;
         NotificationInfo.NotificationWindowPrefab = notificationWindowPrefab;
         NotificationInfo.OnActivate = actions;
-        Button.Text.text = buttonText;
+        NotificationInfo.ButtonText = buttonText;
         Button.gameObject.SetActive(actions != null);
         Active = active;
         IsNew = !NotificationLogUI.CheckedNotifications.Contains(Id);
@@ -91,7 +91,7 @@ public class NotificationItem : MonoBehaviour
         if (actions != null)
             NotificationInfo.OnActivate = actions;
         if (buttonText != string.Empty)
-            Button.Text.text = buttonText;
+            NotificationInfo.ButtonText = buttonText;
         if (notificationWindowPrefab != null)
             NotificationInfo.NotificationWindowPrefab = notificationWindowPrefab;
         Button.gameObject.SetActive(NotificationInfo.OnActivate != null);

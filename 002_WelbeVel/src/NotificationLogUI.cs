@@ -409,6 +409,7 @@ public class NotificationLogUI : MonoBehaviour
 			ShowedNotifications.Remove(ID);
 			CheckedNotifications.Remove(ID);
 			queue.Remove(ID);
+			popUpQueue.Remove(ID);
 			SaveNotificationCache();
 		}
 		else if (ShowedNotifications.Contains(ID))

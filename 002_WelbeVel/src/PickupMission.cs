@@ -318,7 +318,8 @@ public class PickupMission : DynamicMission
 		enemyShipData = new MissionMap.EnemyShipData(this, true);
 		PlayerData.CurrentEnemy = enemyShipData;
 
-		for (int i = 0; i < pickupAmount - questData.CurrentAmount; i++)
+		float spawnCount = pickupAmount - questData.CurrentAmount;
+		for (int i = 0; i < spawnCount; i++)
         {
             bool next = false;
             int failedTry = 0;

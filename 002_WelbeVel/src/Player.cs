@@ -451,7 +451,7 @@ public class Player : PlayerShip
             {
                 selectedEnemy = enemiesInCone[0];
             }
-            else if (selectedEnemy != transform && selectedEnemy.GetComponent<EnemyHealth>())
+            else if (lastTarget != null && lastTarget != transform && lastTarget.GetComponent<EnemyHealth>())
                 selectedEnemy = lastTarget;
         }
         else

@@ -162,11 +162,11 @@ public class PlayerController : PlayerShip
 
                 if (cooldowns[(int)curFireDirection] > 0)
                 {
-                    // Fast reload halves the wait, e.g. a shot at 10 with fireRate 4 and fast
-                    // reload reports one second left and 0.25 at time 11.
-                    if (cooldowns[(int)curFireDirection] + (fastReload ? fireRate / 2 : fireRate) > Time.unscaledTime)
+                    // Uses the same clock and reload as firing, e.g. a shot at 10 with fireRate 4
+                    // reports three seconds left and 0.75 at time 11.
+                    if (cooldowns[(int)curFireDirection] + fireRate > Time.time)
                     {
-                        float pct = (cooldowns[(int)curFireDirection] + (fastReload ? fireRate / 2 : fireRate)) - Time.unscaledTime;
+                        float pct = (cooldowns[(int)curFireDirection] + fireRate) - Time.time;
                         EventManager.CooldownChanged(pct / (fireRate), pct);
                     }
                     else

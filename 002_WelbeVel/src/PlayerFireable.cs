@@ -134,7 +134,7 @@ public class PlayerFireable : Fireable
         }
 
         List<Gun> guns = new List<Gun>();
-        for (int i = 0; i < Guns.Count; i++)
+        for (int i = 0; i < curAmmo; i++)
         {
             guns.Add(Guns[i]);
         }

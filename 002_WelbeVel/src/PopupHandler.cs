@@ -71,7 +71,7 @@ public class PopupHandler : WelbeVel.Singleton<PopupHandler>
         else
         {
             //Check if exists allready, if not, add
-            if (count > 0 && stack.Find(x => x.ID == id) == null)
+            if (stack.Find(x => x.ID == id) == null)
             {
                 Popup popup = new Popup(id, callback);
                 stack.Add(popup);
@@ -90,13 +90,15 @@ public class PopupHandler : WelbeVel.Singleton<PopupHandler>
         if (count > 0)
         {
             // Entries without a callback are discarded. The first one that has a callback is shown
-            // after a 1-second delay and stays at the head of the list.
+            // after a 1-second delay and is taken off the list.
             while (count > 0)
             {
                 Popup popup = stack[0];
 
                 if (popup.Callback != null)
                 {
+                    stack.RemoveAt(0);
+                    count--;
                     DOVirtual.DelayedCall(1, () => popup.Callback());
 
                     curPopup = popup;

@@ -51,9 +51,7 @@ public class Projectile : MonoBehaviour {
 		onHitEnemyCallback = callback;
 		_firedByGameObject = shipOrigin.gameObject;
 
-		if (shipOrigin.tag == "Player") {
-			FiredByPlayer = true;
-		}
+		FiredByPlayer = shipOrigin.tag == "Player";
 	}
 
 	protected virtual void OnCollisionEnter (Collision collision) {

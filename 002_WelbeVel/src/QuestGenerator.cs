@@ -65,6 +65,7 @@ public class QuestGenerator
             quests.ItemType = hubQuests[i].ItemType;
             quests.LocationID = hubQuests[i].LocationID;
             quests.MainQuestID = hubQuests[i].MainQuestID;
+            quests.StoryQuestID = hubQuests[i].StoryQuestID;
             quests.QuestID = hubQuests[i].QuestID;
             quests.QuestType = hubQuests[i].QuestType;
             quests.Reward = hubQuests[i].Reward;
@@ -109,6 +110,7 @@ public class QuestGenerator
             quests.ItemType = pageQuests[i].ItemType;
             quests.LocationID = pageQuests[i].LocationID;
             quests.MainQuestID = pageQuests[i].MainQuestID;
+            quests.StoryQuestID = pageQuests[i].StoryQuestID;
             quests.QuestID = pageQuests[i].QuestID;
             quests.QuestType = pageQuests[i].QuestType;
             quests.Reward = pageQuests[i].Reward;

@@ -92,13 +92,16 @@ public class QuestLogOrderedUI : MonoBehaviour
     void Start()
     {
         UpdateQuests();
-        // Sorting runs once, after the first fill, so each slot stays in the container of the
-        // quest it showed at start.
+        // Sorts each slot into the container of the quest it currently shows.
         OrderQuestsOnType();
     }
 
     void OrderQuestsOnType()
     {
+        mainQuests.Clear();
+        factionQuests.Clear();
+        storyQuests.Clear();
+        TresureQuests.Clear();
 
 
         if (mainQuestUI != null) {
@@ -137,6 +140,10 @@ public class QuestLogOrderedUI : MonoBehaviour
                     TresureQuests.Add(questsUI[i]);
                     questsUI[i].transform.parent = TresureQuestContent;
                 }
+                else
+                {
+                    questsUI[i].transform.parent = SpawnQuestParentRect;
+                }
             }
             else
             {
@@ -170,6 +177,7 @@ public class QuestLogOrderedUI : MonoBehaviour
                 questsUI[i].gameObject.SetActive(false);
             }
         }
+        OrderQuestsOnType();
         ToggleNoQuestsText();
 
         UpdateMainQuest();

@@ -273,9 +273,13 @@ public class QuestLogOrderedUI : MonoBehaviour
     void OnTutorialDisableAbandonQuest()
     {
         int i = 0;
-        // Indexes slots once per quest with no bound check, so it needs at most four quests.
+        // Indexes slots once per quest, up to the last slot.
         foreach (Quest q in QuestManager.Quests)
         {
+            if (i >= questsUI.Length)
+            {
+                break;
+            }
             questsUI[i].TutorialDisableAbandonQuest();
             i++;
         }

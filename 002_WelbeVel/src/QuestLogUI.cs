@@ -532,6 +532,10 @@ public class QuestLogUI : MonoBehaviour
         // fill them.
         foreach (Quest quest in QuestManager.Quests)
         {
+            if (questIndex >= questsUI.Length)
+            {
+                break;
+            }
             questsUI[questIndex].TutorialDisableAbandonQuest();
             questIndex++;
         }

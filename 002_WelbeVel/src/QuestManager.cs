@@ -248,7 +248,7 @@ public class QuestManager
                 {
                     // Up to whatever amount we have in the hub inventory + Whatever is left of the targeted amount on the ship
                     int totalToDump = (int)quest.Amount - totalItemCount;
-                    account.RemoveInventoryItem(quest.RewardInventory, new InventoryItem(quest.ItemType, totalItemCount));
+                    account.RemoveInventoryItem(InventoryType.HubInventory, new InventoryItem(quest.ItemType, totalItemCount));
                     account.RemoveInventoryItem(InventoryType.ShipInventory, new InventoryItem(quest.ItemType, totalToDump));
                 }
                 else

@@ -193,10 +193,10 @@ namespace WelbeVel.Quests
                     int amount = account.GetItemCount(InventoryType.HubInventory, x.QuestData.ItemType);
                     if (amount < x.QuestData.Amount)
                     {
-                        // Example: Amount 10 with 6 in the hub takes 6 from the reward inventory
-                        // and the other 4 from the ship.
+                        // Example: Amount 10 with 6 in the hub takes 6 from the hub and the other 4
+                        // from the ship.
                         int shipAmount = (int)x.QuestData.Amount - amount;
-                        account.RemoveInventoryItem(x.QuestData.RewardInventory, new InventoryItem(x.QuestData.ItemType, amount));
+                        account.RemoveInventoryItem(InventoryType.HubInventory, new InventoryItem(x.QuestData.ItemType, amount));
                         account.RemoveInventoryItem(InventoryType.ShipInventory, new InventoryItem(x.QuestData.ItemType, shipAmount));
                     }
                     else

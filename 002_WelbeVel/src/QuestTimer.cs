@@ -15,8 +15,7 @@ public class QuestTimer : MonoBehaviour
 
     void Awake()
     {
-        // Only the first instance is kept across scene loads; later instances still reset the wait
-        // time.
+        // Only the first instance is kept across scene loads; later instances are destroyed.
         if (!created)
         {
             // this is the first instance - make it persist
@@ -24,6 +23,11 @@ public class QuestTimer : MonoBehaviour
             created = true;
 
             Debug.Log("QuestTimer created");
+        }
+        else
+        {
+            Destroy(this.gameObject);
+            return;
         }
 
         SetWaitTime(MinutesBeforeFirstQuest);

@@ -59,9 +59,10 @@ public class DialogueData : ScriptableObject
             {
                 int offset = 0;
                 // Either text up to a full-width 。？！, or a run starting at a non-space and ending
-                // in . ! ? that is followed by whitespace or the end. For example, "Ahoy! Come
-                // here." gives "Ahoy!" and "Come here.".
-                Regex sentenceSpliteMatch = new Regex(@"(.*?[。？！])|(\S.+?[.!?])(?=\s+|$)");
+                // in . ! ? that is followed by whitespace or the end, or any trailing text left
+                // without closing punctuation. For example, "Ahoy! Come here." gives "Ahoy!" and
+                // "Come here.".
+                Regex sentenceSpliteMatch = new Regex(@"(.*?[。？！])|(\S.+?[.!?])(?=\s+|$)|(\S.*$)");
                 // Sentences come from the localized text before word replacement. Replacement is
                 // applied to each sentence below.
                 MatchCollection sentenceCount = sentenceSpliteMatch.Matches(String);

@@ -34,8 +34,9 @@ public class RandomDialogueData : DialogueData
         {
             int last = 0;
             // Matches a sentence ending in a CJK full stop, question or exclamation mark, or a
-            // Western sentence ending in . ! ? followed by whitespace or end of text.
-            Regex chineseSplit = new Regex("(.*?[。？！])|(\\S.+?[.!?])(?=\\s+|$)");
+            // Western sentence ending in . ! ? followed by whitespace or end of text, or any
+            // trailing text left without closing punctuation.
+            Regex chineseSplit = new Regex("(.*?[。？！])|(\\S.+?[.!?])(?=\\s+|$)|(\\S.*$)");
             // Matches run over rawText, so each sentence gets word replacement on its own below.
             MatchCollection matches = chineseSplit.Matches(rawText);
             int matchesCount = matches.Count;

@@ -81,6 +81,12 @@ namespace WelbeVel.Tests
             // No sentence end: the whole text is one dialogue; an unclosed tag is not an element.
             Assert.Equal("No <i>end", dialogues[2].Text);
             Assert.Empty(dialogues[2].RichTextElement);
+
+            // A last sentence without closing punctuation stays as a dialogue of its own.
+            data.Dialogues = new[] { new DialogueData.DialogueInfo { Character = "Nobody", Text = "Land ho! Drop anchor" } };
+            dialogues = data.ToDialogueSequence().Dialogues;
+            Assert.Equal(2, dialogues.Length);
+            Assert.Equal("Drop anchor", dialogues[1].Text);
         }
 
         [Fact]

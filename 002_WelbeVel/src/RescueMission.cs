@@ -289,6 +289,7 @@ public class RescueMission : DynamicMission
                         if (spawnTries == 100)
                         {
                             enemyAmount--;
+                            currentEnemyAmount--;
                             spawnTries = 0;
                             Debug.Log("couldn't spawn enemy");
                         }

@@ -133,11 +133,11 @@ public class SailFX : MonoBehaviour
                 // tagged Sail.
                 if (shipInfo != null || r.CompareTag("Sail"))
                 {
-                    if (r.material != null)
+                    if (r.sharedMaterial != null)
                     {
                         // Each sail's main texture is copied onto the shared material, so with
                         // several sails the last one wins.
-                        SailDamageMat.SetTexture("_MainTex", r.material.GetTexture("_MainTex"));
+                        SailDamageMat.SetTexture("_MainTex", r.sharedMaterial.GetTexture("_MainTex"));
                     }
 
                     // All sails share one instance and so dissolve together.
@@ -199,7 +199,7 @@ public class SailFX : MonoBehaviour
         if (_health != null && SailDamageMat != null && _health.IsAlive())
         {
             // Refresh mat using healthpercent
-            SailDamageMat.SetFloat("_Dissolve", Mathf.Clamp01(_sailsDamageCurve.Evaluate(_health.CurrentHealth01)));
+            SailDamageMat.SetFloat("_Dissolve", Mathf.Clamp01((_sailsDamageCurve ?? DamageCurve).Evaluate(_health.CurrentHealth01)));
         }
     }
 

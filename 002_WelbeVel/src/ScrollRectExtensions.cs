@@ -49,8 +49,8 @@ public static class ScrollRectExtensions
     /// </summary>
     public static void ScrollToMax(this ScrollRect p_scrollRect)
     {
-        float width = p_scrollRect.vertical ? 1 : 0;
-        float height = p_scrollRect.vertical ? 0 : 1;
+        float width = p_scrollRect.vertical ? 0 : 1;
+        float height = p_scrollRect.vertical ? 1 : 0;
         p_scrollRect.normalizedPosition =  new Vector2(width, height);
     }
 

@@ -367,7 +367,7 @@ public static class SecurePlayerPrefs
 	{
 		Debug.Log("saveData socialID is: " + saveData.SocialID);
 		Debug.Log("current socialID is: " + Social.localUser.id);
-		var socialIDsMatched = saveData.SocialID == Social.localUser.id;
+		var socialIDsMatched = string.IsNullOrEmpty(saveData.SocialID) || saveData.SocialID == Social.localUser.id;
 
 		//whipe your save data if one drive gets mashed, causing the data to be lost, but the user to still be signed in....
 		if (!socialIDsMatched)
@@ -434,7 +434,7 @@ public static class SecurePlayerPrefs
 			}
 		}
 
-		return CloudDatabase.GetObject(key);
+		return CloudDatabase.GetObject(key) ?? value;
 	}
 
 	public static T GetObject<T>(string key) where T : class

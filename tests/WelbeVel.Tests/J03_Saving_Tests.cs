@@ -29,11 +29,16 @@ namespace WelbeVel.Tests
         }
 
         [Fact]
-        public void OnSocialLogin_WipesTheLocalSaveOfAnotherPlayer()
+        public void OnSocialLogin_KeepsASaveMadeBeforeSigningInAndWipesTheLocalSaveOfAnotherPlayer()
         {
             Assert.Equal("1", Program.Boot(900));
             SecurePlayerPrefs.SetIntLocal("J03_Local", 9);
             SecurePlayerPrefs.GetSaveData().SocialID = Social.localUser.id;
+            Assert.True(SecurePlayerPrefs.OnSocialLogin());
+            Assert.True(SecurePlayerPrefs.GetSaveData().IntValues.ContainsKey("J03_Local"));
+
+            // Played without signing in: the save holds no social id yet.
+            SecurePlayerPrefs.GetSaveData().SocialID = "";
             Assert.True(SecurePlayerPrefs.OnSocialLogin());
             Assert.True(SecurePlayerPrefs.GetSaveData().IntValues.ContainsKey("J03_Local"));
 

@@ -38,10 +38,12 @@ public class SettlementCanyon : Mission
 
     protected override void Start()
     {
-        // Every active CharacterShip gets its own generated stats, scaled by DynamicDifficulty.
+        // Every active enemy CharacterShip gets its own generated stats, scaled by DynamicDifficulty.
         var enemyShips = FindObjectsOfType<CharacterShip>().ToList();
         foreach(CharacterShip enemyShip in enemyShips)
         {
+            if (enemyShip.IsPlayerController || enemyShip.GetComponent<AllyHealth>() != null)
+                continue;
             var data = MissionMap.MissionMapShipData.GenerateShip(EnemyFaction);
             var stats = data.CalcShipStats(Singleton<Account>.Instance.DynamicDifficulty);
             enemyShip.GetComponent<Health>().StartHealth = stats.Health;

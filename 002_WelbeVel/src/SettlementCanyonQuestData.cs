@@ -7,13 +7,23 @@ using System;
 [System.Runtime.Serialization.DataContract]
 public class SettlementCanyonQuestData : SettlementCustomScenesQuestData
 {
-	/// <summary>
-	/// Not serialized, so a record loaded from a save holds the default faction rather than the one
-	/// set at creation.
-	/// </summary>
 	[NonSerialized]
 	[System.Xml.Serialization.XmlIgnore]
-	public Factions EnemyFaction;
+	private Factions _enemyFaction;
+	/// <summary>
+	/// Not serialized, so a record loaded from a save reads the faction of its canyon quest
+	/// instead of the one set at creation.
+	/// </summary>
+	[System.Xml.Serialization.XmlIgnore]
+	public Factions EnemyFaction
+	{
+		get
+		{
+			SettlementCanyonQuest canyonQuest = this.SettlementQuestData as SettlementCanyonQuest;
+			return _enemyFaction == Factions.None && canyonQuest != null ? canyonQuest.EnemyFaction : _enemyFaction;
+		}
+		set { _enemyFaction = value; }
+	}
 
 	/// <summary>
 	/// Once the quest is complete for its owner, the canyon battle scene is no longer set up.

@@ -48,7 +48,7 @@ public class SettlementCustomScenesQuestData : SettlementQuestMissionData
 
 		if (this._mapLocation != null)
 		{
-			UnityEngine.Object.Destroy(this._mapLocation);
+			UnityEngine.Object.Destroy(this._mapLocation.gameObject);
 		}
 	}
 }

@@ -96,6 +96,7 @@ public class SettlementMission : MonoBehaviour
                 var arrayLength = enemyShipData[i].Adds.Length;
                 if (arrayLength > 0)
                 {
+                    addCounter = 0;
                     for (int j = 0; j < arrayLength; j++)
                     {
                         // Adds spawn around the node of the ship they belong to.

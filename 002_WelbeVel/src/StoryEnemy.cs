@@ -53,10 +53,11 @@ public class StoryEnemy : Enemy {
 
     public void Wait()
     {
-        if (state == StoryEnemyState.Waiting)
+        if (state == StoryEnemyState.Waiting && !behaviorTree.enabled)
             return;
 
         behaviorTree.enabled = false;
+        state = StoryEnemyState.Waiting;
     }
     /// <summary>
     /// Each call sends the ship to the next entry in Destinations. Once every entry has been used,
@@ -88,6 +89,7 @@ public class StoryEnemy : Enemy {
 
         EventManager.RegisterEnemy(transform);
         behaviorTree.ExternalBehavior = AttackBehaviour;
+        behaviorTree.enabled = true;
         FiringCones.SetActive(true);
         state = StoryEnemyState.Hostile;
     }

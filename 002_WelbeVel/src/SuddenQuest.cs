@@ -46,7 +46,8 @@ public class SuddenQuest : MonoBehaviour
         randomQuest = null;
         questData = null;
 
-        Destroy(mapLocation);
+        if (mapLocation != null)
+            Destroy(mapLocation.gameObject);
         randomBattlemap = null;
 
         questActive = false;

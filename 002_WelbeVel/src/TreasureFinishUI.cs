@@ -122,8 +122,9 @@ public class TreasureFinishUI : MonoBehaviour
             {
                 // The amount the check reports is subtracted, and the rest goes into the list
                 // passed to DropInventoryOnDeath.
-                item.Amount -= amountLeftOver;
-                itemsTooMuch.Add(item);
+                InventoryItem overflowItem = new InventoryItem(item);
+                overflowItem.Amount -= amountLeftOver;
+                itemsTooMuch.Add(overflowItem);
             }
         }
         Account.Instance.DropInventoryOnDeath(itemsTooMuch,false);

@@ -18,6 +18,7 @@ public class WarehouseTierUI : MonoBehaviour
     public void Awake()
     {
         EventManager.OnLanguageChanged += OnLanguageChanged;
+        OnLanguageChanged();
     }
     
     public void OnDestroy()
@@ -27,7 +28,7 @@ public class WarehouseTierUI : MonoBehaviour
 
     private void OnLanguageChanged()
     {
-        // The label stays unset until the first language change, e.g. "Tier 2" when TierNumber is
+        // The label is set in Awake and on every language change, e.g. "Tier 2" when TierNumber is
         // 2.
         TierText.text = ScriptLocalization.Get("General/Tier") + " " + TierNumber;
     }

@@ -204,6 +204,10 @@ namespace WelbeVel.Achievements
 		/// </summary>
 		protected virtual void GenerateDailyAchievements()
 		{
+			foreach (var item in _dailyAchievementsCondition)
+			{
+				item.SetActive(false);
+			}
 			_dailyAchievementsCondition.Clear();
 			List<AchievementData> achievementsToRandomized = new List<AchievementData>(DailyAchievementData);
 			achievementsToRandomized.RemoveAll(a =>
@@ -315,10 +319,15 @@ namespace WelbeVel.Achievements
 					}
 					_achievementConditions.Add(achievement);
 				}
+				int rewardIndex = achievement.RandomRewardIndex;
 				ConstructAchievement(achievement, data);
 				if (isNewAchievement)
 				{
 					achievement.FirstTimeCreated();
+				}
+				else
+				{
+					achievement.RandomRewardIndex = rewardIndex;
 				}
 			}
 			if (_dailyAchievementsCondition != null)
@@ -348,7 +357,9 @@ namespace WelbeVel.Achievements
 			{
 				for (int i = 0; i < length; i++)
 				{
+					int rewardIndex = _dailyAchievementsCondition[i].RandomRewardIndex;
 					ConstructAchievement(_dailyAchievementsCondition[i], FindDailyAchievementData(_dailyAchievementsCondition[i].AchievementId));
+					_dailyAchievementsCondition[i].RandomRewardIndex = rewardIndex;
 				}
 			}
 		}

@@ -29,8 +29,9 @@ namespace WelbeVel.Achievements
         }
 
         /// <summary>
-        /// Progress resets unless both conditions hold chest data naming the same chest. Any other
-        /// pairing resets.
+        /// Progress resets unless both conditions hold chest data and the new one's fixed chest is
+        /// the chest kept here. A new random tier draws its chest only after this check, so it
+        /// always resets.
         /// </summary>
         public override bool ResetClaimAmount(AchievementCondition achievementCondition)
         {
@@ -38,7 +39,7 @@ namespace WelbeVel.Achievements
             var b = AchievementConditionData as OpenTreasureChestData;
 
             if (a && b)
-                return b.GetChestName() != a.GetChestName();
+                return (a.UseRandom && a.ChestCategorys.Length != 0) || chestName != a.Chest.Id;
             return true;
         }
 

@@ -58,6 +58,7 @@ public static class VideoAdHandler {
 			failedCallback = null;
 			startCallback = null;
 			AAdsHandler.Instance.OnRewardedVideoAdResultComplete -= OnVideoCompleted;
+			AAdsHandler.Instance.OnRewardedVideoAdShowFailed -= OnVideoFailed;
 			AAdsHandler.Instance.OnRewardedVideoAdShow -= OnStartCallback;
 			_loadAdDelay?.Kill();
 			// Kill the pending tween first so only one delayed preload exists. SetUpdate(true)
@@ -88,6 +89,7 @@ public static class VideoAdHandler {
 			if (string.IsNullOrEmpty(title))
 				title = "Error";
 
+			AAdsHandler.Instance.OnRewardedVideoAdResultComplete -= OnVideoCompleted;
 			AAdsHandler.Instance.OnRewardedVideoAdShowFailed -= OnVideoFailed;
 			AAdsHandler.Instance.OnRewardedVideoAdShow -= OnStartCallback;
 			AAdsHandler.Instance.PreloadRewardedVideoAd();

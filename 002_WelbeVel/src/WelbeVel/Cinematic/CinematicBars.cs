@@ -122,8 +122,8 @@ namespace WelbeVel.Cinematic
 			{
 				KillTweens();
 
-				TopBar.DOAnchorPos3D(new Vector3(0, 0, 0), Duration, false).SetEase(Ease).SetUpdate(true);
-				BottemBar.DOAnchorPos3D(new Vector3(0, 0, 0), Duration, false).SetEase(Ease).SetUpdate(true).OnComplete(() =>
+				TopBarTween = TopBar.DOAnchorPos3D(new Vector3(0, 0, 0), Duration, false).SetEase(Ease).SetUpdate(true);
+				BottemBarTween = BottemBar.DOAnchorPos3D(new Vector3(0, 0, 0), Duration, false).SetEase(Ease).SetUpdate(true).OnComplete(() =>
 				{
 					// Bars are deactivated only after sliding back, then OnHideComplete fires.
 					SetBarsActive(false);

@@ -49,7 +49,10 @@ namespace WelbeVel.Cinematic
 
         public virtual void Reset()
         {
-            FixCinemachineBindings();
+            if (PlayableDirector.playableAsset != null)
+            {
+                FixCinemachineBindings();
+            }
         }
 
         public void FixCinemachineBindings()

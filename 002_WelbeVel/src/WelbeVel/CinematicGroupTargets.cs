@@ -125,7 +125,7 @@ namespace WelbeVel
 						// Only MonoBehaviour results have a transform to target; other found
 						// objects are skipped.
 						MonoBehaviour mono = target as MonoBehaviour;
-						if (mono != null)
+						if (mono != null && m_targets.FindIndex ((CinemachineTargetGroup.Target a) => { return a.target == mono.transform; }) == -1)
 						{
 							m_targets.Add (type.GetTarget (mono.transform));
 						}

@@ -27,6 +27,8 @@ namespace WelbeVel.Cloud
         /// </summary>
         private bool loadCalled;
 
+        private Tween loadTimeout;
+
         public void Load(string name, System.Action<SaveInfo> dataLoaded)
         {
             Debug.Log("Loading: " + name + " and authenticated: " + Social.localUser.authenticated);
@@ -45,7 +47,12 @@ namespace WelbeVel.Cloud
                 // Gives up after 30 seconds if the open has not answered. The final true makes the
                 // delay ignore Time.timeScale, so it still runs while the game is paused. If the
                 // open already answered, loadCalled is false and this call does nothing.
-                DOVirtual.DelayedCall(30, () => OnSavedGameOpened(SavedGameRequestStatus.TimeoutError, null), true);
+                if (loadTimeout != null)
+                {
+                    loadTimeout.Kill();
+                }
+
+                loadTimeout = DOVirtual.DelayedCall(30, () => OnSavedGameOpened(SavedGameRequestStatus.TimeoutError, null), true);
             }
             else if (dataLoaded != null)
             {

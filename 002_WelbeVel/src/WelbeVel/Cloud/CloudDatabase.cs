@@ -68,7 +68,6 @@ namespace WelbeVel.Cloud
         public static void OverrideCurrentSaveData(string name, Action<bool> dataLoaded = null)
         {
             SaveInfo OldSaveInfo = Instance.currentData;
-            TimeSpan TotalTimePlayed = Instance.currentData.TotalTimePlayed;
             UnityEngine.Debug.Log("Override current save called");
             //Load save file with default name
             Instance.cloudData.Load(name, (cloudSaveInfo) =>
@@ -77,7 +76,6 @@ namespace WelbeVel.Cloud
                 if(cloudSaveInfo != null)
                 {
                     Instance.currentData = cloudSaveInfo;
-                    Instance.currentData.TotalTimePlayed = TotalTimePlayed;
                     Instance.currentData.TotalTimePlayed += OldSaveInfo.TotalTimePlayed;
                     if (CloudDatabase.OnDataLoaded != null)
                         CloudDatabase.OnDataLoaded();
@@ -113,10 +111,10 @@ namespace WelbeVel.Cloud
                         bestTotalTimePlayed = s.TotalPlayedTime;
                     }
                 }
-            });
 
-            if (foundNewSave && callBack != null)
-                callBack(saveName);
+                if (foundNewSave && callBack != null)
+                    callBack(saveName);
+            });
         }
 
         public static bool IsSaving
@@ -213,7 +211,7 @@ namespace WelbeVel.Cloud
 
                 saving = false;
                 if(hasCallback)
-                    Saved(true);
+                    Saved(Success);
 
 
                 Debug.Log("===================Saved data to cloud " + Success + "====================");

@@ -59,7 +59,7 @@ namespace WelbeVel.Common.Utility
             // rationale is needed.
             try
             {
-                return permissionManagerClass.Call<bool>("shouldShowRequestPermissionRationale", permission);
+                return permissionManagerClass.CallStatic<bool>("shouldShowRequestPermissionRationale", permission);
             }
             catch (AndroidJavaException ex)
             {
@@ -72,7 +72,7 @@ namespace WelbeVel.Common.Utility
         {
             try
             {
-                return permissionManagerClass.Call<bool>("shouldShowRequestAndroidPermissionRationale", permission);
+                return permissionManagerClass.CallStatic<bool>("shouldShowRequestAndroidPermissionRationale", permission);
             }
             catch (AndroidJavaException ex)
             {

@@ -271,7 +271,7 @@ namespace WelbeVel.Endless
 
             SetPreviewReward(curWave);
 
-            if (wave >= waveCount)
+            if (curWave >= waveCount)
             {
                 WaveIndicator.gameObject.SetActive(false);
             }
@@ -395,7 +395,7 @@ namespace WelbeVel.Endless
             // Cleared first so a later refresh does not show the reward as claimable again.
             collectableWave = -1;
 
-            QuestReward reward = GetReward(curWave);
+            QuestReward reward = GetReward(curWave - 1);
 
             if (reward.GetType() == typeof(ChestReward))
             {

@@ -101,10 +101,14 @@ namespace WelbeVel.GamerServices.DailyReward.Controller
 
         private void OnTimeCheck(HourCheckResult hourCheckResult)
         {
-            // rewardAvailable is not recomputed here; the value from Init decides whether
+            // rewardAvailable is recomputed here, so the current date decides whether
             // ShowAvailable runs. CheckForReward then checks the dates again.
             if(CheckSecureTime())
             {
+                rewardAvailable = CheckRewardResult();
+                if (rewardAvailable)
+                    onlyOnce = true;
+
                 UpdateView();
 
                 if (rewardAvailable)
@@ -146,8 +150,9 @@ namespace WelbeVel.GamerServices.DailyReward.Controller
         public void Save()
         {
             service.SaveCurrentDay(model.CurrentDay);
-            // This stores the time of the current check, not model.LastRewardedTime, as the last
-            // rewarded day.
+            // This stores the time of the current check as the last rewarded day, in the model
+            // and in the service.
+            model.LastRewardedTime = model.SecureTime;
             service.SaveLastRewardedDay(model.SecureTime);
         }
 
@@ -170,8 +175,8 @@ namespace WelbeVel.GamerServices.DailyReward.Controller
 
         private void SetRewarded()
         {
-            // The day advances at most once per controller instance. Later checks can still raise
-            // OnRewardedResult(true) without advancing it.
+            // The day advances at most once until a later time check finds a new reward due.
+            // Other checks can still raise OnRewardedResult(true) without advancing it.
             if (!onlyOnce)
                 return;
 
@@ -180,9 +185,9 @@ namespace WelbeVel.GamerServices.DailyReward.Controller
             model.CurrentDay ++;
             onRewarded(model.CurrentDay);
 
-            // For example, with MaxDays 7, going from day 6 to 7 skips this Save. A count that
-            // reaches MaxDays is saved only through Reset, and only when ResetAfterMaxDays is set.
-            if (model.CurrentDay < model.MaxDays)
+            // When ResetAfterMaxDays is set, a count that reaches MaxDays is saved through Reset
+            // instead of here.
+            if (!model.ResetAfterMaxDays || model.CurrentDay < model.MaxDays)
             {
                 this.Save();
             }

@@ -76,16 +76,17 @@ namespace WelbeVel.Tests
         }
 
         [Theory]
-        [InlineData(0, 4)]   // the run is over: every gem is in the cart
-        [InlineData(12, 2)]  // half of 24 h left: half of the gems
-        public void CollectGems_PaysTheGemsReachedAndEndsTheRun(int hoursLeft, int gemsPaid)
+        [InlineData(0, 4, 24)]   // the run is over: every gem is in the cart
+        [InlineData(12, 2, 24)]  // half of 24 h left: half of the gems
+        [InlineData(6, 2, 12)]   // half of a 12 h run (the building's tab, not the page's 24 h) left
+        public void CollectGems_PaysTheGemsReachedAndEndsTheRun(int hoursLeft, int gemsPaid, long maxHours)
         {
             var run = new GemMineSaveData { Active = true, Time = ProtectedTime.GetUTCTime().AddHours(hoursLeft).AddSeconds(-1).Ticks };
             run.GenerateGems(2, 4, true);
             GemMineSaveData.Save(run);
             int gemsBefore = RewardsWorld.Gems;
 
-            MakeMine(4, 24, out UIButton collect);
+            MakeMine(4, maxHours, out UIButton collect);
             // The button opens once the cart has slid to the gems already mined.
             Assert.True(FrameLoop.RunUntil(() => collect.Interactable, 400));
             collect.OnPointerClick(null);

@@ -308,11 +308,12 @@ namespace WelbeVel.GemMine
                 BuyButton.GameObject.SetActive(!isPurchased && !_gemMineSaveData.Active);
             }
 
-            // Tab values override the inspector values, but _timeInfo above was built with the
-            // previous MaxHours.
+            // Tab values override the inspector values, so _timeInfo is rebuilt with the tab's
+            // MaxHours.
             _gemMineTab = MenuData.GetMenuTab<GemMineTab>();
             MaxGems = _gemMineTab.GemAmount;
             MaxHours = _gemMineTab.MaxHours;
+            _timeInfo = new TimeInfo(_gemMineSaveData.Time, MaxHours);
 
             // Stops a stale cart position from feeding the gem count before the new state is set.
             _currentPos = 0;

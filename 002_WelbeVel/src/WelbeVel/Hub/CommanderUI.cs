@@ -67,6 +67,11 @@ namespace WelbeVel.Hub
         protected void OnEnable()
         {
             Account.Instance.CurrentCommandorIndex.OnChanged += OnChanged;
+            if (_menuData != null)
+            {
+                _menuData.OnDataChange -= OnChanged;
+                _menuData.OnDataChange += OnChanged;
+            }
             // Refreshes at once on enable. Before SetCommanderUI has run, _commanderDataObject is
             // null and UpdateUI returns early.
             OnChanged();

@@ -244,6 +244,10 @@ namespace WelbeVel.Hub
                 // Stays non-interactable until a menu change shows the button again.
                 Button.Interactable = false;
             }
+            else
+            {
+                _shouldBlockMenuOpen = false;
+            }
         }
 
         protected void OpenMenu(string menuId)
@@ -314,7 +318,7 @@ namespace WelbeVel.Hub
         private void OnForceTouch(EiOSTouchType forceType)
         {
             // The flag is cleared on each force touch and set again only after upgrade info opens.
-            // OnPointerClick stays blocked until a later force touch clears it.
+            // OnPointerClick skips only the next click, which clears it.
             _shouldBlockMenuOpen = false;
             switch (forceType)
             {

@@ -87,6 +87,7 @@ namespace WelbeVel.Hub
                     case PayWith.Gems:
                         shipRepairCostText.text = "1";
                         AnalyticsManager.CreateEvent("Ship_Repair_Gem_1", "");
+                        repairShipButton.Interactable = true;
                         break;
                     case PayWith.Ad:
                         shipRepairCostText.text = I2.Loc.ScriptLocalization.Get("TreasureChest/WatchAd");

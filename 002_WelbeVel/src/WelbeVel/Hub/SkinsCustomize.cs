@@ -110,6 +110,8 @@ namespace WelbeVel.Hub
 		protected void OnItemChanged()
 		{
 			SetUnlockedSkinList();
+			equippedItem = GetIndex();
+			index = equippedItem;
 		}
 
 		protected override void MenuUpdate()

@@ -274,8 +274,9 @@ namespace WelbeVel.Hub
                 foreach (var addon in MenuData.Addons ?? new MenuAddon[0])
                 {
                     if (addon == null || addon.AddonComponentType == null) continue;
-                    var component = menuInfo.MenuRect.GetComponent(addon.AddonComponentType)
-                        ?? menuInfo.MenuRect.gameObject.AddComponent(addon.AddonComponentType);
+                    var component = menuInfo.MenuRect.GetComponent(addon.AddonComponentType);
+                    if (component == null)
+                        component = menuInfo.MenuRect.gameObject.AddComponent(addon.AddonComponentType);
                     addon.UpdateComponent(component);
                 }
             }

@@ -86,6 +86,7 @@ namespace WelbeVel.IAP.UI {
                 filteredProducts = filteredProducts.OrderByDescending(x => x.Price).ToList();
                 break;
             }
+            filteredProducts = OrderList(filteredProducts);
 
             CreateButtons(filteredProducts);
         }
@@ -136,7 +137,10 @@ namespace WelbeVel.IAP.UI {
             temp.name = product.ID;
             temp.SetActive(true);
             // The button component may be on the root or on a child, including an inactive one.
-            var productPrefab = temp.GetComponent<IAPButtonDefault>() ?? temp.GetComponentInChildren<IAPButtonDefault>(true);
+            var productPrefab = temp.GetComponent<IAPButtonDefault>();
+            if (productPrefab == null) {
+                productPrefab = temp.GetComponentInChildren<IAPButtonDefault>(true);
+            }
             if (productPrefab != null) {
                 productPrefab.SetProduct(product);
                 productPrefab.gameObject.SetActive(true);

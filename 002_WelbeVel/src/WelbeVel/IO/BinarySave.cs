@@ -76,7 +76,7 @@ namespace WelbeVel.IO
 
         public void Update()
         {
-            if (threadCompleted)
+            if (threadCompleted && !thread.IsBusy)
             {
                 WorkCompleted();
             }
@@ -144,6 +144,7 @@ namespace WelbeVel.IO
 
             threadCompleted = false;
             currentState = IOState.Loading;
+            waitingStates.Add( IOState.Loading );
 
             thread.DoWork += new DoWorkEventHandler( LoadThread );
             thread.RunWorkerAsync();
@@ -203,6 +204,7 @@ namespace WelbeVel.IO
 
             threadCompleted = false;
             currentState = IOState.Saving;
+            waitingStates.Add( IOState.Saving );
 
             threadSaveData = data;
             thread.DoWork += new DoWorkEventHandler( SavingThread );

@@ -25,6 +25,7 @@ namespace WelbeVel.Messages
             _inUse = true;
             CanvasGroup.alpha = 1;
             this.gameObject.SetActive(true);
+            CanvasGroup.DOKill();
             DoReset();
         }
 

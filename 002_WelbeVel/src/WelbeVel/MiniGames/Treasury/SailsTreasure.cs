@@ -24,8 +24,8 @@ namespace WelbeVel.MiniGames.Treasury
 		public override int AssignValue (int gold)
 		{
 			// Random.Range with ints excludes the upper bound, so with 10 sails the index is 1 to
-			// 8.
-			int index = Random.Range (1, Singleton<Database>.Instance.Sails.Count - 1);
+			// 9.
+			int index = Random.Range (1, Singleton<Database>.Instance.Sails.Count);
 			_currentFlag = Singleton<Database>.Instance.Sails [index];
 			// The chosen sail is initialised in the Database before its fixed value is returned.
 			Singleton<Database>.Instance.InitFlag (_currentFlag);

@@ -74,8 +74,8 @@ namespace WelbeVel.MiniGames.Treasury
 		public override int AssignValue (int gold)
 		{
 			// Random.Range with ints excludes the upper bound, so with 10 skins the index is 0 to
-			// 8.
-			int index = Random.Range (0, Singleton<Database>.Instance.Skins.Count - 1);
+			// 9.
+			int index = Random.Range (0, Singleton<Database>.Instance.Skins.Count);
 			_currentSkin = Singleton<Database>.Instance.Skins [index];
 			return GetFixedValue ();
 		}

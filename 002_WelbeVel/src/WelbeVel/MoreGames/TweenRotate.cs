@@ -11,6 +11,7 @@ namespace WelbeVel.MoreGames
 		private void OnEnable()
 		{
 			RectTransform RT = transform as RectTransform;
+			RT.DOKill();
 			// Speed is seconds per turn. SetUpdate(true) keeps it spinning while Time.timeScale is
 			// 0.
 			RT.DORotate(new Vector3(0f, 0f, direction==TweenRotationDirection.CounterClockwise?-360:360), Speed, RotateMode.FastBeyond360)

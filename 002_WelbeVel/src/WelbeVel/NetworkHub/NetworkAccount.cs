@@ -42,6 +42,7 @@ namespace WelbeVel.NetworkHub
                     GameSparks.Core.GSData data = response.ScriptData;
                     CurrentShip = data.GetInt("SelectedShip").GetValueOrDefault();
                     CurrentShipId = Database.Instance.Ships[CurrentShip].ID;
+                    _PlayerShipData = null;
 
                     if(OnChanged != null)
                     {

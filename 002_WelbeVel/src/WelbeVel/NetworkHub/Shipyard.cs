@@ -147,15 +147,16 @@ namespace WelbeVel.NetworkHub
                 LogEventRequest request = new LogEventRequest();
                 request.SetEventKey("PLAYER_EQUIPSHIP");
                 request.SetEventAttribute("SHIP_INDEX", index);
+                var requestedShipData = PreviewItem.PlayerShipData;
                 // The reply arrives asynchronously. On error nothing changes and no event is
                 // raised.
                 request.Send((response) =>
                 {
                     if (!response.HasErrors)
                     {
-                        // PreviewItem is read when the reply arrives, not when the request was
-                        // sent.
-                        NetworkAccount.Instance.CurrentPlayerShipData = PreviewItem.PlayerShipData;
+                        // The ship data is taken when the request is sent, not when the reply
+                        // arrives.
+                        NetworkAccount.Instance.CurrentPlayerShipData = requestedShipData;
                         NetworkAccount.Instance.CurrentShip = index;
 
                         ShowItem(CurrentItemIndex);

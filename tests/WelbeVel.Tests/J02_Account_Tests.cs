@@ -51,6 +51,8 @@ namespace WelbeVel.Tests
         public void XpRequiredGrowsWithLevel_AndStrongerEnemiesGiveMoreXp()
         {
             Assert.Equal(600, XpManager.GetXpRequiredForLevel(1));
+            // Each step counts by its own level: levels 1 to 9 add 200 each and level 10 adds 300.
+            Assert.Equal(2500, XpManager.GetXpRequiredForLevel(10));
             Assert.True(XpManager.GetXpRequiredForLevel(20) > XpManager.GetXpRequiredForLevel(19));
             int even = XpManager.GetXpFromKilledEnemy(10, 100f, 100f);
             Assert.True(XpManager.GetXpFromKilledEnemy(10, 100f, 200f) > even);

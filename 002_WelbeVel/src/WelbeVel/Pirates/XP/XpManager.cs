@@ -35,7 +35,7 @@ namespace WelbeVel.Pirates.XP
             {
                 // The division is integer before Floor. For level 1 with interval 10, (1+20)/10 =
                 // 2, so 400+100*2 = 600.
-                xp += BaseXP * Mathf.Floor((playerLevel + (jumpInterval + 10) + intervalOffset) / jumpInterval);
+                xp += BaseXP * Mathf.Floor((level + (jumpInterval + 10) + intervalOffset) / jumpInterval);
             }
 
             return Mathf.FloorToInt(xp);

@@ -33,7 +33,7 @@ public class ShipBonusStatMenu : MonoBehaviour
                 bs.StatBar.SetActive(true);
                 // Bars run 0 to 50, matching BonusStat's level cap; level 25 fills half.
                 float barProgress = Mathf.InverseLerp(0, 50, CurrentBonusStat.level);
-                bs.BonusText.text = $"{CurrentBonusStat.bonus}/50";
+                bs.BonusText.text = $"{CurrentBonusStat.level}/50";
                 bs.ProgressBar.fillAmount = barProgress;
             }
             else

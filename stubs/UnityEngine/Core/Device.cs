@@ -31,6 +31,7 @@ namespace UnityEngine
     public static partial class QualitySettings
     {
         public static int masterTextureLimit { get; set; }
+        public static int antiAliasing { get; set; }
     }
 
     public static partial class RenderSettings

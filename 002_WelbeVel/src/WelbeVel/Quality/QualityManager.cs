@@ -37,6 +37,7 @@ namespace WelbeVel.Quality
                 Instance.LoadIfNotLoaded();
                 Instance.qualityData.AntiAliasing = value;
                 int aa = value == 1 ? 2 : value * value;
+                QualitySettings.antiAliasing = aa;
             }
         }
 
@@ -75,6 +76,7 @@ namespace WelbeVel.Quality
             // 0.
             Instance.qualityData = SerializeToString.XmlDeserializeFromString<QualityData>(PlayerPrefs.GetString("QualityData", string.Empty)) ?? new QualityData();
             QualitySettings.masterTextureLimit = Instance.qualityData.TextureQuality;
+            AntiAliasing = Instance.qualityData.AntiAliasing;
         }
 
         protected void LoadIfNotLoaded()

@@ -70,6 +70,7 @@ public class PowerUpItem : MonoBehaviour
         Amount.text = curPowerUp.Amount.ToString();
         if (curPowerUp.Amount > 0)
         {
+            Button.onClick.RemoveListener(OnClick);
             Button.onClick.AddListener(OnClick);
             // An active power-up cannot be clicked again until it expires.
             Button.Interactable = !curPowerUp.Active;

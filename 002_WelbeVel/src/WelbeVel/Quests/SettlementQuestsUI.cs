@@ -179,7 +179,7 @@ namespace WelbeVel.Quests
 					GovernorQuestItem.GovernorQuestState nextQuestItemState = GovernorQuestItem.GovernorQuestState.InActive;
 
 					// The last row has no next row, so it counts as InActive.
-					if (tempIndex + 1 < _governorQuestItems.Count)
+					if (tempIndex + 1 < _governorQuestItems.Count && _governorQuestItems[tempIndex + 1].gameObject.activeSelf)
 					{
 						nextQuestItemState = _governorQuestItems[tempIndex + 1].CurrentState;
 					}
@@ -284,7 +284,8 @@ namespace WelbeVel.Quests
 			}
 			else
 			{
-				ComingSoonObject.SetActive(_settlementQuestsTab.Length == 0);
+				if (ComingSoonObject != null)
+					ComingSoonObject.SetActive(_settlementQuestsTab.Length == 0);
 			}
 
 			UpdateQuestsUIList();

@@ -1,8 +1,10 @@
 // Part of the Unity stand-in (not a Unity API): the frame loop the start program and tests drive. It keeps the live
 // objects and runs Awake/OnEnable/Start/FixedUpdate/Update/LateUpdate/OnDisable/OnDestroy, coroutines, Invoke timers,
-// end-of-frame destroys and scene loads, and advances Time.
+// end-of-frame destroys and scene loads, and advances Time. Like Unity's main thread, the thread that steps it has a
+// SynchronizationContext, whose posted callbacks run in the next frame after Update.
 using System;
 using System.Collections.Generic;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -29,6 +31,25 @@ namespace UnityEngine
         private static readonly List<InvokeTimer> invokes = new List<InvokeTimer>();
         private static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly List<Action> endOfFrame = new List<Action>();
+        private static readonly MainThreadContext mainThread = new MainThreadContext();
+
+        /// <summary>Queues what is posted to the main thread (await continuations, TaskScheduler.FromCurrentSynchronizationContext).</summary>
+        private sealed class MainThreadContext : SynchronizationContext
+        {
+            private readonly List<KeyValuePair<SendOrPostCallback, object>> posted = new List<KeyValuePair<SendOrPostCallback, object>>();
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                lock (posted) posted.Add(new KeyValuePair<SendOrPostCallback, object>(d, state));
+            }
+
+            internal void RunPosted()
+            {
+                KeyValuePair<SendOrPostCallback, object>[] callbacks;
+                lock (posted) { callbacks = posted.ToArray(); posted.Clear(); }
+                foreach (var c in callbacks) c.Key(c.Value);
+            }
+        }
 
         /// <summary>Raised each frame after Update, coroutines and Invoke timers, before LateUpdate (for other stand-ins, e.g. tweens).</summary>
         internal static event Action Ticked;
@@ -44,6 +65,7 @@ namespace UnityEngine
         /// <summary>Runs one frame of deltaTime seconds (scaled by Time.timeScale for game time).</summary>
         public static void Step(float deltaTime = 1f / 30f)
         {
+            SynchronizationContext.SetSynchronizationContext(mainThread);
             Time.frameCount++;
             Time.unscaledDeltaTime = deltaTime;
             Time.unscaledTime += deltaTime;
@@ -70,6 +92,7 @@ namespace UnityEngine
             }
 
             CallAll("Update");
+            mainThread.RunPosted();
             ResumeCoroutines(null);
             RunInvokes();
             Ticked?.Invoke();

@@ -139,7 +139,7 @@ namespace WelbeVel.RemoteConfig
 			Firebase.RemoteConfig.FirebaseRemoteConfig.SetDefaults(configData);
 
 			var fetchTask = Firebase.RemoteConfig.FirebaseRemoteConfig.FetchAsync();
-			fetchTask.ContinueWith(FetchComplete);
+			fetchTask.ContinueWith(FetchComplete, TaskScheduler.FromCurrentSynchronizationContext());
 			OnFetched();
 		}
 

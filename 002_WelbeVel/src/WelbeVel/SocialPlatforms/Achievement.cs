@@ -144,6 +144,7 @@ namespace WelbeVel.SocialPlatforms
                 Collection = original.Collection,
                 ProgressType = original.ProgressType,
                 Condition = original.Condition,
+                ConstraintValues = original.ConstraintValues,
                 Goal = original.Goal,
                 current = original.current,
                 AllowReset = original.AllowReset,

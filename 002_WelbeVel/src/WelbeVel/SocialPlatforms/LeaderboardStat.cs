@@ -6,7 +6,7 @@ namespace WelbeVel.SocialPlatforms
     public class LeaderboardStat
     {
         public string Name;
-        [SerializeField] public long Score { get; private set; }
+        [field: SerializeField] public long Score { get; private set; }
         public LeaderboardOrder Order;
 
         public void SetScore(long score)

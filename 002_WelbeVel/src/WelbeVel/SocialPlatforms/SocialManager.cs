@@ -197,15 +197,14 @@ namespace WelbeVel.SocialPlatforms
 
         public static void GetAvatarImage(Action<Texture2D> loaded, bool refresh = false)
         {
-            // The callback is subscribed before the cache check and is never removed, so it also
-            // runs on every later download result and sign-in failure.
-            SocialManager.Instance.OnAvatarImageLoaded += loaded;
-
+            // The callback is subscribed after the cache check and is removed once a download
+            // result has been delivered.
             if (SocialManager.Instance.AvatarImage != null && !refresh)
             {
                 loaded(SocialManager.Instance.AvatarImage);
                 return;
             }
+            SocialManager.Instance.OnAvatarImageLoaded += loaded;
             // A download is already running; this caller is only subscribed and gets its result
             // when it finishes.
             if (SocialManager.Instance.loadingAvatarImage) return;
@@ -229,6 +228,7 @@ namespace WelbeVel.SocialPlatforms
                 }
                 // No coroutine was started, so the flag is cleared here; otherwise
                 // DownloadAvatarImage clears it.
+                SocialManager.Instance.OnAvatarImageLoaded -= loaded;
                 SocialManager.Instance.loadingAvatarImage = false;
             }
 
@@ -259,6 +259,7 @@ namespace WelbeVel.SocialPlatforms
 
             // Cleared on both success and failure so the next GetAvatarImage call can start a new
             // download.
+            OnAvatarImageLoaded = null;
             SocialManager.Instance.loadingAvatarImage = false;
         }
     }

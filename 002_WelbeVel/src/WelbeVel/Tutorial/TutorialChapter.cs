@@ -39,6 +39,11 @@ namespace WelbeVel.Tutorial
         /// </summary>
         private bool registered;
 
+        /// <summary>
+        /// Pending delayed page, if any.
+        /// </summary>
+        private Tween delayedPage;
+
         private void OnEnable()
         {
             EventManager.OnIsAnyTutorialActive += EventManager_OnIsAnyTutorialActive;
@@ -91,6 +96,9 @@ namespace WelbeVel.Tutorial
         {
             TutorialManager.OnNextChapter -= NextPage;
 
+            delayedPage?.Kill();
+            delayedPage = null;
+
             SetInactive();
 
             UnRegisterEscape();
@@ -115,7 +123,7 @@ namespace WelbeVel.Tutorial
                 {
                     // DOVirtual.DelayedCall ignores time scale by default, so the page still
                     // appears if an earlier page set Time.timeScale to 0.
-                    DOVirtual.DelayedCall(chapters[curIndex].Delay, SetPage);
+                    delayedPage = DOVirtual.DelayedCall(chapters[curIndex].Delay, SetPage);
                 }
             }
             else
@@ -142,6 +150,11 @@ namespace WelbeVel.Tutorial
         {
             // On an unskippable page, escape does nothing. If escape may pause, the registration
             // is dropped as well.
+            if (curIndex >= chapters.Length)
+            {
+                return;
+            }
+
             if (curIndex < chapters.Length && !chapters[curIndex].Skippable)
             {
                 if (CanPressEscapeToPause)

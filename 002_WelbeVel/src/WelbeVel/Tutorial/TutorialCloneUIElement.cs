@@ -15,7 +15,10 @@ namespace WelbeVel.Tutorial
             // Runs only once per instance: later enables reuse the first clone and do not clone
             // again.
             if (_currentUI != null)
+            {
+                SetParentUI(_currentUI);
                 return;
+            }
             // When no element matches UIName, nothing is set and the lookup is retried on the next
             // enable.
             var ui = GUIInputController.Instance.FindByName(UIName);

@@ -68,7 +68,7 @@ namespace WelbeVel.Tutorial
       MenuManager manager = MenuManager.Instance;
       if (manager == null)
         manager = FindObjectOfType<MenuManager>();
-      var dailyRewards = MenuManager.Instance.GetMenuInfo("DailyRewards");
+      var dailyRewards = manager.GetMenuInfo("DailyRewards");
       if (dailyRewards != null && dailyRewards.MenuRect != null)
       {
         Destroy(dailyRewards.MenuRect.gameObject);
@@ -102,7 +102,7 @@ namespace WelbeVel.Tutorial
       MenuManager manager = MenuManager.Instance;
       if (manager == null)
         manager = FindObjectOfType<MenuManager>();
-      var dailyRewards = MenuManager.Instance.GetMenuInfo("DailyRewards");
+      var dailyRewards = manager.GetMenuInfo("DailyRewards");
       Destroy(dailyRewards.MenuRect.gameObject);
 
 			// The `!` check also catches a map destroyed by a scene change, so a stale reference
@@ -120,7 +120,7 @@ namespace WelbeVel.Tutorial
 			}
 
 			// SetHub reads this cached list and expects it to be filled here.
-			if(locations == null)
+			if(locations == null || (locations.Length > 0 && !locations[0]))
 				locations = FindObjectsOfType<MapLocation>();
 			for (int i = 0; i < locations.Length; i++)
 			{
@@ -174,7 +174,7 @@ namespace WelbeVel.Tutorial
       MenuManager manager = MenuManager.Instance;
       if (manager == null)
         manager = FindObjectOfType<MenuManager>();
-      var dailyRewards = MenuManager.Instance.GetMenuInfo("DailyRewards");
+      var dailyRewards = manager.GetMenuInfo("DailyRewards");
       if (dailyRewards != null && dailyRewards.MenuRect != null)
       {
         Destroy(dailyRewards.MenuRect.gameObject);
@@ -189,7 +189,7 @@ namespace WelbeVel.Tutorial
 
 		public void HideSettlements()
 		{
-			if (locations == null)
+			if (locations == null || (locations.Length > 0 && !locations[0]))
 				locations = FindObjectsOfType<MapLocation>();
 			for (int i = 0; i < locations.Length; i++)
 			{

@@ -18,6 +18,7 @@ namespace WelbeVel.Tutorial
         {
             if (!triggered)
             {
+                triggered = true;
                 TutorialManager.NextChapter();
             }
         }

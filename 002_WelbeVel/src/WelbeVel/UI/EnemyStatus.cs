@@ -29,6 +29,15 @@ namespace WelbeVel.UI
             {
                 Container.SetActive(false);
             }
+            else
+            {
+                curTarget.OnHealthChangedEvent += OnHealthChanged;
+                curTarget.OnSailsIntegrityChangedEvent += OnSailsIntegrityChanged;
+                curTarget.OnCrewChangedEvent += OnCrewChanged;
+                OnHealthChanged();
+                OnSailsIntegrityChanged();
+                OnCrewChanged();
+            }
             EventManager.OnTargetChanged += EventManager_OnTargetChanged;
         }
 
@@ -37,6 +46,12 @@ namespace WelbeVel.UI
             base.OnDisable();
 
             EventManager.OnTargetChanged -= EventManager_OnTargetChanged;
+            if (curTarget != null)
+            {
+                curTarget.OnHealthChangedEvent -= OnHealthChanged;
+                curTarget.OnSailsIntegrityChangedEvent -= OnSailsIntegrityChanged;
+                curTarget.OnCrewChangedEvent -= OnCrewChanged;
+            }
         }
 
         protected virtual void EventManager_OnTargetChanged(Transform item)

@@ -136,19 +136,12 @@ namespace WelbeVel.UI
 
                         case MenuState.Open:
                             effectInfo.Effect.MenuOpen();
-                            MenuUtilitys.InterfaceFunctionCall<IMenuClose>(MenuRect, "MenuClose");
-                            InvokeMenuState(MenuOpen);
-                            SiblingIndex.SetSibling(MenuRect);
                             break;
                         case MenuState.Close:
                             effectInfo.Effect.MenuClose();
-                            MenuUtilitys.InterfaceFunctionCall<IMenuDisable>(MenuRect, "MenuDisable");
-                            InvokeMenuState(MenuDisable);
                             break;
                         case MenuState.Disable:
                             effectInfo.Effect.MenuDisable();
-                            MenuUtilitys.InterfaceFunctionCall<IMenuOpen>(MenuRect, "MenuOpen");
-                            InvokeMenuState(MenuClosed);
                             break;
                     }
                     // Each effect's wait flag is captured when it starts. EffectFinish refreshes
@@ -156,6 +149,23 @@ namespace WelbeVel.UI
                     effectInfo.WaitForEffectFinish = effectInfo.Effect.WaitforEffectToFinish;
                     if (effectInfo.WaitForEffectFinish)
                         waitForEffectFinish = true;
+                }
+
+                switch (state)
+                {
+                    case MenuState.Open:
+                        MenuUtilitys.InterfaceFunctionCall<IMenuOpen>(MenuRect, "MenuOpen");
+                        InvokeMenuState(MenuOpen);
+                        SiblingIndex.SetSibling(MenuRect);
+                        break;
+                    case MenuState.Close:
+                        MenuUtilitys.InterfaceFunctionCall<IMenuClose>(MenuRect, "MenuClose");
+                        InvokeMenuState(MenuClosed);
+                        break;
+                    case MenuState.Disable:
+                        MenuUtilitys.InterfaceFunctionCall<IMenuDisable>(MenuRect, "MenuDisable");
+                        InvokeMenuState(MenuDisable);
+                        break;
                 }
 
                 // True only when at least one effect asked to be waited for. OnEffectFinish is not
@@ -179,7 +189,7 @@ namespace WelbeVel.UI
                     effectInfo.WaitForEffectFinish = effect.WaitforEffectToFinish;
                 }
 
-                if (!effectInfo.WaitForEffectFinish) return;
+                if (effectInfo.WaitForEffectFinish) return;
             }
             IsPlayingEffect = false;
             EffectFinishCallback();

@@ -159,7 +159,7 @@ namespace WelbeVel.UI
                 // the shared asset.
                 if (menu.MenuRect == null)
                 {
-                    MenuInfo newMenu = GlobalMenus.CreateMenu(menu.Id, transform);
+                    MenuInfo newMenu = GlobalMenus != null ? GlobalMenus.CreateMenu(menu.Id, transform) : null;
                     if (newMenu != null)
                         menu.MenuRect = newMenu.MenuRect;
                 }
@@ -200,7 +200,7 @@ namespace WelbeVel.UI
                 if (menu.InitializeMenu)
                 {
                     //Close all menu except for the first
-                    if (StartupMenu != menu.Id && !menu.IgnoreDisableAwake)
+                    if (StartupMenu != menu.Id && !menu.IgnoreDisableAwake && menu.MenuRect != null)
                         menu.MenuRect.gameObject.SetActive(false);
                 }
             }
@@ -472,8 +472,8 @@ namespace WelbeVel.UI
             if (index < 0 || index >= Menus.Count || index >= _history.Count)
                 return;
 
-            MenuInfo menu = Menus[index];
-            SetMenuState(Menus.Find(m => m.Id == _history[index].Id), MenuState.Close);
+            MenuInfo menu = _history[index];
+            SetMenuState(menu, MenuState.Close);
             RemoveMenuFromHistory(menu);
 			
             if (_history.Count > 0)
@@ -674,8 +674,8 @@ namespace WelbeVel.UI
             // The parked state is applied once the current menu's effect finishes.
             _pendingMenu.SetMenuState(_pendingMenuState, this);
             menu.OnEffectFinish -= MenuEffectFinish;
-            _pendingMenu = null;
             _currentEffectMenu = _pendingMenu;
+            _pendingMenu = null;
         }
 
         protected virtual void MenuChanged(MenuInfo menu)

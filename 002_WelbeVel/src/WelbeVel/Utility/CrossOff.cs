@@ -44,6 +44,7 @@ namespace WelbeVel.Utility
             {
                 readyArray[i] = false;
             }
+            IsReady = false;
         }
     }
 }

@@ -75,6 +75,7 @@ public class vg_interstitialingame : MonoBehaviour
 				// stored timeout has not passed, the flag is set so that the next launch loads
 				// regardless of the timeout.
 				if (PlayerPrefs.GetInt ("vginstsecondtimepromo") == 1 || cur_time > PlayerPrefs.GetInt ("vginstshowtimeoutpromo")) {
+						PlayerPrefs.SetInt ("vginstsecondtimepromo", 0);
 						StartCoroutine (loadbanner ());
 				} else {
 						PlayerPrefs.SetInt ("vginstsecondtimepromo", 1);

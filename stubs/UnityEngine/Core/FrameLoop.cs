@@ -49,6 +49,11 @@ namespace UnityEngine
                 lock (posted) { callbacks = posted.ToArray(); posted.Clear(); }
                 foreach (var c in callbacks) c.Key(c.Value);
             }
+
+            internal void Clear()
+            {
+                lock (posted) posted.Clear();
+            }
         }
 
         /// <summary>Raised each frame after Update, coroutines and Invoke timers, before LateUpdate (for other stand-ins, e.g. tweens).</summary>
@@ -132,6 +137,7 @@ namespace UnityEngine
             invokes.Clear();
             destroyQueue.Clear();
             endOfFrame.Clear();
+            mainThread.Clear();
             ActiveSceneHandle = 1;
             QuitRequested = false;
             Time.Reset();

@@ -31,12 +31,8 @@ namespace WelbeVel.UI
             }
             else
             {
-                curTarget.OnHealthChangedEvent += OnHealthChanged;
-                curTarget.OnSailsIntegrityChangedEvent += OnSailsIntegrityChanged;
-                curTarget.OnCrewChangedEvent += OnCrewChanged;
-                OnHealthChanged();
-                OnSailsIntegrityChanged();
-                OnCrewChanged();
+                // The kept target is shown again, listened to and refreshed, as a new target is.
+                EventManager_OnTargetChanged(curTarget.transform);
             }
             EventManager.OnTargetChanged += EventManager_OnTargetChanged;
         }

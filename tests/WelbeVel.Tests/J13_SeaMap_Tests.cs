@@ -67,5 +67,33 @@ namespace WelbeVel.Tests
             Assert.InRange(ship.transform.position.z, 5f, 500f);
             Assert.Equal(ship.transform.position.z, ship.transform.position.magnitude, 3);
         }
+
+        [Fact]
+        public void CustomMarkers_EachKeepTheirOwnIcon_WhenShownAgain()
+        {
+            var db = ShipsWorld.Database(ShipsWorld.GlobalStats());
+            db.Locations.Add(new Database.Location { LocationType = LocationType.Custom });
+            var markers = new List<MapLocationCustomScenes>();
+            foreach (string name in new[] { "Wreck", "Reef" })
+            {
+                var go = new GameObject(name);
+                go.SetActive(false);
+                var marker = go.AddComponent<MapLocationCustomScenes>();
+                marker.SetUIInfo(new CustomQuestUIInfo());
+                marker.MapIconPrefab = new GameObject(name + "Icon").AddComponent<MapIconUI>();
+                go.SetActive(true);
+                markers.Add(marker);
+            }
+            FrameLoop.Step(); // both markers register their icons
+
+            MapIconUI shown = null;
+            EventManager.GenericTripleDelegate<Transform, Database.Location, Vector2> register = (t, location, offset) => shown = location.MapIconPrefab;
+            MissionMapEvents.OnRegisterMapIcon += register;
+            markers[0].gameObject.SetActive(false);
+            markers[0].gameObject.SetActive(true);
+            MissionMapEvents.OnRegisterMapIcon -= register;
+
+            Assert.Same(markers[0].MapIconPrefab, shown);
+        }
     }
 }

@@ -49,6 +49,7 @@ namespace MissionMap {
             trigger.OnTriggerEnterEvent += TriggerEnter;
             trigger.OnTriggerEmptyEvent += TriggerEmpty;
 
+            newLoc = new Database.Location(newLoc);
             newLoc.LocationID = LocationID.None;
             newLoc.LocationType = LocationType.Custom;
             newLoc.MapIconPrefab = MapIconPrefab;

@@ -15,7 +15,7 @@ public class MissionObjective
     protected bool active;
 
     /// <summary>
-    /// Returns the number of entries in objectiveConditions; each entry counts whatever its state.
+    /// Returns the number of complete conditions in objectiveConditions; null slots don't count.
     /// It throws before Begin has filled the array.
     /// </summary>
     public int ObjectiveConditionCompleteCount()
@@ -24,7 +24,8 @@ public class MissionObjective
 
         foreach (var condition in objectiveConditions)
         {
-            amount++;
+            if (condition != null && condition.Complete)
+                amount++;
         }
         return amount;
     }

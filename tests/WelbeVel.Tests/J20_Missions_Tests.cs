@@ -209,6 +209,23 @@ namespace WelbeVel.Tests
             Assert.Equal(expected, objective.objectiveConditions[0].GetConditionAmount());
         }
 
+        [Fact]
+        public void ABegunObjectiveCountsOnlyItsCompleteConditions()
+        {
+            MissionObjective objective = TimeLimit(1f, true);
+            objective.ObjectiveConditionData.Add(new ObjectiveConditionData { ConditionType = ConditionType.DestroyTargets, RequiredTargets = 1 });
+            var global = new GlobalMissionObjective(new List<ObjectiveConditionData>());
+            objective.Begin(ref global);
+            Assert.Equal(0, objective.ObjectiveConditionCompleteCount());
+
+            for (int i = 0; i < 40; i++) // the mission updates its objective each frame
+            {
+                FrameLoop.Step();
+                objective.UpdateObjective();
+            }
+            Assert.Equal(1, objective.ObjectiveConditionCompleteCount());
+        }
+
         private static MissionFinishUI.StatsBar Bar(Transform parent)
         {
             var text = new GameObject("Amount").AddComponent<UnityEngine.UI.Text>();

@@ -15,10 +15,10 @@ namespace WelbeVel.NetworkHub
 			get => _currentItemIndex;
 			set
 			{
-				_currentItemIndex = value;
 				// The backing field keeps the raw value but the shown index is clamped, e.g. value
 				// 7 with 5 items shows item 4.
 				ShowItem(Mathf.Clamp(value, 0, Mathf.Max(_itemCount - 1, 0)));
+				_currentItemIndex = value;
 			}
 		}
 		

@@ -27,6 +27,23 @@ namespace WelbeVel.Tests
         }
 
         [Fact]
+        public void AKeyAskedAgain_AnswersAsBefore()
+        {
+            var config = Config.Instance;
+            FrameLoop.Step(); // RemoteConfig.Start sets the defaults and registers them
+            var enabled = new RemoteConfigObject { Key = "gdpr" };
+            var disabled = new RemoteConfigObject { Key = "houseads" };
+            enabled.OnValidate();
+            disabled.OnValidate();
+
+            string outcome = "none";
+            enabled.OnValidate(null, () => outcome = "disabled");
+            Assert.Equal("none", outcome);
+            disabled.OnValidate(null, () => outcome = "disabled");
+            Assert.Equal("disabled", outcome);
+        }
+
+        [Fact]
         public void Getters_ParseTheStoredValueOrFallBackToTheirDefault()
         {
             Config.SetKeyCheat("j08_true", "true");

@@ -56,10 +56,10 @@ namespace WelbeVel.RemoteConfig
                 {
                     callback(configValue);
                 }
-                else if(disabledCallback != null)
-                {
-                    disabledCallback();
-                }
+            }
+            else if(disabledCallback != null)
+            {
+                disabledCallback();
             }
         }
 

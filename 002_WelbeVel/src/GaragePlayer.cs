@@ -511,19 +511,19 @@ public class GaragePlayer : CharacterShip, IGarageItem
 
     public void OnSelect(bool select, int index)
     {
+        // The model is built on the first OnSelect call, whether or not select is true, and only
+        // once, before its sails are set.
+        if(spawned == false)
+        {
+            SpawnShip();
+            spawned = true;
+        }
+
         if(select == true)
         {
             SetSails(true);
 
             Singleton<Account>.Instance.CameraZoomDistance.Property = zoomDistance;
-        }
-
-        // The model is built on the first OnSelect call, whether or not select is true, and only
-        // once.
-        if(spawned == false)
-        {
-            SpawnShip();
-            spawned = true;
         }
     }
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using WelbeVel.Garage;
 using WelbeVel.Prototyping;
 using Xunit;
@@ -7,8 +8,8 @@ namespace WelbeVel.Tests
 {
     /// <summary>
     /// J09 ships. The garage UI (GarageMenu, GaragePlayer) needs ship prefabs and scene assets that
-    /// don't exist here, so these run through the job's core: PlayerShipData/ShipStats with the
-    /// Database and Account the garage calls.
+    /// don't exist here, so these mostly run through the job's core: PlayerShipData/ShipStats with the
+    /// Database and Account the garage calls; the garage test gives its ship prefab a bare ShipInfo.
     /// </summary>
     public class J09_Ships_Tests : ShipsGameTest
     {
@@ -55,6 +56,28 @@ namespace WelbeVel.Tests
                 stat.level = 50;
             stats.LevelRandomBonusStat();
             Assert.All(stats.BonusStats, s => Assert.Equal(50, s.level));
+        }
+
+        [Fact]
+        public void Garage_TheShipShownFirstLowersItsSails()
+        {
+            var db = ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
+            var hull = new GameObject("Hull");
+            hull.transform.SetParent(db.Ships[0].Prefab.transform);
+            var info = hull.AddComponent<ShipInfo>();
+            info.MeshRenderer = hull.AddComponent<MeshRenderer>();
+            info.SailAnim = new Animator[0];
+            var shipGo = new GameObject("GarageShip");
+            shipGo.SetActive(false);
+            var garageGo = new GameObject("Garage");
+            garageGo.SetActive(false);
+            var garage = garageGo.AddComponent<GarageMenu>();
+            garage.ItemPrefab = shipGo.AddComponent<GaragePlayer>();
+            garage.ItemPrefab.DefaultSailMaterial = new Material((Shader)null);
+            garageGo.SetActive(true);
+            FrameLoop.Step(); // the garage shows the current ship
+
+            Assert.True(garage.CurrentItem.IsSailOpen);
         }
     }
 }

@@ -233,12 +233,13 @@ public class SlotScroll<T> : MonoBehaviour
         AdjustSpacer(itemsCulledAbove * ScrollSlotSize);
 
         bool slotListChanged = _activeSlots.Count != requiredSlotsInList || (_lastCulledAbove != itemsCulledAbove);
+        int change = 0;
         if (slotListChanged)
         {
-            int change = itemsCulledAbove - _lastCulledAbove;
+            change = itemsCulledAbove - _lastCulledAbove;
 
             // A jump of several items advances only one step per call, so each recycle moves
-            // exactly one slot.
+            // exactly one slot; the call then repeats until the slots reach the scroll position.
             if (Mathf.Abs(change) > 1 && _lastCulledAbove != -1)
                 itemsCulledAbove = _lastCulledAbove + (int)Mathf.Sign(change);
 
@@ -255,15 +256,17 @@ public class SlotScroll<T> : MonoBehaviour
 
         int errorIndex = _activeSlots[_activeSlots.Count - 1].GetScrollIndex();
 
-        // Saved after the possible one-step limit, so later calls keep catching up.
+        // Saved after the possible one-step limit, so the repeated call keeps catching up.
         _lastCulledAbove = itemsCulledAbove;
 
         MoveKeys();
+
+        if (Mathf.Abs(change) > 1)
+            ScrollMoved(delta);
     }
 
     /// <summary>
-    /// This local requiredSlotsInList never exceeds the item count; it shadows the field of the
-    /// same name.
+    /// requiredSlotsInList never exceeds the item count, as no slot is made past the last item.
     /// </summary>
     public void RefreshElements()
     {
@@ -271,7 +274,7 @@ public class SlotScroll<T> : MonoBehaviour
             Init();
 
         int itemsCulledAbove = Mathf.Clamp(Mathf.FloorToInt(GetScrollRectNormalizedPosition() * (_itemCount - numSlotsVisibleInScrollArea)), 0, Mathf.Clamp(_itemCount - (numSlotsVisibleInScrollArea + 1), 0, int.MaxValue));
-        int requiredSlotsInList = Mathf.Min(numSlotsVisibleInScrollArea + 1, _itemCount);
+        requiredSlotsInList = Mathf.Min(numSlotsVisibleInScrollArea + 1, _itemCount);
 
         InitializeElements(requiredSlotsInList, itemsCulledAbove, false);
     }
@@ -372,15 +375,17 @@ public class SlotScroll<T> : MonoBehaviour
                         Debug.LogError("No key prefab assigned.");
                     }
 
-                    newSlot.InitSliderSlot(this, i, _scrollItemList, keyLinkedToScroll, KeyParent, ScrollSlotSize, ScrollKeySize);
+                    newSlot.InitSliderSlot(this, i + itemsCulledAbove, _scrollItemList, keyLinkedToScroll, KeyParent, ScrollSlotSize, ScrollKeySize);
                     // Touching a slot cancels the opening slide.
                     newSlot.onDown.AddListener(StopAutomaticMovement);
-                    newSlot.ItemIndex = i;
+                    newSlot.ItemIndex = i + itemsCulledAbove;
 
                     _activeSlots.Add(newSlot);
                     RefreshSlot(newSlot);
                 }
             }
+            // The slots now start at itemsCulledAbove, which the layout below compares with.
+            _lastCulledAbove = itemsCulledAbove;
         }
 
         // Always re-runs layout, which positions the spacer and keys.

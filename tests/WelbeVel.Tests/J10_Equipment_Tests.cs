@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -257,6 +258,62 @@ namespace WelbeVel.Tests
         public void GetGlobalUpgradeValues_ClampsTheLevelToTheTable(int level, float expected)
         {
             Assert.Equal(expected, ShipsWorld.GlobalStats().GetGlobalUpgradeValues(level));
+        }
+
+        private static T Prefab<T>(string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            go.AddComponent<RectTransform>();
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>
+        /// An equipment list 400 high with slots of 100 (4 visible, 5 slots), its content laid out for
+        /// count items as the scene holds it and scrolled to position before it opens.
+        /// </summary>
+        private static (SlotScroll<ShipEquipment>, ScrollRect) EquipmentList(int count, float position = 1f)
+        {
+            var go = new GameObject("EquipmentList");
+            go.SetActive(false);
+            go.AddComponent<RectTransform>().sizeDelta = new Vector2(100, 400);
+            var rect = go.AddComponent<ScrollRect>();
+            rect.content = new GameObject("Content").AddComponent<RectTransform>();
+            rect.content.SetParent(go.transform, false);
+            rect.content.sizeDelta = new Vector2(100, 100 * count);
+            rect.verticalNormalizedPosition = position;
+            var scroll = go.AddComponent<SlotScroll<ShipEquipment>>();
+            scroll.SlotDrag = Prefab<ShipSlot>("Slot");
+            scroll.KeyDrag = Prefab<ShipKey>("Key");
+            scroll.ScrollSlotSize = 100;
+            scroll.InitialSlide = false;
+            for (int i = 0; i < count; i++)
+                scroll.scrollItemList.Add(ScriptableObject.CreateInstance<ShipEquipment>());
+            go.SetActive(true);
+            return (scroll, rect);
+        }
+
+        /// <summary>The list places of the items on the slots, top to bottom.</summary>
+        private static int[] Shown(SlotScroll<ShipEquipment> scroll)
+        {
+            return scroll.ActiveSlots.Select(s => scroll.scrollItemList.IndexOf(s.AttachedKeys.Single().item)).ToArray();
+        }
+
+        [Fact]
+        public void EquipmentList_OpenedAndScrolled_EachSlotShowsTheItemsAtTheScrollPosition()
+        {
+            // The list was left a little way down; it opens at the top, where its position was saved.
+            var (scroll, rect) = EquipmentList(20, 0.85f);
+            Assert.Equal(new[] { 0, 1, 2, 3, 4 }, Shown(scroll));
+            rect.verticalNormalizedPosition = 0.5f; // the scrollbar dragged halfway
+            Assert.Equal(new[] { 8, 9, 10, 11, 12 }, Shown(scroll));
+        }
+
+        [Fact]
+        public void EquipmentList_ShorterThanTheView_OpensWithASlotPerItem()
+        {
+            var (scroll, _) = EquipmentList(2); // padded to minimumSlots 3
+            Assert.Equal(3, scroll.ActiveSlots.Count);
         }
     }
 }

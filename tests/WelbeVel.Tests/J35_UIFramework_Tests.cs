@@ -89,6 +89,73 @@ namespace WelbeVel.Tests
             Assert.Equal("Drop anchor", dialogues[1].Text);
         }
 
+        /// <summary>The dialogue box with its serialized references set as the scene would hold them.</summary>
+        private class SceneDialogueText : DialogueText
+        {
+            public string Shown { get { return Text.text; } }
+
+            public static SceneDialogueText Make()
+            {
+                var go = new GameObject("DialogueBox");
+                go.SetActive(false);
+                var box = go.AddComponent<SceneDialogueText>();
+                box.Text = new GameObject("Text").AddComponent<UnityEngine.UI.Text>();
+                box.TextboxPanel = new GameObject("Panel");
+                go.SetActive(true);
+                return box;
+            }
+        }
+
+        private static DialogueData Say(string text, bool richText = true)
+        {
+            var data = ScriptableObject.CreateInstance<DialogueData>();
+            data.Dialogues = new[] { new DialogueData.DialogueInfo { Character = "Nobody", Text = text, RichText = richText } };
+            return data;
+        }
+
+        [Fact]
+        public void DialogueBox_ASecondCopyGoesAndTheFirstStillShows_ALineReplacedInsideATagIsTypedToTheEnd()
+        {
+            var first = SceneDialogueText.Make();
+            SceneDialogueText.Make();
+            FrameLoop.Step();
+            Assert.Same(first, DialogueText.Instance);
+
+            DialogueText.ShowDialogue(Say("<b>Ahoy there</b>, friend."));
+            FrameLoop.Run(3);
+            bool closed = false;
+            DialogueText.ShowDialogue(Say("<i>Hi there, mate</i>."), null, () => closed = true);
+            FrameLoop.Run(60);
+            first.OnClick();
+            Assert.True(closed);
+        }
+
+        [Fact]
+        public void DialogueBox_ReEnabledAfterTheLineIsTyped_ShowsItAsItWas()
+        {
+            var box = SceneDialogueText.Make();
+            DialogueText.ShowDialogue(Say("Ahoy!", false));
+            FrameLoop.Run(10);
+            string typed = box.Shown;
+
+            var log = new System.IO.StringWriter();
+            System.IO.TextWriter console = System.Console.Out;
+            System.Console.SetOut(log);
+            try
+            {
+                box.gameObject.SetActive(false);
+                box.gameObject.SetActive(true);
+                FrameLoop.Run(3);
+            }
+            finally
+            {
+                System.Console.SetOut(console);
+            }
+
+            Assert.DoesNotContain("Exception", log.ToString());
+            Assert.Equal(typed, box.Shown);
+        }
+
         [Fact]
         public void RowsCopiedFromOnePrefab_AClickRunsOnlyItsOwnRowsHandler()
         {

@@ -131,11 +131,11 @@ namespace WelbeVel.UI
 
         protected virtual void Awake()
         {
-            // The late copy is scheduled for destruction, yet Instance is still reassigned to it
-            // below.
+            // The late copy is destroyed and leaves Instance on the first one.
             if(Instance != null)
             {
                 Destroy(gameObject);
+                return;
             }
 
             Instance = this;
@@ -153,12 +153,12 @@ namespace WelbeVel.UI
         }
 
         /// <summary>
-        /// Resumes typing after the object is re-enabled, since disabling a MonoBehaviour stops its
-        /// coroutines.
+        /// Resumes typing of a line not yet typed in full after the object is re-enabled, since
+        /// disabling a MonoBehaviour stops its coroutines.
         /// </summary>
         protected virtual void OnEnable()
         {
-            if(dialogueActive)
+            if(dialogueActive && !newDialogueAvailable && !textComplete)
             {
                 StartCoroutine(AnimateTextCoroutine());
             }
@@ -270,7 +270,7 @@ namespace WelbeVel.UI
                 // The current index is not in range of the current RichText, remove it
                 if(!a.InRange(index))
                 {
-                    _activeElements.RemoveAt(i);
+                    _activeElements.RemoveAt(i--);
                 }
             }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -95,6 +96,45 @@ namespace WelbeVel.Tests
             Assert.False(left.Unlocking);
             Assert.Equal(first.Value, left.Value);
             Assert.Null(reloaded.OpenTreasure("Legendary"));
+        }
+
+        /// <summary>As the TreasureRoom scene holds it: the chest animation object, made when the room loads.</summary>
+        private static void RoomWithAnimation()
+        {
+            SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                if (scene.name != "TreasureRoom") return;
+                var main = SceneManager.GetActiveScene();
+                SceneManager.SetActiveScene(scene);
+                new GameObject("ChestAnimation").AddComponent<OpenTreasureAnimation>();
+                SceneManager.SetActiveScene(main);
+            };
+        }
+
+        [Fact]
+        public void ARewardAddedToAChestStillLoading_CallsBackAfterBothAreShown()
+        {
+            RewardsWorld.GoldTreasury(new TestChest("Normal", 100, 60));
+            MakeLoader();
+            RoomWithAnimation();
+            var events = new List<string>();
+            Action<string, List<TreasureItem>> shown = (id, r) => events.Add("shown");
+            OpenTreasureAnimation.OnOpenComplete += shown;
+            try
+            {
+                // As PushIAPReward does for a chest product: the product opens its chest, then the reward its own entry.
+                TreasureSceneLoaderUI.OpenTreasure(new[] { new TreasureInfo { Name = "Normal", Amount = 1 } });
+                TreasureSceneLoaderUI.OpenTreasure(new TreasureReward { TreasureInfo = new TreasureInfoSaveData { TreasureChestId = "Legendary" }, Rewards = new List<TreasureItem>() },
+                    () => events.Add("done"));
+                FrameLoop.Run(150);
+            }
+            finally
+            {
+                OpenTreasureAnimation.OnOpenComplete -= shown;
+            }
+
+            Assert.Equal(new[] { "shown", "shown", "done" }, events);
+            Assert.Single(SceneManager.Requested);
         }
     }
 }

@@ -183,7 +183,7 @@ namespace WelbeVel.MiniGames.Treasury
 
         /// <summary>
         /// Returns nothing and, unlike the other overloads, does not refuse while a request is
-        /// pending.
+        /// pending: the reward joins it and is shown by its load.
         /// </summary>
         public static void OpenTreasure(TreasureReward reward, Action onComplete = null)
         {
@@ -213,8 +213,11 @@ namespace WelbeVel.MiniGames.Treasury
                     Instance._OnComplete += onComplete.Invoke;
                 }
 
-                Instance.LoadingFinish.AddListener(Instance.OnTreasureSceneLoadingFinish);
-                Instance.LoadScene();
+                if (Instance._treasureRewards.Count == 1)
+                {
+                    Instance.LoadingFinish.AddListener(Instance.OnTreasureSceneLoadingFinish);
+                    Instance.LoadScene();
+                }
             }
         }
 

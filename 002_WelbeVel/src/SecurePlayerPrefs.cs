@@ -55,6 +55,30 @@ public static class SecurePlayerPrefs
 		}
 	}
 
+	/// <summary>
+	/// The local save file sits on shared storage: reading it brings back only the types SaveData
+	/// writes.
+	/// </summary>
+	sealed class SaveDataBinder : SerializationBinder
+	{
+		static readonly HashSet<Type> allowed = new HashSet<Type>
+		{
+			typeof(SaveData), typeof(List<string>), Type.GetType("System.Collections.Generic.GenericEqualityComparer`1[System.String]"),
+			typeof(Dictionary<string, int>), typeof(Dictionary<string, float>), typeof(Dictionary<string, string>),
+			typeof(Dictionary<string, long>), typeof(Dictionary<string, object>),
+			typeof(KeyValuePair<string, int>), typeof(KeyValuePair<string, float>), typeof(KeyValuePair<string, string>),
+			typeof(KeyValuePair<string, long>)
+		};
+
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			Type type = Type.GetType(typeName);
+			if (type == null || !allowed.Contains(type))
+				throw new SerializationException("Type not allowed in save data: " + typeName);
+			return type;
+		}
+	}
+
 	private static SaveData saveData
 	{
 		get
@@ -144,6 +168,7 @@ public static class SecurePlayerPrefs
 				if (File.Exists(EXTERNAL_DATA_PATH + "/nuclearlaunchcodes.sav"))
 				{
 					BinaryFormatter bf = new BinaryFormatter();
+					bf.Binder = new SaveDataBinder();
 					file = new FileStream(EXTERNAL_DATA_PATH + "/nuclearlaunchcodes.sav", FileMode.Open);
 					saveData = bf.Deserialize(file) as SaveData;
 					Debug.Log("Loading local save file");

@@ -67,14 +67,7 @@ namespace WelbeVel.Tests
             var info = hull.AddComponent<ShipInfo>();
             info.MeshRenderer = hull.AddComponent<MeshRenderer>();
             info.SailAnim = new Animator[0];
-            var shipGo = new GameObject("GarageShip");
-            shipGo.SetActive(false);
-            var garageGo = new GameObject("Garage");
-            garageGo.SetActive(false);
-            var garage = garageGo.AddComponent<GarageMenu>();
-            garage.ItemPrefab = shipGo.AddComponent<GaragePlayer>();
-            garage.ItemPrefab.DefaultSailMaterial = new Material((Shader)null);
-            garageGo.SetActive(true);
+            var garage = ShipsWorld.Garage();
             FrameLoop.Step(); // the garage shows the current ship
 
             Assert.True(garage.CurrentItem.IsSailOpen);

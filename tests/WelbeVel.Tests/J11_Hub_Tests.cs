@@ -186,14 +186,7 @@ namespace WelbeVel.Tests
         {
             var db = ShipsWorld.Database(ShipsWorld.GlobalStats(), ShipsWorld.Ship("El_Gigante"));
             db.Flags.Add(new Database.Flag { ID = "Skull" });
-            var shipGo = new GameObject("GarageShip");
-            shipGo.SetActive(false);
-            var garageGo = new GameObject("Garage");
-            garageGo.SetActive(false);
-            var garage = garageGo.AddComponent<GarageMenu>();
-            garage.ItemPrefab = shipGo.AddComponent<GaragePlayer>();
-            garage.ItemPrefab.DefaultSailMaterial = new Material((Shader)null);
-            garageGo.SetActive(true);
+            ShipsWorld.Garage();
             FrameLoop.Step(); // the garage shows the current ship
 
             var rowGo = new GameObject("FlagRow");

@@ -76,6 +76,23 @@ namespace WelbeVel.Tests
             return db;
         }
 
+        /// <summary>
+        /// The garage as the hub scene holds it: a GarageMenu whose ship prefab is a GaragePlayer with a
+        /// sail material. It shows the current ship on the next frame.
+        /// </summary>
+        public static GarageMenu Garage()
+        {
+            var shipGo = new GameObject("GarageShip");
+            shipGo.SetActive(false);
+            var garageGo = new GameObject("Garage");
+            garageGo.SetActive(false);
+            var garage = garageGo.AddComponent<GarageMenu>();
+            garage.ItemPrefab = shipGo.AddComponent<GaragePlayer>();
+            garage.ItemPrefab.DefaultSailMaterial = new Material((Shader)null);
+            garageGo.SetActive(true);
+            return garage;
+        }
+
         /// <summary>A firing cone's side under cones: its trigger, shown by a renderer.</summary>
         public static TriggerEvents Cone(GameObject cones, string side)
         {

@@ -260,14 +260,6 @@ namespace WelbeVel.Tests
             Assert.Equal(expected, ShipsWorld.GlobalStats().GetGlobalUpgradeValues(level));
         }
 
-        private static T Prefab<T>(string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.SetActive(false);
-            go.AddComponent<RectTransform>();
-            return go.AddComponent<T>();
-        }
-
         /// <summary>
         /// An equipment list 400 high with slots of 100 (4 visible, 5 slots), its content laid out for
         /// count items as the scene holds it and scrolled to position before it opens.
@@ -283,8 +275,8 @@ namespace WelbeVel.Tests
             rect.content.sizeDelta = new Vector2(100, 100 * count);
             rect.verticalNormalizedPosition = position;
             var scroll = go.AddComponent<SlotScroll<ShipEquipment>>();
-            scroll.SlotDrag = Prefab<ShipSlot>("Slot");
-            scroll.KeyDrag = Prefab<ShipKey>("Key");
+            scroll.SlotDrag = Child<ShipSlot>("Slot");
+            scroll.KeyDrag = Child<ShipKey>("Key");
             scroll.ScrollSlotSize = 100;
             scroll.InitialSlide = false;
             for (int i = 0; i < count; i++)

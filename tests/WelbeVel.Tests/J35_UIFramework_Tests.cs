@@ -131,6 +131,19 @@ namespace WelbeVel.Tests
         }
 
         [Fact]
+        public void DialogueBox_NestedTagsOpenWholeAndCloseInnermostFirst()
+        {
+            var box = SceneDialogueText.Make();
+            bool closed = false;
+            DialogueText.ShowDialogue(Say("<color=red><b>Hi</b> you</color>."), null, () => closed = true);
+            FrameLoop.Step();
+            Assert.Equal("<color=red><b>H</b></color><color=#0000>i you.</color>", box.Shown);
+            FrameLoop.Run(20);
+            box.OnClick();
+            Assert.True(closed);
+        }
+
+        [Fact]
         public void DialogueBox_ReEnabledAfterTheLineIsTyped_ShowsItAsItWas()
         {
             var box = SceneDialogueText.Make();

@@ -244,7 +244,7 @@ namespace WelbeVel.UI
             currentIndex = index;
 
             var inRange = dialogue.RichTextElement.Find(
-                a => a.InRange(currentIndex));
+                a => a.InRange(currentIndex) && !_activeElements.Contains(a));
 
             var addNewTag = inRange != null;
 
@@ -291,7 +291,7 @@ namespace WelbeVel.UI
 
             foreach(var item in _activeElements)
             {
-                toReturn += item.EndElementName;
+                toReturn = item.EndElementName + toReturn;
             }
 
             return toReturn;
